@@ -1,0 +1,17 @@
+namespace ObvaRix.Mars.Engine.Core.Actions
+{
+    public class TakeAction : IdentityAction
+    {
+        /// <summary>
+        /// DropBoxId is empty unless given.
+        /// </summary>
+        public TakeAction(byte identity, string itemId, string dropBoxId = "") : base(identity)
+        {
+            ItemId = itemId;
+            DropBoxId = dropBoxId;
+        }
+
+        public string ItemId { get; private set; }
+        public string DropBoxId { get; private set; }
+    }
+}

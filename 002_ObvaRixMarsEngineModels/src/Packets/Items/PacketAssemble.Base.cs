@@ -1,0 +1,33 @@
+using JetBrains.Annotations;
+using Newtonsoft.Json;
+using ProtoBuf;
+
+namespace ObvaRix.Mars.Engine.Models.Packets.Items {
+	/// <summary>
+	/// Сварить формулу
+	/// </summary>
+	[ProtoContract]
+	public class Assemble : ICompactSerializable, IJsonSerializable {
+		/// <summary>
+		/// Values for State. A missing protobuf field decodes as 0, which matches none of them.
+		/// </summary>
+		public const byte Start = 1;
+		public const byte Interrupt = 2;
+		public const byte Complete = 3;
+
+		/// <summary>
+		/// For serializers only; code builds instances with the two-argument constructor.
+		/// </summary>
+		[UsedImplicitly]
+		private Assemble() {
+		}
+
+		public Assemble(byte state, string formulaId) {
+			State = state;
+			FormulaId = formulaId;
+		}
+
+		[ProtoMember(1), JsonProperty("state")] public byte State { get; private set; }
+		[ProtoMember(2), JsonProperty("formula_id")] public string FormulaId { get; private set; }
+	}
+}

@@ -1,0 +1,23 @@
+using Newtonsoft.Json;
+using ObvaRix.Mars.Models.Meta;
+using ObvaRix.Mars.Models.Rooms;
+
+namespace ObvaRix.Mars.Models.Friends
+{
+	/// <summary>
+	/// Server snapshot of sent and received friend invites; canceled ones are filtered out on
+	/// receipt.
+	/// </summary>
+	public class Invites : IJsonSerializable
+	{
+		private Invites()
+		{
+		}
+
+		[JsonProperty("sendInvites")]
+		public Invite[] SendInvites { get; set; }
+
+		[JsonProperty("getInvites")]
+		public Invite[] GetInvites { get; set; }
+	}
+}

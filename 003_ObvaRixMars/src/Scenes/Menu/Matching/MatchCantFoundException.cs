@@ -1,0 +1,12 @@
+using System;
+
+namespace ObvaRix.Mars.Scenes.Menu.Matching
+{
+  /// <summary>
+  /// Exception type carrying no message or data.
+  /// </summary>
+  public class MatchCantFoundException : Exception
+  {
+    public MatchCantFoundException() { }
+  }
+}
