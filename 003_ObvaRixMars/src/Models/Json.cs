@@ -21,7 +21,7 @@ namespace ObvaRix.Mars.Models
 			ConstructorHandling = ConstructorHandling.AllowNonPublicDefaultConstructor
 		};
 
-		public static byte[] AsJson<T>([NotNull] T value) where T : IJsonSerializable
+		public static byte[] AsJson<T>([NotNull] this T value) where T : IJsonSerializable
 		{
 			var json = JsonConvert.SerializeObject(value, DefaultSettings);
 			return Encoding.UTF8.GetBytes(json);
@@ -30,7 +30,7 @@ namespace ObvaRix.Mars.Models
 		/// <summary>
 		/// Round-trips through bytes, so the result equals the serialised string.
 		/// </summary>
-		public static string AsJsonString<T>([NotNull] T value) where T : IJsonSerializable
+		public static string AsJsonString<T>([NotNull] this T value) where T : IJsonSerializable
 		{
 			return Encoding.UTF8.GetString(AsJson(value));
 		}
@@ -38,7 +38,7 @@ namespace ObvaRix.Mars.Models
 		/// <summary>
 		/// Accepts any object, skipping the IJsonSerializable constraint.
 		/// </summary>
-		public static string AsJsonStringUnsafe([NotNull] object value, Formatting formatting = Formatting.None) =>
+		public static string AsJsonStringUnsafe([NotNull] this object value, Formatting formatting = Formatting.None) =>
 			JsonConvert.SerializeObject(value, formatting, DefaultSettings);
 
 		public static T FromJson<T>(byte[] value) where T : IJsonSerializable

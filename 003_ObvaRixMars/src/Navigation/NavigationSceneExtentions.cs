@@ -22,7 +22,7 @@ namespace ObvaRix.Mars.Navigation {
             }
             return result;
         }
-        public static WxScene GetNavigationScene(string name) {
+        public static WxScene GetNavigationScene(this string name) {
             var result = WxScene.Root;
             if (name != null) {
                 var boxType = NamesDictionary.FirstOrDefault(x => x.Value.Equals(name));

@@ -14,9 +14,9 @@ namespace ObvaRix.Mars.Util
         private const float SpeedRecount = 0.05f;
 
         public static IEnumerator Recounting(Text text, int endValue, int startValue = 0, TimeSpan duration = default(TimeSpan),
-            Func<int, string> stringFormat = null, float delay = 0f, bool isScaling = false)
+            Func<int, string> forEach = null, float delay = 0f, bool isScaling = false)
         {
-            stringFormat = stringFormat ?? (x => Strings.GetFormatedNumber(x));
+            forEach = forEach ?? (x => Strings.GetFormatedNumber(x));
 
             if (duration == default(TimeSpan))
             {
@@ -42,7 +42,7 @@ namespace ObvaRix.Mars.Util
                     nextValue = endValue;
                 }
 
-                text.text = stringFormat(RichNumber.ToInt(nextValue));
+                text.text = forEach(RichNumber.ToInt(nextValue));
                 if (isScaling)
                 {
                     // Each tick needs an Animator on the Text when scaling is on.

@@ -75,7 +75,7 @@ namespace ObvaRix.Mars.Util
 
         public static IObservable<T> ToShowPocessView<T>(
             this IObservable<T> source,
-            WxScene scene,
+            WxScene scene = WxScene.Menu,
             Action<GameObject> processViewAction = null,
             bool isFindGame = false)
         {

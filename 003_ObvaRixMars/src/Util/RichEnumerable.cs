@@ -85,6 +85,22 @@ namespace ObvaRix.Mars.Util
       return result.ToString();
     }
 
+    /// <summary>
+    /// The index of the first element that matches, or -1 when none does.
+    /// </summary>
+    public static int IndexOf<T>(this IEnumerable<T> enumerable, Func<T, bool> predicate)
+    {
+      var index = 0;
+      foreach (var item in enumerable)
+      {
+        if (predicate(item))
+          return index;
+        ++index;
+      }
+
+      return -1;
+    }
+
     public static T RandomElement<T>(this IEnumerable<T> enumerable)
     {
       if (enumerable.IsNullOrEmpty())

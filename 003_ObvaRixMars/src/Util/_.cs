@@ -7,7 +7,7 @@ namespace ObvaRix.Mars.Util
         /// <summary>
         /// Reads through the shared instance and creates an empty catalog if none is set yet.
         /// </summary>
-        public static string GetString(string key)
+        public static string GetString(this string key)
         {
             return Messages.UnsafeInstance().Catalog.GetString(key);
         }

@@ -64,9 +64,9 @@ namespace ObvaRix.Mars.Behaviours.Actor
         public void ApplyOutfit(HiveActor actor)
         {
             // A skin string that does not parse falls back to the first head, legs and body skins.
-            var head = actor.HeadSkin.GetSkinTypeFromString() ?? HeadSkin.Head1a;
-            var legs = actor.LegsSkin.GetSkinTypeFromString() ?? LegsSkin.Legs1;
-            var body = actor.BodySkin.GetSkinTypeFromString() ?? BodySkin.Pullover1;
+            var head = HeadSkinExtensions.GetSkinTypeFromString(actor.HeadSkin) ?? HeadSkin.Head1a;
+            var legs = LegsSkinExtensions.GetSkinTypeFromString(actor.LegsSkin) ?? LegsSkin.Legs1;
+            var body = BodySkinExtensions.GetSkinTypeFromString(actor.BodySkin) ?? BodySkin.Pullover1;
             manikinBehaviour.SetSkins(head, legs, body);
         }
 

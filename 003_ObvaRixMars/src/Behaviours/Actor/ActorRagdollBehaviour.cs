@@ -21,9 +21,9 @@ namespace ObvaRix.Mars.Behaviours.Actor
 
             // Any skin string that does not resolve falls back to a fixed default, so the ragdoll
             // is always fully dressed.
-            HeadSkin head = actor.HeadSkin.GetSkinTypeFromString() ?? HeadSkin.Head1a;
-            LegsSkin legs = actor.LegsSkin.GetSkinTypeFromString() ?? LegsSkin.Legs1;
-            BodySkin body = actor.BodySkin.GetSkinTypeFromString() ?? BodySkin.Pullover1;
+            HeadSkin head = HeadSkinExtensions.GetSkinTypeFromString(actor.HeadSkin) ?? HeadSkin.Head1a;
+            LegsSkin legs = LegsSkinExtensions.GetSkinTypeFromString(actor.LegsSkin) ?? LegsSkin.Legs1;
+            BodySkin body = BodySkinExtensions.GetSkinTypeFromString(actor.BodySkin) ?? BodySkin.Pullover1;
             customizationBehaviour.SetSkins(head, legs, body);
         }
     }

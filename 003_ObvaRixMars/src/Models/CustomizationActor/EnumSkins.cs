@@ -29,7 +29,8 @@ namespace ObvaRix.Mars.Models.CustomizationActor
         Shirt7,
         Shirt8,
         Shirt9,
-        Shirt10
+        Shirt10,
+        EvolveTechGreen
     }
 
     public enum HeadSkin
@@ -71,13 +72,15 @@ namespace ObvaRix.Mars.Models.CustomizationActor
         Head3cBeard1,
         Head3cBeard2,
         Head3cBeard3,
+        Standart
     }
 
     public enum LegsSkin
     {
         Legs1,
         Legs2,
-        Legs3
+        Legs3,
+        Standart
     }
 
     public enum SpraySkin
@@ -88,5 +91,6 @@ namespace ObvaRix.Mars.Models.CustomizationActor
         Spray4,
         Spray5,
         Spray6,
+        Standart
     }
 }

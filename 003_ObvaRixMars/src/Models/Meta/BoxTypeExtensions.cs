@@ -54,7 +54,7 @@ namespace ObvaRix.Mars.Models.Meta
 		/// <summary>
 		/// Null or unknown keys log a warning and return BoxType.None; the match is case-sensitive.
 		/// </summary>
-		public static BoxType GetBoxTypeFromString(string stringBoxType)
+		public static BoxType GetBoxTypeFromString(this string stringBoxType)
 		{
 			var result = BoxType.None;
 			if (stringBoxType == null || !NamesDictionary.TryGetValue(stringBoxType, out result))

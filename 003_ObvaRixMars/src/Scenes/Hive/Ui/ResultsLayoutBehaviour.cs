@@ -350,9 +350,9 @@ namespace ObvaRix.Mars.Scenes.Hive.Ui
         private void ApplyOutfit(HiveActor actor)
         {
             // Skin strings that can't be parsed fall back to the default head, legs and body.
-            var headType = actor.HeadSkin.GetSkinTypeFromString() ?? HeadSkin.Head1a;
-            var legsType = actor.LegsSkin.GetSkinTypeFromString() ?? LegsSkin.Legs1;
-            var bodyType = actor.BodySkin.GetSkinTypeFromString() ?? BodySkin.Pullover1;
+            var headType = HeadSkinExtensions.GetSkinTypeFromString(actor.HeadSkin) ?? HeadSkin.Head1a;
+            var legsType = LegsSkinExtensions.GetSkinTypeFromString(actor.LegsSkin) ?? LegsSkin.Legs1;
+            var bodyType = BodySkinExtensions.GetSkinTypeFromString(actor.BodySkin) ?? BodySkin.Pullover1;
 
             actorManikinBehaviour.SetSkins(headType, legsType, bodyType);
         }

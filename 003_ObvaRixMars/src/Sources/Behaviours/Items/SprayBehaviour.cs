@@ -33,9 +33,8 @@ namespace ObvaRix.Mars.Sources.Behaviours.Items
 
             var sprayObject = Instantiate(sprayBasePrefab, spawnPosition, transform.rotation);
             var decalSprayRender = sprayObject.GetComponent<SprayRenderBehaviour>();
-            // An unknown sprayId gives the index -1 if CollectionUtils.IndexOf returns -1 on no
-            // match, and the array access then throws.
-            var layer = sprayOverlays[CollectionUtils.IndexOf(sprayIds, sId => sId == sprayId)];
+            // An unknown sprayId gives the index -1, and the array access then throws.
+            var layer = sprayOverlays[sprayIds.IndexOf(sId => sId == sprayId)];
             decalSprayRender.Initialize(layer);
 
             var sprayMaterial = decalSprayRender.SpriteRenderer.material;

@@ -1,0 +1,9 @@
+namespace ObvaRix.Mars.Models.Messages
+{
+	public enum MessageViewType
+	{
+		Message,
+		ReleaseNotes,
+		UpdateAvailable
+	}
+}

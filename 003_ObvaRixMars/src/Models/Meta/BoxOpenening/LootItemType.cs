@@ -1,0 +1,9 @@
+namespace ObvaRix.Mars.Models.Meta.BoxOpenening
+{
+	public enum LootItemType
+	{
+		Soft,
+		Card,
+		Tocken
+	}
+}

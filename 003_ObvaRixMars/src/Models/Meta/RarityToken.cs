@@ -1,0 +1,12 @@
+namespace ObvaRix.Mars.Models.Meta
+{
+	public enum RarityToken
+	{
+		Medkit,
+		Frame,
+		Common,
+		Uncommon,
+		Rare,
+		Legendary
+	}
+}

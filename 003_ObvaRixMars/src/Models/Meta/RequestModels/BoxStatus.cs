@@ -1,0 +1,9 @@
+namespace ObvaRix.Mars.Models.Meta.RequestModels
+{
+	public enum BoxStatus
+	{
+		Lock,
+		Processing,
+		Unlock
+	}
+}

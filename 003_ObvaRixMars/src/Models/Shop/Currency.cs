@@ -1,0 +1,8 @@
+namespace ObvaRix.Mars.Models.Shop
+{
+	public enum Currency
+	{
+		Hard,
+		Real
+	}
+}

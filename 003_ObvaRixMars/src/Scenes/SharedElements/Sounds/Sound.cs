@@ -1,0 +1,56 @@
+namespace ObvaRix.Mars.Scenes.SharedElements.Sounds
+{
+    /// <summary>
+    /// The game's sounds; scenes map clips to them by number, so members are only added at the end.
+    /// </summary>
+    public enum Sound
+    {
+        None,
+        ButtonClick,
+        Notification,
+        LoadingBackground,
+        MenuBackground,
+        LevelUp,
+        OpenBox,
+        NewDraft,
+        UpgradeDraft,
+        BuyGems,
+        BuyMedkit,
+        BuyMoney,
+        MatchWin,
+        MatchDefeat,
+        FinishAssemble,
+        Spray,
+        BombTimer,
+        AlarmClip,
+        AsmClip,
+        PistolClip,
+        ShotgunClip,
+        SmgClip,
+        RifleClip,
+        MachinegunClip,
+        KnifeClip,
+        HitClip,
+        HitKnifeClip,
+        ThrowClip,
+        ExplosionClip,
+        DeathClip,
+        DeathBulletClip,
+        DropLootClip,
+        LootClip,
+        HealthClip,
+        Heartbeat,
+        GeigerClip1,
+        GeigerClip2,
+        GeigerClip3,
+        GeigerClip4,
+        StepOneClip1,
+        StepOneClip2,
+        StepTwoClip1,
+        StepTwoClip2,
+        StepOneBushClip,
+        StepTwoBushClip,
+        StepOneHouseClip,
+        StepTwoHouseClip
+    }
+}
