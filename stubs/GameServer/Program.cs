@@ -9,6 +9,7 @@ using Microsoft.AspNetCore.Hosting.Server.Features;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
+using Microsoft.Extensions.Logging;
 
 namespace GameServer
 {
@@ -22,9 +23,11 @@ namespace GameServer
         /// </summary>
         public static (WebApplication App, string Address) Start(string url, params string[] args)
         {
-            var builder = WebApplication.CreateBuilder(args);
+            // The address comes only from url: an "--urls" setting would be overridden by the loopback binding.
+            var builder = WebApplication.CreateBuilder(args.Where(x => !x.StartsWith("--urls")).ToArray());
             var port = new Uri(url).Port;
             builder.WebHost.UseKestrel(options => options.Listen(IPAddress.Loopback, port));
+            builder.Logging.SetMinimumLevel(LogLevel.Warning);
             builder.Services.AddSingleton(new Store(builder.Configuration["ClientVersion"] ?? Store.ClientVersion));
             var app = builder.Build();
             StartChain.Map(app);

@@ -17,7 +17,7 @@ namespace GameServer
             app.MapGet("/settings/check_version", (Store store, string version = null) =>
                 Results.Text(version == store.AcceptedVersion ? "true" : "false"));
 
-            app.MapGet("/settings/messages", (Store store) => Results.Text(store.Messages, "application/json"));
+            app.MapGet("/settings/messages", (Store store) => Json(store.Messages));
 
             app.MapGet("/utils/time/current", () => Results.Text(Millis(DateTime.UtcNow).ToString()));
 

@@ -6,6 +6,7 @@ using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
+using System.Text.Json;
 using System.Text.Json.Nodes;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Http;
@@ -47,7 +48,7 @@ namespace GameServer
         public readonly JsonObject Offers = Load("offers.json");
         public readonly JsonObject Gifts = Load("gifts.json");
         public readonly JsonArray Quests = Load("quests.json")["quests"].AsArray();
-        public readonly string Messages = Text("messages.json");
+        public readonly JsonObject Messages = Load("messages.json");
         public readonly JsonObject MatchData = Load("match.json");
         public readonly List<Player> Players = new List<Player>();
         public readonly List<Invite> FriendInvites = new List<Invite>();
@@ -60,10 +61,9 @@ namespace GameServer
         public Store(string acceptedVersion)
         {
             AcceptedVersion = acceptedVersion;
-            var configText = Text("config.json");
-            Checksum = Convert.ToHexString(SHA1.HashData(Encoding.UTF8.GetBytes(configText))).ToLowerInvariant();
-            Config = JsonNode.Parse(configText).AsObject();
-            ConfigReply = "{\"config\":{\"checksum\":\"" + Checksum + "\",\"data\":" + configText + "}}";
+            Config = Load("config.json");
+            Checksum = Convert.ToHexString(SHA1.HashData(Encoding.UTF8.GetBytes(Config.ToJsonString()))).ToLowerInvariant();
+            ConfigReply = new JsonObject { ["config"] = new JsonObject { ["checksum"] = Checksum, ["data"] = Config.DeepClone() } }.ToJsonString();
             foreach (var rarity in Config["cardsRarity"].AsObject())
             {
                 foreach (var token in rarity.Value.AsArray())
@@ -75,13 +75,17 @@ namespace GameServer
             }
         }
 
-        public static string Text(string file)
+        private static string Text(string file)
         {
             using (var reader = new StreamReader(typeof(Store).Assembly.GetManifestResourceStream(file)))
                 return reader.ReadToEnd();
         }
 
-        public static JsonObject Load(string file) => JsonNode.Parse(Text(file)).AsObject();
+        /// <summary>
+        /// A data file shipped beside the server (its first line is a comment).
+        /// </summary>
+        public static JsonObject Load(string file) =>
+            JsonNode.Parse(Text(file), documentOptions: new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip }).AsObject();
 
         public JsonObject Common => Config["common"].AsObject();
 
