@@ -43,12 +43,20 @@ namespace GameServer
                 return Json(settings);
             }));
 
+            // The engine's SettingsDef: the config's items (weapons with their subtype's stats) and
+            // formulas, with the effects, rules and actor of match.json.
             app.MapGet("/settings", (Store store, string mode = "classic") =>
             {
                 Settings(store, mode);
+                var items = store.Config["items"].DeepClone().AsArray();
+                foreach (var item in Objects(items))
+                {
+                    foreach (var stat in store.MatchData["weapon_stats"][(string)item["subtype"]]?.AsObject() ?? new JsonObject())
+                        item[stat.Key] = stat.Value.DeepClone();
+                }
                 return Json(new JsonObject
                 {
-                    ["items"] = store.Config["items"].DeepClone(), ["formulas"] = store.Config["formulas"].DeepClone(),
+                    ["items"] = items, ["formulas"] = store.Config["formulas"].DeepClone(),
                     ["effects"] = store.MatchData["effects"].DeepClone(), ["dynamic_rules"] = new JsonObject { ["rules"] = new JsonArray() },
                     ["default_actor_def"] = store.MatchData["default_actor_def"].DeepClone()
                 });
