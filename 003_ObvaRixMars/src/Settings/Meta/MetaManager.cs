@@ -9,6 +9,7 @@ using ObvaRix.Mars.Net.Http.Requests.Players;
 using ObvaRix.Mars.Net.Http.Requests.Players.Boxes;
 using ObvaRix.Mars.Net.Http.Requests.Players.Cards;
 using ObvaRix.Mars.Net.Http.Requests.Players.Match;
+using ObvaRix.Mars.Settings.Player;
 using ObvaRix.Mars.Util;
 
 namespace ObvaRix.Mars.Settings.Meta
@@ -42,8 +43,9 @@ namespace ObvaRix.Mars.Settings.Meta
         }
 
         /// <summary>
-        /// Loads the player and applies it; emits the reply once and completes. For a new account
-        /// the balances start over, so their first values log no earn or spend.
+        /// Loads the player and applies it and its saved preferences; emits the reply once and
+        /// completes. For a new account the balances start over, so their first values log no
+        /// earn or spend.
         /// </summary>
         public IObservable<BaseAuthResult> InitDataAsync(Account account, bool newAccount = false)
         {
@@ -55,6 +57,7 @@ namespace ObvaRix.Mars.Settings.Meta
                         metaData.ResetSoftAndHard();
                     }
                     metaData.UpdateValue(result.PlayerMetaData);
+                    PlayerPreferencesManager.Instance.Restore(result.PlayerMetaData.Settings, result.PlayerMetaData.Level);
                 });
         }
 
