@@ -7,6 +7,7 @@ namespace ObvaRix.Mars.Engine.Models.World {
     /// <summary>
     /// A spray drawn by an emitter at a position; Id also forms its object name.
     /// </summary>
+    [ProtoContract]
     public class SprayDraw : ICompactSerializable, IJsonSerializable {
         [UsedImplicitly]
         private SprayDraw() { }
