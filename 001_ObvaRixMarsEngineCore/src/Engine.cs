@@ -114,12 +114,12 @@ namespace ObvaRix.Mars.Engine.Core
             }
         }
 
-        public UniRx.IObservable<Action> DispatchListener
+        public IObservable<Action> DispatchListener
         {
             get { return dispatchSubject; }
         }
 
-        public UniRx.IObservable<Exception> ExceptionListener
+        public IObservable<Exception> ExceptionListener
         {
             get { return exceptionSubject; }
         }

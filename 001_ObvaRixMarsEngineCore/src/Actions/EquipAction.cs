@@ -6,6 +6,11 @@ namespace ObvaRix.Mars.Engine.Core.Actions
     /// </summary>
     public class EquipAction : IdentityAction
     {
+        /// <summary>
+        /// The consumable doll slot.
+        /// </summary>
+        public const byte DOLL_TYPE_FORWARD = 6;
+
         public EquipAction(byte identity, byte doll, string itemId, bool autoResolve = false, bool shallow = false) : base(identity)
         {
             Doll = doll;

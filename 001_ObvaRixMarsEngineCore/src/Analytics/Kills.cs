@@ -1,9 +1,10 @@
 using System.Collections.Generic;
 using System.Linq;
 using ObvaRix.Mars.Engine.Models.World;
-using ObvaRix.Mars.Util;
+using ObvaRix.Mars.Engine.Utils;
+using RichTime = ObvaRix.Mars.Engine.Utils.Time;
 
-namespace ObvaRix.Mars.Tracking
+namespace ObvaRix.Mars.Engine.Analytics
 {
     /// <summary>
     /// Per-match kill log kept as a lazily created singleton; Refresh must run before each match so

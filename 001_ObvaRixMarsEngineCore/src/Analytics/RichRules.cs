@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
-using ObvaRix.Mars.Util;
+using ObvaRix.Mars.Engine.Utils;
 
-namespace ObvaRix.Mars.Tracking
+namespace ObvaRix.Mars.Engine.Analytics
 {
     public static class RichRules
     {

@@ -2,7 +2,7 @@ using System;
 using JetBrains.Annotations;
 using Newtonsoft.Json;
 
-namespace ObvaRix.Mars.Tracking
+namespace ObvaRix.Mars.Engine.Analytics
 {
     /// <summary>
     /// A reward rule. Times is the count achieved, Yields is the reward per time, and Factory

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using ObvaRix.Mars.Engine.Models.World;
 
-namespace ObvaRix.Mars.Tracking
+namespace ObvaRix.Mars.Engine.Analytics
 {
     /// <summary>
     /// Scores every actor against RulesDef. Each rule must have a Factory or Apply throws.

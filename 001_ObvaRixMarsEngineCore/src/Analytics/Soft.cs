@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace ObvaRix.Mars.Tracking
+namespace ObvaRix.Mars.Engine.Analytics
 {
     /// <summary>
     /// Reward table. Tracker key 1 is damage and key 2 is items taken.

@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
-using ObvaRix.Mars.Util;
+using ObvaRix.Mars.Engine.Utils;
 
-namespace ObvaRix.Mars.Tracking
+namespace ObvaRix.Mars.Engine.Analytics
 {
     /// <summary>
     /// Per-player counters keyed by identity then by key. Locked counters take one value and then
@@ -22,6 +22,12 @@ namespace ObvaRix.Mars.Tracking
 
         private readonly Dictionary<byte, Dictionary<int, int>> locked =
             new Dictionary<byte, Dictionary<int, int>>();
+
+        /// <summary>
+        /// Damage booked per target, then per emitter that dealt it.
+        /// </summary>
+        private readonly Dictionary<byte, Dictionary<byte, int>> incomes =
+            new Dictionary<byte, Dictionary<byte, int>>();
 
         private Tracker()
         {
@@ -100,10 +106,32 @@ namespace ObvaRix.Mars.Tracking
             return immuneMap != null && immuneMap.ContainsKey(key) ? immuneMap[key] : 0;
         }
 
+        /// <summary>
+        /// Books value as income the emitter earned from the target.
+        /// </summary>
+        public void IncrementIncome(byte target, byte emitter, int value)
+        {
+            if (!incomes.ContainsKey(target))
+            {
+                incomes[target] = new Dictionary<byte, int>();
+            }
+
+            incomes[target][emitter] = incomes[target].GetSafe(emitter) + value;
+        }
+
+        /// <summary>
+        /// What the emitter earned from the target so far; 0 when nothing was booked.
+        /// </summary>
+        public int GetIncome(byte target, byte emitter)
+        {
+            return incomes.GetSafe(target).GetSafe(emitter);
+        }
+
         public void Clear()
         {
             keys.Clear();
             locked.Clear();
+            incomes.Clear();
         }
 
         /// <summary>

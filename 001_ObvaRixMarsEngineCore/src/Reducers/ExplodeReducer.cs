@@ -47,7 +47,7 @@ namespace ObvaRix.Mars.Engine.Core.Reducers
             var hive = current.Db.Hive;
             // Allies are removed before the trigger fires, so listeners and damage see the same
             // target list.
-            var targets = action.Targets.Where(t => !hive.IsAlly(t)).ToList();
+            var targets = action.Targets.Where(t => !hive.IsAlly(action.Identity, t)).ToList();
 
             var args = new ExplodeTrigger.ExplodeTriggerArgs(action.Identity, action.EmitId, action.Position, targets, value, trapMode);
             var explodeTrigger = current.GetTrigger<ExplodeTrigger>();

@@ -210,14 +210,14 @@ namespace ObvaRix.Mars.Engine.Core.Reducers
         {
             if (!HasWeapon(db, actor)) return ResultNoWeapon;
 
-            var weaponsForRestock = new List<UniRx.Tuple<Item, ItemDef>>();
+            var weaponsForRestock = new List<Tuple<Item, ItemDef>>();
 
             if (actor.ActiveWeapon != null)
             {
                 var itemDef = db.FindItemDef(actor.ActiveWeapon);
                 if (itemDef?.MaxClip > actor.ActiveWeapon.CurrentClipSize)
                 {
-                    weaponsForRestock.Add(new UniRx.Tuple<Item, ItemDef>(actor.ActiveWeapon, itemDef));
+                    weaponsForRestock.Add(new Tuple<Item, ItemDef>(actor.ActiveWeapon, itemDef));
                 }
             }
 
@@ -236,7 +236,7 @@ namespace ObvaRix.Mars.Engine.Core.Reducers
                     if (weaponsForRestock.Any(t => t.Item2.Id == itemDef.Id)) continue;
                     if (dollItem.Value.CurrentClipSize < itemDef.MaxClip)
                     {
-                        weaponsForRestock.Add(new UniRx.Tuple<Item, ItemDef>(dollItem.Value, itemDef));
+                        weaponsForRestock.Add(new Tuple<Item, ItemDef>(dollItem.Value, itemDef));
                     }
                 }
             }
@@ -249,7 +249,7 @@ namespace ObvaRix.Mars.Engine.Core.Reducers
                 if (weaponsForRestock.Any(t => t.Item2.Id == itemDef.Id)) continue;
                 if (item.CurrentClipSize < itemDef.MaxClip)
                 {
-                    weaponsForRestock.Add(new UniRx.Tuple<Item, ItemDef>(item, itemDef));
+                    weaponsForRestock.Add(new Tuple<Item, ItemDef>(item, itemDef));
                 }
             }
 

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using ObvaRix.Mars.Engine.Core.Actions;
 using ObvaRix.Mars.Engine.Core.Triggers;
+using ObvaRix.Mars.Engine.Models.World;
 
 namespace ObvaRix.Mars.Engine.Core.Reducers
 {

@@ -333,7 +333,7 @@ namespace ObvaRix.Mars.Engine.Core.Triggers
 
         public abstract void Step(Engine engine);
 
-        public UniRx.IObservable<T> Listener => subject;
+        public IObservable<T> Listener => subject;
         protected ISubject<T> Subject => subject;
 
         public virtual bool Off { get; protected set; }

@@ -31,7 +31,7 @@ using ObvaRix.Mars.Scenes.Menu.Customization;
 using ObvaRix.Mars.Scenes.SharedElements.Sounds;
 using ObvaRix.Mars.Sources.Util;
 using ObvaRix.Mars.Storage;
-using ObvaRix.Mars.Tracking;
+using ObvaRix.Mars.Engine.Analytics;
 using ObvaRix.Mars.Util;
 
 namespace ObvaRix.Mars.Assets.Sources.Scenes.Hive
