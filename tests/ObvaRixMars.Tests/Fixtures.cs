@@ -41,7 +41,7 @@ namespace ObvaRix.Mars.Tests
           "stages": [
             { "id": "s1", "starts_after": 0, "shrinks_after": 60, "ends_after": 120, "damage": 5, "damage_delay": 1,
               "center": { "x": 0, "y": 0, "z": 0 }, "radius": 500 },
-            { "id": "s2", "starts_after": 121, "shrinks_after": 180, "ends_after": 240, "damage": 10, "damage_delay": 1,
+            { "id": "s2", "starts_after": 121, "shrinks_after": 180, "ends_after": 240, "damage": 10, "damage_delay": 10,
               "center": { "x": 100, "y": 0, "z": 0 }, "radius": 100 }
           ],
           "spawn_waves": [ { "id": "w1", "starts_after": 0 }, { "id": "w2", "starts_after": 30 } ],

@@ -57,7 +57,7 @@ namespace ObvaRix.Mars.Tests.Engine
         [Fact]
         public void RoundStartsOnTimeAndEndsWithTheLastSurvivorOrTheDeadline()
         {
-            Start(-1, true);
+            Start(-2, true);
             var starts = Listen(Engine.GetTrigger<StartTrigger>().Listener);
             var ends = Listen(Engine.GetTrigger<EndTrigger>().Listener);
 
