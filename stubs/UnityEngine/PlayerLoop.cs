@@ -17,7 +17,8 @@
 //                                     a coroutine that belongs to the loop, not to a MonoBehaviour.
 //   Pause(bool) / Quit()              send OnApplicationPause / OnApplicationQuit to the behaviours.
 //   Reset()                           destroys all objects, clears queued work, coroutines, scenes,
-//                                     time and the PlayerPrefs cache (tests call it between tests).
+//                                     time and the cached PlayerPrefs and device id, which are read
+//                                     again from $UNITY_PLAYERPREFS_FILE (tests call it between tests).
 //   Error                             event raised with each exception that a frame caught and logged.
 //
 // A frame: Time advances (time, deltaTime, frameCount); FixedUpdate; Start of new behaviours; queued
@@ -183,6 +184,7 @@ namespace UnityPlayer
             UnityEngine.Object.ClearPending();
             SceneManager.Reset();
             PlayerPrefs.Unload();
+            SystemInfo.Unload();
             Clock = 0;
             Time.time = 0;
             Time.deltaTime = 0;

@@ -11,7 +11,7 @@ namespace ObvaRix.Mars.Util
         /// Builds a localized header and details pair. Anything other than HttpException gets the
         /// generic text.
         /// </summary>
-        public static UniRx.Tuple<string, string> GetTextForPopup(this Exception exception, string message = null)
+        public static Tuple<string, string> GetTextForPopup(this Exception exception, string message = null)
         {
             var header = _.GetString("An unexpected error occurred").ToUpper();
             var details = _.GetString("An unexpected error occurred in the app, try again later");
@@ -54,7 +54,7 @@ namespace ObvaRix.Mars.Util
                 }
             }
 
-            return new UniRx.Tuple<string, string>(header, details);
+            return new Tuple<string, string>(header, details);
         }
     }
 }

@@ -95,9 +95,9 @@ namespace ObvaRix.Mars.Behaviours.Actor
             StartCoroutine(getDamageDelay);
         }
         
-        public UniRx.IObservable<bool> CrouchListener => crouchSubject;
+        public IObservable<bool> CrouchListener => crouchSubject;
 
-        public UniRx.IObservable<bool> InvisibleListener => invisibleSubject;
+        public IObservable<bool> InvisibleListener => invisibleSubject;
 
         public LayerMask ObstacleLayerMask => obstacleLayerMask;
         public bool IsBush => isBush;

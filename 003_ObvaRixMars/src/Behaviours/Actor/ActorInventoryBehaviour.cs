@@ -76,8 +76,8 @@ namespace ObvaRix.Mars.Behaviours.Actor
 			}
 		}
 
-		public UniRx.IObservable<Unit> OverlapEnterListener => overlapEnterSubject;
-		public UniRx.IObservable<Unit> OverlapLeftListener => overlapLeftSubject;
+		public IObservable<Unit> OverlapEnterListener => overlapEnterSubject;
+		public IObservable<Unit> OverlapLeftListener => overlapLeftSubject;
 		public List<OverlapItem> OverlapItems => overlapItems;
 
 		/// <summary>

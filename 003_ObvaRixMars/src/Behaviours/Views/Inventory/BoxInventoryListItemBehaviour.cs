@@ -1,3 +1,4 @@
+using System;
 using ObvaRix.Mars.Behaviours.Items;
 using ObvaRix.Mars.Engine.Models.Commons;
 using ObvaRix.Mars.Engine.Models.World.ExtensionMethods;

@@ -303,7 +303,7 @@ namespace ObvaRix.Mars.Scenes.Menu.BoxOpenening
     /// Fills the reveal queue and the summary panel from the loot; an empty loot list never opens
     /// the screen.
     /// </summary>
-    public void OpenLoot(UniRx.Tuple<LootDef, BoxType> tuple)
+    public void OpenLoot(Tuple<LootDef, BoxType> tuple)
     {
       LootDef item = tuple.Item1;
       BoxType item2 = tuple.Item2;

@@ -19,10 +19,10 @@ namespace ObvaRix.Mars.Scenes.Menu.BoxOpenening
     private void Awake()
     {
       MetaData metaData = MetaManager.Instance.MetaData;
-      Observable.FromEvent<UniRx.Tuple<LootDef, BoxType>>(delegate(Action<UniRx.Tuple<LootDef, BoxType>> x)
+      Observable.FromEvent<Tuple<LootDef, BoxType>>(delegate(Action<Tuple<LootDef, BoxType>> x)
       {
         metaData.BoxOpened += x;
-      }, delegate(Action<UniRx.Tuple<LootDef, BoxType>> x)
+      }, delegate(Action<Tuple<LootDef, BoxType>> x)
       {
         metaData.BoxOpened -= x;
       }).Subscribe(boxOpenedBehaviour.OpenLoot, delegate(Exception ex)

@@ -94,7 +94,7 @@ namespace ObvaRix.Mars.Scenes.Menu.Popups
         /// the answer. The return comes after Open, so a subscriber receives only later button
         /// presses.
         /// </summary>
-        public UniRx.IObservable<bool> BuyBox(ShopElementIdentificator currencyType)
+        public IObservable<bool> BuyBox(ShopElementIdentificator currencyType)
         {
             this.BoxType = currencyType;
             this.Open();

@@ -1,3 +1,4 @@
+using System;
 using UnityEngine.UI;
 
 namespace ObvaRix.Mars.Scenes.Menu.Settings
@@ -43,18 +44,18 @@ namespace ObvaRix.Mars.Scenes.Menu.Settings
         [SerializeField]
         private UI.Button[] settingsButtons;
 
-        private UniRx.Tuple<UI.Toggle, UI.Image> fastTuple;
-        private UniRx.Tuple<UI.Toggle, UI.Image> normalButton;
-        private UniRx.Tuple<UI.Toggle, UI.Image> improvedButton;
-        private UniRx.Tuple<UI.Toggle, UI.Image>[] allTuples;
+        private Tuple<UI.Toggle, UI.Image> fastTuple;
+        private Tuple<UI.Toggle, UI.Image> normalButton;
+        private Tuple<UI.Toggle, UI.Image> improvedButton;
+        private Tuple<UI.Toggle, UI.Image>[] allTuples;
 
         [UsedImplicitly]
         private void Awake()
         {
             // Pairs each toggle with its image so UpdateColors can tint them all in one loop.
-            normalButton = new UniRx.Tuple<UI.Toggle, UI.Image>(normalToggle, normalImage);
-            fastTuple = new UniRx.Tuple<UI.Toggle, UI.Image>(fastToggle, fastImage);
-            improvedButton = new UniRx.Tuple<UI.Toggle, UI.Image>(improvedToggle, improvedImage);
+            normalButton = new Tuple<UI.Toggle, UI.Image>(normalToggle, normalImage);
+            fastTuple = new Tuple<UI.Toggle, UI.Image>(fastToggle, fastImage);
+            improvedButton = new Tuple<UI.Toggle, UI.Image>(improvedToggle, improvedImage);
 
             allTuples = new[] {fastTuple, normalButton, improvedButton};
 
