@@ -17,7 +17,7 @@ namespace ObvaRix.Mars.Analytics
 	using ObvaRix.Mars.Models.Settings;
 	using ObvaRix.Mars.Models.Shop;
 	using ObvaRix.Mars.Scenes.Menu.Matching;
-	using ObvaRix.Mars.Services.UnityAdsBehaviour;
+	using static ObvaRix.Mars.Services.UnityAdsBehaviour;
 	using ObvaRix.Mars.Settings;
 	using ObvaRix.Mars.Settings.Meta;
 	using ObvaRix.Mars.Settings.Player;

@@ -6,6 +6,7 @@ using ObvaRix.Mars.Navigation;
 using ObvaRix.Mars.Scenes.SharedElements;
 using ObvaRix.Mars.Scenes.SharedElements.Popups;
 using ObvaRix.Mars.Scenes.SharedElements.Sounds;
+using RxSharedUIPresenter = ObvaRix.Mars.Scenes.SharedElements.RxSharedUIPresenter;
 
 namespace ObvaRix.Mars.Util
 {
@@ -71,6 +72,15 @@ namespace ObvaRix.Mars.Util
                         }
                     }
                 });
+        }
+
+        public static IObservable<T> OnErrorRetryWithPopup<T>(
+            this IObservable<T> source,
+            WxScene scene,
+            Action<PopupBehaviour, Exception> customizePopupForEachException,
+            Action<string> buttonHandler = null)
+        {
+            return source.OnErrorRetryWithPopup<T, Exception>(scene, customizePopupForEachException, buttonHandler);
         }
 
         public static IObservable<T> ToShowPocessView<T>(

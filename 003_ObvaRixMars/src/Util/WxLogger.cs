@@ -10,12 +10,12 @@ namespace ObvaRix.Mars.Util
     {
         public static void Info(object message)
         {
-            Write(LogType.Log, message);
+            Write(Debug.Log, message);
         }
 
         public static void Warn(object message)
         {
-            Write(LogType.Warning, message);
+            Write(Debug.LogWarning, message);
         }
 
         /// <summary>
@@ -23,36 +23,24 @@ namespace ObvaRix.Mars.Util
         /// </summary>
         public static void W(Exception ex)
         {
-            Write(LogType.Warning, ex);
+            Write(Debug.LogWarning, ex);
         }
 
         public static void Err(string message)
         {
-            Write(LogType.Error, message);
+            Write(Debug.LogError, message);
         }
 
         public static void Err(this Exception ex)
         {
-            Write(LogType.Error, ex);
+            Write(Debug.LogError, ex);
         }
 
-        private static void Write(LogType type, object message)
+        private static void Write(Action<object> log, object message)
         {
             try
             {
-                var text = "[wx] " + (message == null ? "null" : message.ToString());
-                switch (type)
-                {
-                    case LogType.Error:
-                        Debug.LogError(text);
-                        break;
-                    case LogType.Warning:
-                        Debug.LogWarning(text);
-                        break;
-                    default:
-                        Debug.Log(text);
-                        break;
-                }
+                log("[wx] " + (message == null ? "null" : message.ToString()));
             }
             catch (Exception)
             {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json;
 using ObvaRix.Mars.Models.Meta;
-using ObvaRix.Mars.Models.Meta.ShopModel;
 using ObvaRix.Mars.Settings;
 using Strings = ObvaRix.Mars.Settings.Strings;
 using System.Text;

@@ -7,7 +7,6 @@ using Newtonsoft.Json;
 using UniRx;
 using ObvaRix.Mars.Models.Friends.PartyModel;
 using ObvaRix.Mars.Models.Meta;
-using ObvaRix.Mars.Models.Rooms;
 using ObvaRix.Mars.Storage;
 using ObvaRix.Mars.Util;
 

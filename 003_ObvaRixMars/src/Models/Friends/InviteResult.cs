@@ -1,6 +1,5 @@
 using Newtonsoft.Json;
 using ObvaRix.Mars.Models.Meta;
-using ObvaRix.Mars.Models.Rooms;
 
 namespace ObvaRix.Mars.Models.Friends
 {

@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using ObvaRix.Mars.Models.Rooms;
 
 namespace ObvaRix.Mars.Models.Friends
 {

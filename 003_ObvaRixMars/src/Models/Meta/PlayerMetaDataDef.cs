@@ -5,7 +5,6 @@ using ObvaRix.Mars.Models.CustomizationActor;
 using ObvaRix.Mars.Models.Meta.RequestModels;
 using ObvaRix.Mars.Models.Settings;
 using ObvaRix.Mars.Models.Shop;
-using ObvaRix.Mars.Util.Helper;
 
 namespace ObvaRix.Mars.Models.Meta
 {

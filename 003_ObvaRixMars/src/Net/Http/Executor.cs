@@ -11,6 +11,7 @@ using ObvaRix.Mars.Scenes.SharedElements;
 using ObvaRix.Mars.Settings;
 using ObvaRix.Mars.Util;
 using Object = System.Object;
+using RxSharedUIPresenter = ObvaRix.Mars.Scenes.SharedElements.RxSharedUIPresenter;
 
 namespace ObvaRix.Mars.Net.Http {
     public static class Executor {

@@ -1,6 +1,4 @@
 using ObvaRix.Mars.Models.Meta;
-using ObvaRix.Mars.Models.Player;
-using ObvaRix.Mars.Util.Data;
 
 namespace ObvaRix.Mars.Scenes.Menu
 {

@@ -5,13 +5,9 @@ using UnityEngine;
 using ObvaRix.Mars.Models;
 using ObvaRix.Mars.Models.DailyRewards;
 using ObvaRix.Mars.Models.Meta;
-using ObvaRix.Mars.Models.Player;
-using ObvaRix.Mars.Models.Rewards;
 using ObvaRix.Mars.Models.Shop;
-using ObvaRix.Mars.Selectables.Bag;
 using ObvaRix.Mars.Util;
-using ObvaRix.Mars.Util.Api;
-using ObvaRix.Mars.Util.Data;
+using CustomizationActor = ObvaRix.Mars.Models.CustomizationActor;
 
 namespace ObvaRix.Mars.Scenes.Menu
 {

@@ -6,6 +6,7 @@ using ObvaRix.Mars.Scenes.SharedElements;
 using ObvaRix.Mars.Scenes.SharedElements.Popups;
 using ObvaRix.Mars.Storage;
 using ObvaRix.Mars.Util;
+using RxSharedUIPresenter = ObvaRix.Mars.Scenes.SharedElements.RxSharedUIPresenter;
 
 namespace ObvaRix.Mars.Scenes.Root
 {

@@ -91,7 +91,7 @@ namespace ObvaRix.Mars.Scenes.SharedElements
             return result;
         }
 
-        public static void HideProcessing(WxScene scene, bool isFindGame)
+        public static void HideProcessing(WxScene scene, bool isFindGame = false)
         {
             var target = GetTargetSharedShower(scene);
             if (target != null)

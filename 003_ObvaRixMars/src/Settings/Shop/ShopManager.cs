@@ -4,6 +4,8 @@ using UniRx;
 using ObvaRix.Mars.Models.Shop;
 using ObvaRix.Mars.Net.Http;
 using ObvaRix.Mars.Net.Http.Requests.Shop;
+using ObvaRix.Mars.Services.InAppPurchases;
+using ObvaRix.Mars.Settings.Meta;
 using ObvaRix.Mars.Util;
 
 namespace ObvaRix.Mars.Settings.Shop
@@ -46,6 +48,36 @@ namespace ObvaRix.Mars.Settings.Shop
                     shopData.Offers = reply.Offers;
                     UpdateWhenExpired(reply.Offers);
                 }, WxLogger.Err);
+        }
+
+        /// <summary>
+        /// Buys a product: one priced in real money is paid in the store first and its receipt
+        /// goes to the server.
+        /// </summary>
+        public void BuyItem(ShopProductDef product)
+        {
+            var buying = product.Currency == Currency.Real
+                ? Store.Purchase(product.Id)
+                    .SelectMany(inApp => Executor.Execute<ShopBuyUpdatedDef>(new PostShopBuyRequest(product.Id, inApp)))
+                : Executor.Execute<ShopBuyUpdatedDef>(new PostShopBuyRequest(product));
+            buying.Subscribe(reply => MetaManager.Instance.MetaData.UpdateValue(reply, product), WxLogger.Err);
+        }
+
+        /// <summary>
+        /// Buys an offer, through the store when it is priced in real money, then loads the offers
+        /// again.
+        /// </summary>
+        public void BuyItem(OfferDef offer)
+        {
+            var buying = offer.Currency == Currency.Real
+                ? Store.Purchase(offer.Action != null ? offer.Action.Name : offer.Name)
+                    .SelectMany(inApp => Executor.Execute<ShopBuyUpdatedDef>(new PostOfferBuyRequest(offer.Name, inApp)))
+                : Executor.Execute<ShopBuyUpdatedDef>(new PostOfferBuyRequest(offer));
+            buying.Subscribe(reply =>
+            {
+                MetaManager.Instance.MetaData.UpdateValue(reply, offer);
+                Init();
+            }, WxLogger.Err);
         }
 
         public void StopUpdating()

@@ -7,7 +7,6 @@ using ObvaRix.Mars.Engine.Models.World;
 using ObvaRix.Mars.Navigation;
 using ObvaRix.Mars.Scenes.SharedElements.Sounds;
 using ObvaRix.Mars.Storage;
-using ObvaRix.Mars.UI.Scrolls;
 using ObvaRix.Mars.Util;
 using UniRx;
 using UnityEngine;
@@ -16,6 +15,7 @@ using Object = UnityEngine.Object;
 
 namespace ObvaRix.Mars.Behaviours.Views.Inventory
 {
+    using Actor = ObvaRix.Mars.Engine.Models.World.Actor;
     /// <summary>
     /// Inventory screen: equipped doll, resources, inventory cells with fill level, craft formulas
     /// and a timed "can craft" notice. Events leave through the exposed observables.

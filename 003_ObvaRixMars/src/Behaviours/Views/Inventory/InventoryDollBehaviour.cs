@@ -14,6 +14,7 @@ using ObvaRix.Mars.Util;
 
 namespace ObvaRix.Mars.Behaviours.Views.Inventory
 {
+    using Actor = ObvaRix.Mars.Engine.Models.World.Actor;
     /// <summary>
     /// Panel of equipped slots. Slot buttons open one shared unequip/drop popup anchored under or
     /// over the pressed slot. Actions leave only as item ids or slot events through the three

@@ -17,6 +17,7 @@ using _ = ObvaRix.Mars.Util._;
 
 namespace ObvaRix.Mars.Behaviours.Views.Inventory
 {
+    using Actor = ObvaRix.Mars.Engine.Models.World.Actor;
     /// <summary>
     /// One row of the item list. Tapping a row opens its use and drop buttons and closes those of
     /// its siblings.

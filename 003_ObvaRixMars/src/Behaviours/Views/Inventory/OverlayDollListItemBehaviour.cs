@@ -11,6 +11,7 @@ using ObvaRix.Mars.Util;
 
 namespace ObvaRix.Mars.Behaviours.Views.Inventory
 {
+    using Actor = ObvaRix.Mars.Engine.Models.World.Actor;
 	public class OverlayDollListItemBehaviour : MonoBehaviour
 	{
 		private const string NormalOutlineColor = "#FFFFFF90";

@@ -1,7 +1,6 @@
 using System;
 using JetBrains.Annotations;
 using Newtonsoft.Json;
-using ObvaRix.Mars.Game.Rooms;
 using ObvaRix.Mars.Models.Meta;
 
 namespace ObvaRix.Mars.Models.Friends.PartyModel

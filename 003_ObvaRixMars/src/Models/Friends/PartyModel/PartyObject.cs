@@ -1,6 +1,5 @@
 using System;
 using Newtonsoft.Json;
-using ObvaRix.Mars.Game.Rooms;
 
 namespace ObvaRix.Mars.Models.Friends.PartyModel
 {

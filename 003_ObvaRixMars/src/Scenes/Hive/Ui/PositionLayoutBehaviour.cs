@@ -7,6 +7,7 @@ namespace ObvaRix.Mars.Scenes.Hive.Ui {
     using JetBrains.Annotations;
     using Models;
     using Models.World;
+    using IJsonSerializable = ObvaRix.Mars.Models.IJsonSerializable;
     using Newtonsoft.Json;
     using SharedElements.Sounds;
     using Storage;

@@ -10,6 +10,7 @@ using ObvaRix.Mars.Services;
 using ObvaRix.Mars.Settings.Meta;
 using ObvaRix.Mars.Settings.Shop;
 using ObvaRix.Mars.Util;
+using RxSharedUIPresenter = ObvaRix.Mars.Scenes.SharedElements.RxSharedUIPresenter;
 
 namespace ObvaRix.Mars.Scenes.Menu.Debug
 {

@@ -28,7 +28,7 @@ namespace ObvaRix.Mars.Scenes.Menu.Leaderboard
                     toggle.FiterTogle.OnValueChangedAsObservable().Where(x => x).Subscribe(_ =>
                     {
                         UpdateDesignToggles();
-                        ObvaRix.Mars.Scenes.SharedElements.Sounds.SoundsManagerBehaviour.PlaySoundNotDuplicate(Navigation.WxScene.Menu, SharedElements.Sounds.Sound.ButtonClick);
+                        ObvaRix.Mars.Scenes.SharedElements.Sounds.SoundsManagerBehaviour.PlaySoundNotDuplicate(Mars.Navigation.WxScene.Menu, SharedElements.Sounds.Sound.ButtonClick);
                     });
                 }
             }

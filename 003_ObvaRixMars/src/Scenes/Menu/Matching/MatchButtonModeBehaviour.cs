@@ -77,7 +77,7 @@ namespace ObvaRix.Mars.Scenes.Menu.Matching
 
     private void SelectState(MatchButtonBehaviour obj)
     {
-      SoundsManagerBehaviour.PlaySoundNotDuplicate(Navigation.WxScene.Menu, Sound.ButtonClick);
+      SoundsManagerBehaviour.PlaySoundNotDuplicate(Mars.Navigation.WxScene.Menu, Sound.ButtonClick);
 
       // This first click only expands the list; the clicked mode is not selected yet.
       if (!this.isShowLayout && !this.isShowAll)

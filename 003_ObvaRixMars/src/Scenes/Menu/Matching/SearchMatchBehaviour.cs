@@ -14,7 +14,6 @@ using ObvaRix.Mars.Models.Friends.PartyModel;
 using ObvaRix.Mars.Models.Match;
 using ObvaRix.Mars.Models.Meta.RequestModels;
 using ObvaRix.Mars.Net.Http.Requests.Match;
-using ObvaRix.Mars.Net.Http.Requests.Store;
 using ObvaRix.Mars.Scenes.Menu.Friends;
 using ObvaRix.Mars.Scenes.Menu.Friends.Party;
 using ObvaRix.Mars.Scenes.Menu.Matching.MatchSetting;
@@ -22,21 +21,21 @@ using ObvaRix.Mars.Scenes.Menu.Navigation;
 using ObvaRix.Mars.Scenes.SharedElements;
 using ObvaRix.Mars.Scenes.SharedElements.Popups;
 using ObvaRix.Mars.Scenes.SharedElements.Sounds;
-using ObvaRix.Mars.Settings.Match;
 using ObvaRix.Mars.Storage;
 using ObvaRix.Mars.Navigation;
 using ObvaRix.Mars.Navigation.UINavigation;
 using ObvaRix.Mars.Net.Http.Requests;
-using ObvaRix.Mars.Scenes.Menu.Navigation.Tutorial;
-using ObvaRix.Mars.Scenes.Tutorial;
+using ObvaRix.Mars.Settings;
 using ObvaRix.Mars.Settings.Meta;
 using ObvaRix.Mars.Settings.Player;
 using ObvaRix.Mars.Util;
 
 using Object = UnityEngine.Object;
+using RxSharedUIPresenter = ObvaRix.Mars.Scenes.SharedElements.RxSharedUIPresenter;
 
 namespace ObvaRix.Mars.Scenes.Menu.Matching
 {
+    using Hive = ObvaRix.Mars.Engine.Models.Hive;
     /// <summary>
     /// Menu entry for starting solo or co-op searches, with blueprint and tutorial prompts, and
     /// loading the battle scene when a match arrives.

@@ -12,6 +12,8 @@ using ObvaRix.Mars.Storage;
 
 namespace ObvaRix.Mars.Scenes.Menu.Matching
 {
+  using Hive = ObvaRix.Mars.Engine.Models.Hive;
+
   /// <summary>
   /// Runs a match search: asks the server for a match, waits until it is ready, starts it and
   /// fetches the match's hive and settings. One search runs at a time.

@@ -1,3 +1,4 @@
+using RxSharedUIPresenter = ObvaRix.Mars.Scenes.SharedElements.RxSharedUIPresenter;
 namespace ObvaRix.Mars.Scenes.Menu.Navigation
 {
     using System;

@@ -9,7 +9,6 @@ using ObvaRix.Mars.Settings.Meta.MetaBehaviours;
 using ObvaRix.Mars.Net.Http;
 using ObvaRix.Mars.Net.Http.Requests.Players;
 using ObvaRix.Mars.Util;
-using Stores.Sources;
 using ObvaRix.Mars.Scenes.SharedElements.Sounds;
 using ObvaRix.Mars.Scenes.Menu.Navigation;
 using ObvaRix.Mars.Settings.Meta;
@@ -19,6 +18,7 @@ using ObvaRix.Mars.Models.Shop;
 using ObvaRix.Mars.Navigation;
 using ObvaRix.Mars.Scenes.SharedElements;
 using ObvaRix.Mars.Accounts;
+using RxSharedUIPresenter = ObvaRix.Mars.Scenes.SharedElements.RxSharedUIPresenter;
 
 namespace ObvaRix.Mars.Scenes.Menu.Profile {
     /// <summary>

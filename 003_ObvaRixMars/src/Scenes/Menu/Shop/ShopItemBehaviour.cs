@@ -14,6 +14,7 @@ using ObvaRix.Mars.Settings.Meta;
 using ObvaRix.Mars.Settings.Shop;
 using ObvaRix.Mars.Util;
 using ObvaRix.Mars.Scenes.SharedElements.Sounds;
+using RxSharedUIPresenter = ObvaRix.Mars.Scenes.SharedElements.RxSharedUIPresenter;
 
 namespace ObvaRix.Mars.Scenes.Menu.Shop
 {

@@ -113,7 +113,7 @@ namespace ObvaRix.Mars.Scenes.Menu.Shop
             {
                 TimeIn();
 
-                waitTimeText.text = Settings.Strings.StarterpackProccesingTime(starterpack.Action.TimeLeft ?? 0);
+                waitTimeText.text = Mars.Settings.Strings.StarterpackProccesingTime(starterpack.Action.TimeLeft ?? 0);
 
                 // Fires once a second for as long as the subscription lives; AddTo ties it to this
                 // object, so it also stops when the object is destroyed.
@@ -138,7 +138,7 @@ namespace ObvaRix.Mars.Scenes.Menu.Shop
 
                 if (timeLeft > 0)
                 {
-                    waitTimeText.text = Settings.Strings.StarterpackProccesingTime(timeLeft);
+                    waitTimeText.text = Mars.Settings.Strings.StarterpackProccesingTime(timeLeft);
                 }
                 else
                 {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using ObvaRix.Mars.Models.Shop;
-using ObvaRix.Mars.Scenes.Menu.Shop.ShopItems;
 
 namespace ObvaRix.Mars.Scenes.Menu.Shop
 {

@@ -2,18 +2,13 @@ using JetBrains.Annotations;
 using UnityEngine;
 using UnityEngine.UI;
 using ObvaRix.Mars.Analytics;
-using ObvaRix.Mars.Analytics.Providers.Reporter;
 using ObvaRix.Mars.Settings;
-using ObvaRix.Mars.Core;
 using ObvaRix.Mars.Models.Meta;
 using ObvaRix.Mars.Models.Meta.RequestModels;
 using ObvaRix.Mars.Navigation;
-using ObvaRix.Mars.Scenes.Menu.NoEnergy;
 using ObvaRix.Mars.Util;
 using ObvaRix.Mars.Settings.Meta.MetaBehaviours;
 using ObvaRix.Mars.Scenes.SharedElements.Sounds;
-using ObvaRix.Mars.Services.Cloud;
-using ObvaRix.Mars.Services.Settings;
 
 namespace ObvaRix.Mars.Scenes.Menu.Slots
 {

@@ -1,11 +1,9 @@
 using JetBrains.Annotations;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using ObvaRix.Mars.Models.Game.Meta.Requests;
 using ObvaRix.Mars.Models.Meta.RequestModels;
 using ObvaRix.Mars.Navigation;
 using ObvaRix.Mars.Scenes.SharedElements.Sounds;
-using ObvaRix.Mars.Settings.Generation;
 
 namespace ObvaRix.Mars.Scenes.Menu.Slots
 {

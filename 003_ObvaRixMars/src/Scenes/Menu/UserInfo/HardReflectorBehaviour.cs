@@ -4,7 +4,6 @@ using UniRx;
 using ObvaRix.Mars.Models.Meta;
 using ObvaRix.Mars.Settings.Meta.MetaBehaviours;
 using ObvaRix.Mars.Util;
-using ObvaRix.Mars.Logic.Store;
 using ObvaRix.Mars.Settings;
 
 namespace ObvaRix.Mars.Scenes.Menu.UserInfo

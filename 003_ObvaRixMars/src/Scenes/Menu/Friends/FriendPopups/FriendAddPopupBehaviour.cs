@@ -3,10 +3,8 @@ using UniRx;
 using UnityEngine;
 using UnityEngine.UI;
 using ObvaRix.Mars.Engine.Wire;
-using ObvaRix.Mars.Extensions;
 using ObvaRix.Mars.Models.Friends;
 using ObvaRix.Mars.Models.Meta;
-using ObvaRix.Mars.Models.Social;
 using ObvaRix.Mars.Navigation.UINavigation;
 using ObvaRix.Mars.Net.Http;
 using ObvaRix.Mars.Net.Http.Requests.Friends;
@@ -57,13 +55,13 @@ namespace ObvaRix.Mars.Scenes.Menu.Friends.FriendPopups
             foreach (var closeButton in closeButtons)
                 closeButton.OnClickAsObservable().Subscribe(_ =>
                 {
-                    SoundsManagerBehaviour.PlaySoundNotDuplicate(Navigation.WxScene.Menu, Sound.ButtonClick);
+                    SoundsManagerBehaviour.PlaySoundNotDuplicate(Mars.Navigation.WxScene.Menu, Sound.ButtonClick);
                     Close();
                 }).AddTo(this);
 
             retryButton.OnClickAsObservable().Subscribe(_ =>
             {
-                SoundsManagerBehaviour.PlaySoundNotDuplicate(Navigation.WxScene.Menu, Sound.ButtonClick);
+                SoundsManagerBehaviour.PlaySoundNotDuplicate(Mars.Navigation.WxScene.Menu, Sound.ButtonClick);
                 SetState(State.Adding);
                 SetWindowSize(State.Adding);
             }).AddTo(this);
@@ -91,7 +89,7 @@ namespace ObvaRix.Mars.Scenes.Menu.Friends.FriendPopups
         {
             if (!codeInputField.text.IsNullOrEmpty())
             {
-                SoundsManagerBehaviour.PlaySoundNotDuplicate(Navigation.WxScene.Menu, Sound.ButtonClick);
+                SoundsManagerBehaviour.PlaySoundNotDuplicate(Mars.Navigation.WxScene.Menu, Sound.ButtonClick);
                 // Uppercased before sending, so a code typed in lower case still matches.
                 var code = codeInputField.text.ToUpper(); 
                 Executor.Execute(new GetFriendsInvitePlayerRequest(code)).ToShowPocessView().Subscribe(SendedRequest, ex => { ShowError(ex); });
@@ -145,7 +143,7 @@ namespace ObvaRix.Mars.Scenes.Menu.Friends.FriendPopups
 
         private void StartEditCode()
         {
-            SoundsManagerBehaviour.PlaySoundNotDuplicate(Navigation.WxScene.Menu, Sound.ButtonClick);
+            SoundsManagerBehaviour.PlaySoundNotDuplicate(Mars.Navigation.WxScene.Menu, Sound.ButtonClick);
             codeInputField.Select();
         }
 

@@ -2,7 +2,6 @@ using System;
 using UniRx;
 using UnityEngine;
 using UnityEngine.UI;
-using ObvaRix.Mars.Extensions;
 using ObvaRix.Mars.Models.Friends;
 using ObvaRix.Mars.Navigation.UINavigation;
 using ObvaRix.Mars.Util;

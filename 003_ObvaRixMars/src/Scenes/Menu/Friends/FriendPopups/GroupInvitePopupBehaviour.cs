@@ -60,7 +60,7 @@ namespace ObvaRix.Mars.Scenes.Menu.Friends.FriendPopups
             timerBehaviour.StartTimer(partyInvate.LeftTime, Strings.TimerInvate)
                 .Subscribe(_ => { CloseWithResult(PartyInvateResult.TimeOut); });
             Open();
-            SoundsManagerBehaviour.PlaySoundNotDuplicate(Navigation.WxScene.Menu, Sound.Notification);
+            SoundsManagerBehaviour.PlaySoundNotDuplicate(Mars.Navigation.WxScene.Menu, Sound.Notification);
             return invateStatusSubject;
         }
 

@@ -7,7 +7,6 @@ using UniRx;
 
 using ObvaRix.Mars.Engine.Models;
 using ObvaRix.Mars.Models.Meta.RequestModels;
-using ObvaRix.Mars.Models.PlayerServer;
 using ObvaRix.Mars.Navigation;
 using ObvaRix.Mars.Net.Http.Requests.Match;
 using ObvaRix.Mars.Scenes.SharedElements;

@@ -5,9 +5,8 @@ using UnityEngine;
 using UnityEngine.UI;
 using ObvaRix.Mars.Models.Meta;
 using ObvaRix.Mars.Navigation.UINavigation;
-using ObvaRix.Mars.Scenes.Menu.Popup.PopupMessage;
 using ObvaRix.Mars.Settings;
-using ObvaRix.Mars.Settings.Meta.MetaSettings;
+using ObvaRix.Mars.Settings.Meta;
 using ObvaRix.Mars.Util;
 
 namespace ObvaRix.Mars.Scenes.Menu.Slots.CardPowerLevel
@@ -52,17 +51,17 @@ namespace ObvaRix.Mars.Scenes.Menu.Slots.CardPowerLevel
                     rarityInfo.TitleText.text = @_.GetString("Common").ToUpper();
                     // The number is wrapped in a rich-text colour tag, which the Text needs rich
                     // text enabled to render.
-                    rarityInfo.InfoText.text = string.Format("- <color='#FFBE27'>{0}</color> {1}", Settings.Strings.GetFormatedNumber(common), @_.GetString("Collection points").ToUpper());
+                    rarityInfo.InfoText.text = string.Format("- <color='#FFBE27'>{0}</color> {1}", Mars.Settings.Strings.GetFormatedNumber(common), @_.GetString("Collection points").ToUpper());
                 }
                 else if (rarityInfo.Rarity == RarityToken.Uncommon)
                 {
                     rarityInfo.TitleText.text = @_.GetString("Uncommon").ToUpper();
-                    rarityInfo.InfoText.text = string.Format("- <color='#FFBE27'>{0}</color> {1}", Settings.Strings.GetFormatedNumber(uncommon), @_.GetString("Collection points").ToUpper());
+                    rarityInfo.InfoText.text = string.Format("- <color='#FFBE27'>{0}</color> {1}", Mars.Settings.Strings.GetFormatedNumber(uncommon), @_.GetString("Collection points").ToUpper());
                 }
                 else if (rarityInfo.Rarity == RarityToken.Rare)
                 {
                     rarityInfo.TitleText.text = @_.GetString("Rare").ToUpper();
-                    rarityInfo.InfoText.text = string.Format("- <color='#FFBE27'>{0}</color> {1}", Settings.Strings.GetFormatedNumber(rare), @_.GetString("Collection points").ToUpper());
+                    rarityInfo.InfoText.text = string.Format("- <color='#FFBE27'>{0}</color> {1}", Mars.Settings.Strings.GetFormatedNumber(rare), @_.GetString("Collection points").ToUpper());
                 }
             }
         }

@@ -4,7 +4,7 @@ using UnityEngine.UI;
 using ObvaRix.Mars.Models.Meta;
 using ObvaRix.Mars.Settings;
 using ObvaRix.Mars.Settings.Meta.MetaBehaviours;
-using ObvaRix.Mars.Settings.Meta.MetaSettings;
+using ObvaRix.Mars.Settings.Meta;
 using ObvaRix.Mars.Util;
 
 namespace ObvaRix.Mars.Scenes.Menu.Slots.CardPowerLevel
@@ -30,7 +30,7 @@ namespace ObvaRix.Mars.Scenes.Menu.Slots.CardPowerLevel
         {
             // Produces e.g. "COLLECTION LEVEL 12", with the number formatted by the shared strings
             // helper.
-            text.text = string.Format("{0} {1}", @_.GetString("Collection level").ToUpper(), Settings.Strings.GetFormatedNumber(powerLevel));
+            text.text = string.Format("{0} {1}", @_.GetString("Collection level").ToUpper(), Mars.Settings.Strings.GetFormatedNumber(powerLevel));
         }
     }
 }

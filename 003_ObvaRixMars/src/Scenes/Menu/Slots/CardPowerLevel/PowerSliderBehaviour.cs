@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using ObvaRix.Mars.Settings;
 using ObvaRix.Mars.Settings.Meta.MetaBehaviours;
-using ObvaRix.Mars.Settings.Meta.MetaSettings;
+using ObvaRix.Mars.Settings.Meta;
 
 namespace ObvaRix.Mars.Scenes.Menu.Slots.CardPowerLevel
 {

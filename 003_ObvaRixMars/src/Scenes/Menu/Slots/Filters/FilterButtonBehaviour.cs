@@ -4,6 +4,7 @@ using System.Linq;
 using JetBrains.Annotations;
 using UnityEngine.UI;
 using ObvaRix.Mars.Models.Meta;
+using ObvaRix.Mars.Models.Meta.RequestModels;
 using Object = UnityEngine.Object;
 using ObvaRix.Mars.Navigation;
 using ObvaRix.Mars.Scenes.SharedElements.Sounds;

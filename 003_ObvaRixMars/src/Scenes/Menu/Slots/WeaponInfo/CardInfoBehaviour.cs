@@ -11,7 +11,6 @@ using ObvaRix.Mars.Models.Meta;
 using ObvaRix.Mars.Models.Meta.RequestModels;
 using ObvaRix.Mars.Models.Shop;
 using ObvaRix.Mars.Navigation;
-using ObvaRix.Mars.Scenes.Menu.Meta;
 using ObvaRix.Mars.Scenes.Menu.Navigation;
 using ObvaRix.Mars.Scenes.Menu.Slots.WeaponInfo;
 using ObvaRix.Mars.Scenes.SharedElements.Sounds;

@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using ObvaRix.Mars.Models.Meta;
 using ObvaRix.Mars.Models.Meta.RequestModels;
-using ObvaRix.Mars.Scenes.Menu.Meta;
 using ObvaRix.Mars.Settings;
 using ObvaRix.Mars.Util;
 
