@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.Transform and UnityEngine.RectTransform (Unity engine): the hierarchy (parent,
-// children, sibling order, root) and local/world position, rotation and scale; RectTransform's layout
+// Stand-in for UnityEngine.Transform, RectTransform and RectTransformUtility (Unity engine): the hierarchy
+// (parent, children, sibling order, root) and local/world position, rotation and scale; RectTransform's layout
 // values are only held.
 using System.Collections;
 using System.Collections.Generic;
@@ -283,6 +283,17 @@ namespace UnityEngine
             {
                 return new Rect(-m_Pivot.x * m_SizeDelta.x, -m_Pivot.y * m_SizeDelta.y, m_SizeDelta.x, m_SizeDelta.y);
             }
+        }
+    }
+
+    public static class RectTransformUtility
+    {
+        /// <summary>No camera projection: the screen point is taken in the rectangle's plane.</summary>
+        public static bool ScreenPointToLocalPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam,
+            out Vector2 localPoint)
+        {
+            localPoint = rect.InverseTransformPoint(screenPoint);
+            return true;
         }
     }
 }

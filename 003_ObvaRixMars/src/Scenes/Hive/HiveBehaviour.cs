@@ -1,5 +1,6 @@
 using System.Linq;
 using JetBrains.Annotations;
+using UniRx;
 using UnityEngine;
 using ObvaRix.Mars.Assets.Sources.Scenes.Hive;
 using ObvaRix.Mars.Behaviours.Items;
