@@ -2,7 +2,7 @@
 //
 // API (namespace UnityPlayer, static class PlayerLoop):
 //   Step(float delta)                 runs one frame of `delta` game seconds on the calling thread.
-//   StepFor(TimeSpan span, delta)     runs frames of `delta` until `span` of game time has passed.
+//   StepFor(TimeSpan span, delta)     runs as many frames of `delta` as `span` holds (rounded up).
 //   RunUntil(Func<bool>, TimeSpan timeout, delta)
 //                                     runs frames of `delta` until the condition holds (true) or the
 //                                     wall-clock timeout passes (false); waits up to 1 ms between frames
@@ -23,7 +23,11 @@
 //
 // A frame: Time advances (time, deltaTime, frameCount); FixedUpdate; Start of new behaviours; queued
 // work and due scheduled work; Update; coroutines; LateUpdate; WaitForEndOfFrame coroutines; objects
-// destroyed during the frame go. An exception in any of them is logged and the frame goes on, as in Unity.
+// destroyed during the frame go (FixedUpdate runs once a frame). An exception in any of them is logged and
+// the frame goes on, as in Unity.
+// At start and after Reset the active scene is an empty untitled one: the host loads its first scene with
+// SceneManager.LoadScene("Root"), then builds that scene's objects; SceneManager.sceneLoaded tells it of
+// each scene that the game loads later.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -110,8 +114,8 @@ namespace UnityPlayer
 
         public static void StepFor(TimeSpan span, float delta = DefaultDelta)
         {
-            var end = Clock + span.Ticks;
-            while (Clock < end)
+            var frames = (int) Math.Ceiling(span.TotalSeconds / delta - 1e-6);
+            for (var i = 0; i < frames; i++)
             {
                 Step(delta);
             }
