@@ -20,6 +20,14 @@ namespace UnityEngine.Purchasing
         public string id { get; private set; }
     }
 
+    public class ProductMetadata
+    {
+        public string localizedPriceString
+        {
+            get { return null; }
+        }
+    }
+
     public class Product
     {
         public Product(string id)
@@ -28,6 +36,9 @@ namespace UnityEngine.Purchasing
         }
 
         public ProductDefinition definition { get; private set; }
+
+        /// <summary>The store's data of the product; the stand-in store has no localised prices.</summary>
+        public ProductMetadata metadata { get; } = new ProductMetadata();
 
         /// <summary>Set once the product is paid.</summary>
         public string receipt { get; internal set; }

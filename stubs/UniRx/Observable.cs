@@ -22,6 +22,11 @@ namespace UniRx
             return RxObservable.Interval(period, MainThreadScheduler.Instance);
         }
 
+        public static IObservable<T> Defer<T>(Func<IObservable<T>> observableFactory)
+        {
+            return RxObservable.Defer(observableFactory);
+        }
+
         public static IObservable<T> Return<T>(T value)
         {
             return RxObservable.Return(value);

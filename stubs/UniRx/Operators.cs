@@ -46,6 +46,22 @@ namespace UniRx
             return RxObservable.Repeat(source);
         }
 
+        public static IObservable<T> Do<T>(this IObservable<T> source, Action<T> onNext)
+        {
+            return RxObservable.Do(source, onNext);
+        }
+
+        public static IObservable<T> Catch<T, TException>(this IObservable<T> source,
+            Func<TException, IObservable<T>> errorHandler) where TException : Exception
+        {
+            return RxObservable.Catch(source, errorHandler);
+        }
+
+        public static IObservable<T> Finally<T>(this IObservable<T> source, Action finallyAction)
+        {
+            return RxObservable.Finally(source, finallyAction);
+        }
+
         public static IObservable<T> DoOnCompleted<T>(this IObservable<T> source, Action onCompleted)
         {
             return RxObservable.Do(source, _ => { }, onCompleted);

@@ -33,8 +33,33 @@ namespace UnityEngine
         High = 4
     }
 
+    public enum RuntimePlatform
+    {
+        OSXPlayer = 1,
+        IPhonePlayer = 8,
+        Android = 11,
+        LinuxPlayer = 13
+    }
+
     public static class Application
     {
+        /// <summary>The player runs on Linux, as a standalone player, not in the editor.</summary>
+        public static RuntimePlatform platform
+        {
+            get { return RuntimePlatform.LinuxPlayer; }
+        }
+
+        public static bool isEditor
+        {
+            get { return false; }
+        }
+
+        /// <summary>The "StreamingAssets" folder beside the program.</summary>
+        public static string streamingAssetsPath
+        {
+            get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); }
+        }
+
         public static ThreadPriority backgroundLoadingPriority { get; set; } = ThreadPriority.BelowNormal;
 
         public static NetworkReachability internetReachability

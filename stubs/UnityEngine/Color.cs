@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Color and UnityEngine.Rect (Unity engine): plain values.
+// Stand-in for UnityEngine.Color, UnityEngine.Rect and UnityEngine.ColorUtility (Unity engine): plain values.
 using System;
 
 namespace UnityEngine
@@ -97,5 +97,32 @@ namespace UnityEngine
         public float width { get; set; }
 
         public float height { get; set; }
+    }
+
+    public static class ColorUtility
+    {
+        /// <summary>Reads "#RRGGBB" or "#RRGGBBAA"; anything else fails and gives clear black.</summary>
+        public static bool TryParseHtmlString(string htmlString, out Color color)
+        {
+            color = new Color(0f, 0f, 0f, 0f);
+            if (htmlString == null || !htmlString.StartsWith("#") || (htmlString.Length != 7 && htmlString.Length != 9))
+            {
+                return false;
+            }
+
+            uint rgba;
+            if (!uint.TryParse(htmlString.Substring(1), System.Globalization.NumberStyles.HexNumber, null, out rgba))
+            {
+                return false;
+            }
+
+            if (htmlString.Length == 7)
+            {
+                rgba = (rgba << 8) | 0xFF;
+            }
+
+            color = new Color((rgba >> 24) / 255f, ((rgba >> 16) & 0xFF) / 255f, ((rgba >> 8) & 0xFF) / 255f, (rgba & 0xFF) / 255f);
+            return true;
+        }
     }
 }

@@ -5,6 +5,12 @@ namespace UnityEngine
 {
     public static class Debug
     {
+        /// <summary>The player is a release build.</summary>
+        public static bool isDebugBuild
+        {
+            get { return false; }
+        }
+
         public static void Log(object message)
         {
             Console.Out.WriteLine(message);

@@ -129,6 +129,14 @@ namespace UnityEngine
             }
         }
 
+        public static void DestroyImmediate(Object obj)
+        {
+            if ((object) obj != null)
+            {
+                DestroyNow(obj);
+            }
+        }
+
         public static void DontDestroyOnLoad(Object target)
         {
             var gameObject = target as GameObject ?? ((Component) target).gameObject;

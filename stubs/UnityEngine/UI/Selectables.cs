@@ -2,6 +2,8 @@
 // InputField, Dropdown, ScrollRect. Values fire their onValueChanged events when they change; a click is simulated
 // with OnPointerClick(new PointerEventData(null)), which does nothing on an inactive or non-interactable control.
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
@@ -201,6 +203,24 @@ namespace UnityEngine.UI
         {
             get { return m_OnValueChanged; }
             set { m_OnValueChanged = value; }
+        }
+
+        public List<OptionData> options { get; set; } = new List<OptionData>();
+
+        public void ClearOptions()
+        {
+            options.Clear();
+            value = 0;
+        }
+
+        public void AddOptions(List<string> texts)
+        {
+            options.AddRange(texts.Select(text => new OptionData {text = text}));
+        }
+
+        public class OptionData
+        {
+            public string text { get; set; }
         }
 
         [Serializable]

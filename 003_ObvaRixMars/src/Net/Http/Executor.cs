@@ -14,7 +14,7 @@ using Object = System.Object;
 using RxSharedUIPresenter = ObvaRix.Mars.Scenes.SharedElements.RxSharedUIPresenter;
 
 namespace ObvaRix.Mars.Net.Http {
-    public static class Executor {
+    public static partial class Executor {
         #region raw
         /// <summary>
         /// The raw body is returned; when errorWithPopup is set, failures also show a popup.
@@ -25,7 +25,7 @@ namespace ObvaRix.Mars.Net.Http {
         #endregion raw
 
         #region conversion
-        public static IObservable<T> Execute<T>(BaseHttpRequest request, bool errorWithPopup = true) where T : IJsonSerializable {
+        public static IObservable<T> Execute<T>(this BaseHttpRequest request, bool errorWithPopup = true) where T : IJsonSerializable {
             return Execute(request, errorWithPopup).Select(
                 wrapper => {
                     // A body that cannot be parsed as T errors the stream, and this happens after

@@ -10,6 +10,7 @@ using ObvaRix.Mars.Analytics;
 using ObvaRix.Mars.Engine.Models;
 using ObvaRix.Mars.Engine.Models.Settings;
 using ObvaRix.Mars.Engine.Models.World.Hive;
+using ObvaRix.Mars.Models;
 using ObvaRix.Mars.Models.Friends.PartyModel;
 using ObvaRix.Mars.Models.Match;
 using ObvaRix.Mars.Models.Meta.RequestModels;

@@ -105,7 +105,8 @@ namespace ObvaRix.Mars.Scenes.Menu.Friends.FriendPopups
             Accept,
             Refuse,
             Cancel,
-            TimeOut
+            TimeOut,
+            HiddenOpen
         }
     }
 }
