@@ -13,16 +13,16 @@ namespace ObvaRix.Mars.Behaviours.Views.ProgressVisualization
 		/// Each part is (progress, weight, name), and parts are completed in the order they were
 		/// added.
 		/// </summary>
-		private Tuple<BaseProgress, float, string> currentPartProgress;
-		private readonly List<Tuple<BaseProgress, float, string>> partsProgress = new List<Tuple<BaseProgress, float, string>>();
+		private ValueTuple<BaseProgress, float, string> currentPartProgress;
+		private readonly List<ValueTuple<BaseProgress, float, string>> partsProgress = new List<ValueTuple<BaseProgress, float, string>>();
 
-		private Tuple<BaseProgress, float, string> PartProgress
+		private ValueTuple<BaseProgress, float, string> PartProgress
 		{
 			get
 			{
-				// A null current part fails this Equals call, so PartProgress is only read here
-				// once a part has been set or picked.
-				if (currentPartProgress.Equals(default(Tuple<BaseProgress, float, string>)))
+				// The parts are value tuples, as the library's were: an unset current part equals
+				// the default, and the first part is picked then.
+				if (currentPartProgress.Equals(default(ValueTuple<BaseProgress, float, string>)))
 				{
 					currentPartProgress = partsProgress.FirstOrDefault();
 				}
@@ -61,7 +61,7 @@ namespace ObvaRix.Mars.Behaviours.Views.ProgressVisualization
 
 		public void AddPart(float weight, string partName)
 		{
-			partsProgress.Add(new Tuple<BaseProgress, float, string>(new BaseProgress(), weight, partName));
+			partsProgress.Add(new ValueTuple<BaseProgress, float, string>(new BaseProgress(), weight, partName));
 		}
 
 		public void CompleteCurrentStep()
@@ -74,12 +74,12 @@ namespace ObvaRix.Mars.Behaviours.Views.ProgressVisualization
 		{
 			// Keeps the parts and their weights, and only zeroes their progress.
 			partsProgress.ForEach(x => x.Item1.Report(0f));
-			currentPartProgress = default(Tuple<BaseProgress, float, string>);
+			currentPartProgress = default(ValueTuple<BaseProgress, float, string>);
 		}
 
 		public void ResetAll()
 		{
-			currentPartProgress = default(Tuple<BaseProgress, float, string>);
+			currentPartProgress = default(ValueTuple<BaseProgress, float, string>);
 			partsProgress.Clear();
 		}
 
