@@ -63,8 +63,8 @@ namespace ObvaRix.Mars.Player
         }
 
         /// <summary>
-        /// A prefab is an asset, not an object of the scene: the templates wait, inactive, outside
-        /// the scenes that load and unload.
+        /// A prefab is an asset, not an object of the scene: the templates wait under an inactive
+        /// holder, outside the scenes that load and unload, and their copies come out active.
         /// </summary>
         private static GameObject Prefab(string name)
         {
@@ -75,9 +75,7 @@ namespace ObvaRix.Mars.Player
                 Object.DontDestroyOnLoad(prefabs);
             }
 
-            var prefab = Child(prefabs, name);
-            prefab.SetActive(false);
-            return prefab;
+            return Child(prefabs, name);
         }
 
         private static GameObject PopupPrefab()
@@ -103,7 +101,7 @@ namespace ObvaRix.Mars.Player
                 .Set("button", button)
                 .Set("background", prefab.AddComponent<Image>())
                 .Set("textShadow", label.AddComponent<Shadow>());
-            button.onClick.AddListener(popupButton.OnClick);
+            button.onClick.AddPersistentListener(popupButton, "OnClick");
             return prefab;
         }
 

@@ -1,7 +1,9 @@
 // Stand-in for UnityEngine.Events (Unity engine): UnityAction delegates and UnityEvent, whose runtime listeners
-// Invoke calls (listeners are not copied by Instantiate, as in Unity).
+// Invoke calls (listeners are not copied by Instantiate, as in Unity), after the persistent calls that a scene's
+// file sets up (they are copied, their target remapped to the copy).
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 
 namespace UnityEngine.Events
 {
@@ -15,6 +17,12 @@ namespace UnityEngine.Events
     public class UnityEvent
     {
         private readonly List<UnityAction> listeners = new List<UnityAction>();
+        [SerializeField] private List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
+
+        internal void AddPersistentCall(Object target, string methodName)
+        {
+            m_PersistentCalls.Add(new PersistentCall {target = target, methodName = methodName});
+        }
 
         public void AddListener(UnityAction call)
         {
@@ -28,6 +36,11 @@ namespace UnityEngine.Events
 
         public void Invoke()
         {
+            foreach (var call in m_PersistentCalls.ToArray())
+            {
+                call.Invoke();
+            }
+
             foreach (var listener in listeners.ToArray())
             {
                 listener();
@@ -55,6 +68,23 @@ namespace UnityEngine.Events
             foreach (var listener in listeners.ToArray())
             {
                 listener(arg0);
+            }
+        }
+    }
+
+    /// <summary>A call set up in a scene's file: a method of an object, by name.</summary>
+    [Serializable]
+    internal class PersistentCall
+    {
+        [SerializeField] internal Object target;
+        [SerializeField] internal string methodName;
+
+        internal void Invoke()
+        {
+            if (target != null)
+            {
+                target.GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+                    .Invoke(target, null);
             }
         }
     }

@@ -209,7 +209,7 @@ namespace ObvaRix.Mars.Scenes.Root
             // is not sent.
             correctVersion = new string(correctVersion.TakeWhile(x => !Char.IsWhiteSpace(x)).ToArray());
 
-            return Executor.Execute(new Net.Http.Requests.Util.GetVersionRequest(correctVersion))
+            return Executor.Execute(new Net.Http.Requests.Util.GetVersionRequest(correctVersion), false)
                 .Select(wrapper =>
                 {
                     if (wrapper.IsEmpty())
