@@ -1,9 +1,6 @@
 using System.Collections.Generic;
 using JetBrains.Annotations;
 using Newtonsoft.Json;
-using ObvaRix.Mars.Engine.Models.Packets;
-using ObvaRix.Mars.Engine.Models.Settings;
-using ObvaRix.Mars.Engine.Models.World;
 using ObvaRix.Mars.Engine.Models.World.Hive;
 
 namespace ObvaRix.Mars.Engine.Models
@@ -59,25 +56,5 @@ namespace ObvaRix.Mars.Engine.Models
 
         [JsonProperty("consumables")]
         public List<Consumable> Consumables { get; private set; }
-
-        /// <summary>
-        /// The world actor at the map origin with empty bags: health from here (or the default
-        /// actor definition when unset), armor and max armor from the default actor definition.
-        /// </summary>
-        public Actor Inflate(SettingsDef settings)
-        {
-            var actorDef = settings.DefaultActorDef;
-            return new Actor
-            {
-                Identity = Identity,
-                Health = Health > 0 ? Health : actorDef.Health,
-                Armor = actorDef.Armor,
-                MaxArmor = actorDef.MaxArmor,
-                Inventory = new List<Commons.Item>(),
-                Doll = new List<DollItem>(),
-                ThrowableBuffer = new List<Commons.Item>(),
-                Orientation = Orientation.Zero
-            };
-        }
     }
 }

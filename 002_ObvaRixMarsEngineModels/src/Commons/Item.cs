@@ -36,6 +36,17 @@ namespace ObvaRix.Mars.Engine.Models.Commons {
         }
 
         /// <summary>
+        /// True when taking the item applies it at once instead of filling an inventory slot
+        /// (armor, ammo, resources, health), as the engine's take does; an unknown item is not.
+        /// </summary>
+        public bool IsAutomatic(Db db) {
+            var itemDef = db.FindItemDef(this);
+            return itemDef != null && (ItemDef.TypeEquipable == itemDef.Kind || ItemDef.TypeAmmo == itemDef.Kind ||
+                                       ItemDef.TypeResources == itemDef.Kind ||
+                                       ItemDef.TypeConsumable == itemDef.Kind && "health" == itemDef.Subkind);
+        }
+
+        /// <summary>
         /// A copy with no orientation, to be compared with items on the ground.
         /// </summary>
         public WorldItem AsWorldItem() {

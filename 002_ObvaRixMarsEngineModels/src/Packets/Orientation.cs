@@ -22,6 +22,13 @@ namespace ObvaRix.Mars.Engine.Models.Packets {
 
         public static Orientation Zero => new Orientation(new Position(0f, 0f, 0f), Rotation.Zero);
 
+        /// <summary>
+        /// Where the transform stands and faces in the world, with the given flags.
+        /// </summary>
+        public static Orientation From(UnityEngine.Transform transform, Types typeFlags) {
+            return new Orientation(new Position(transform.position), new Rotation(transform.rotation), typeFlags);
+        }
+
         [UsedImplicitly]
         private Orientation() { }
 

@@ -16,6 +16,8 @@ namespace ObvaRix.Mars.Engine.Models.Packets {
             this.z = z;
         }
 
+        public Position(UnityEngine.Vector3 vector) : this(vector.x, vector.y, vector.z) { }
+
         [ProtoMember(1), JsonProperty("x")] public float x { get; private set; }
         [ProtoMember(2), JsonProperty("y")] public float y { get; private set; }
         [ProtoMember(3), JsonProperty("z")] public float z { get; private set; }
@@ -41,6 +43,10 @@ namespace ObvaRix.Mars.Engine.Models.Packets {
             var angle = Randoms.Range(0f, (float) (2 * Math.PI));
             var distance = radius * (float) Math.Sqrt(Randoms.Range(0f, 1f));
             return new Position(x + distance * (float) Math.Cos(angle), y, z + distance * (float) Math.Sin(angle));
+        }
+
+        public UnityEngine.Vector3 ToVector() {
+            return new UnityEngine.Vector3(x, y, z);
         }
 
         public Orientation AsOrientation() {

@@ -23,9 +23,15 @@ namespace ObvaRix.Mars.Engine.Models.Packets {
             this.w = w;
         }
 
+        public Rotation(UnityEngine.Quaternion quaternion) : this(quaternion.x, quaternion.y, quaternion.z, quaternion.w) { }
+
         [ProtoMember(1), JsonProperty("x")] public float x { get; private set; }
         [ProtoMember(2), JsonProperty("y")] public float y { get; private set; }
         [ProtoMember(3), JsonProperty("z")] public float z { get; private set; }
         [ProtoMember(4), JsonProperty("w")] public float w { get; private set; }
+
+        public UnityEngine.Quaternion ToQuaternion() {
+            return new UnityEngine.Quaternion(x, y, z, w);
+        }
     }
 }

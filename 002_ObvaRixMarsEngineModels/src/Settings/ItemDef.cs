@@ -17,6 +17,11 @@ namespace ObvaRix.Mars.Engine.Models.Settings
         public const string MedkitDefId = "2000";
 
         /// <summary>
+        /// The root of a formula slot left empty (LocalSettings.EmptyFormulaId).
+        /// </summary>
+        public const string EmptyWeapon = "#";
+
+        /// <summary>
         /// Strings expected in "type" and "subtype". Kind and Subkind are plain strings, so other
         /// values pass through unchecked, and AsItemDef copies dynamic kinds in unchanged.
         /// </summary>
@@ -121,6 +126,12 @@ namespace ObvaRix.Mars.Engine.Models.Settings
 
         [JsonProperty("max_clip")]
         public int MaxClip { get; private set; }
+
+        /// <summary>
+        /// The definition of what the weapon fires; null when the JSON has none.
+        /// </summary>
+        [JsonProperty("projectile_def_id")]
+        public string ProjectileDefId { get; private set; }
 
         [JsonProperty("projectiles_count")]
         public int ProjectilesCount { get; private set; }

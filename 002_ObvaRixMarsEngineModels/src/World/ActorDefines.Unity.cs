@@ -16,7 +16,7 @@ namespace ObvaRix.Mars.Engine.Models.World {
         }
 
         public static string ObjectName(this Actor actor) {
-            return "wx:actor:" + actor.Identity;
+            return ActorDefines.ObjectNamePrefix + actor.Identity;
         }
 
         /// <summary>
@@ -105,6 +105,40 @@ namespace ObvaRix.Mars.Engine.Models.World {
                 }
             });
             return buffer;
+        }
+    }
+
+    public static class ActorDefines {
+        public const string ObjectNamePrefix = "wx:actor:";
+
+        /// <summary>
+        /// The world actor at the map origin with empty bags: health from the hive actor (or the
+        /// default actor definition when unset), armor and max armor from the default actor
+        /// definition.
+        /// </summary>
+        public static Actor Inflate(this HiveActor actor, SettingsDef settings) {
+            var actorDef = settings.DefaultActorDef;
+            return new Actor {
+                Identity = actor.Identity,
+                Health = actor.Health > 0 ? actor.Health : actorDef.Health,
+                Armor = actorDef.Armor,
+                MaxArmor = actorDef.MaxArmor,
+                Inventory = new List<Item>(),
+                Doll = new List<DollItem>(),
+                ThrowableBuffer = new List<Item>(),
+                Orientation = Orientation.Zero
+            };
+        }
+
+        /// <summary>
+        /// The identity in an actor object's name (ObjectName); 0 for a name that holds none.
+        /// </summary>
+        public static byte ParseIdentity(string objectName) {
+            byte identity;
+            return objectName != null && objectName.StartsWith(ObjectNamePrefix) &&
+                   byte.TryParse(objectName.Substring(ObjectNamePrefix.Length), out identity)
+                ? identity
+                : (byte) 0;
         }
     }
 }

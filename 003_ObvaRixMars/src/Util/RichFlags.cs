@@ -2,14 +2,14 @@ using UnityEngine;
 
 namespace ObvaRix.Mars.Util
 {
-  public class RichFlags
+  public static class RichFlags
   {
     /// <summary>
     /// Checks if the given Flag is set
     /// </summary>
     /// <param name="flags">The flags to check</param>
     /// <param name="flag">The flag to search for</param>
-    public static bool Has<T>(T flags, T flag) where T : struct
+    public static bool Has<T>(this T flags, T flag) where T : struct
     {
       // Boxing then unboxing to int only works for int-based enums; other underlying types throw
       // InvalidCastException.

@@ -3,6 +3,7 @@
 // reach the other clients in its room (reliable or not, nothing is lost here), leaves and disconnects.
 //
 // LoadBalancingClient API:
+//   MasterServerAddress                    where the real client connects; the in-process server answers at any.
 //   Connect()                              connects; State becomes ConnectedToMaster.
 //   OpJoinOrCreateRoom(name, options)      joins the room, creating it with the options if it is not there.
 //   OpJoinRoom(name)                       joins an existing room; fails (OnOpResponseAction, ReturnCode 32758) if none.
@@ -142,6 +143,8 @@ namespace ExitGames.Client.Photon.LoadBalancing
             get { return LocalPlayer.UserId; }
             set { LocalPlayer.UserId = value; }
         }
+
+        public string MasterServerAddress { get; set; }
 
         public Player LocalPlayer { get; private set; }
 

@@ -76,6 +76,15 @@ namespace ObvaRix.Mars.Engine.Models.World.Hive
                 FindItemDef(item.Id);
         }
 
+        /// <summary>
+        /// The definition with that definition id; null for a null or unknown id.
+        /// </summary>
+        [CanBeNull]
+        public ItemDef FindProjectileDef(string projectileDefId)
+        {
+            return SettingsDef.Items.FirstOrDefault(itemDef => projectileDefId != null && itemDef.Id == projectileDefId);
+        }
+
         public ActorDef FindActorDef(byte identity)
         {
 			return SettingsDef.DefaultActorDef;

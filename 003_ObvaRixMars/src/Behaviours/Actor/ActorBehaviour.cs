@@ -45,7 +45,7 @@ namespace ObvaRix.Mars.Behaviours.Actor
         /// <summary>
         /// Awake must have run first, since this calls into the sibling components it cached.
         /// </summary>
-        public void Initialize(ObvaRix.Mars.Engine.Models.World.Actor actor, Db db, bool overlapEnabled, bool isSelf, bool isAlly)
+        public void Initialize(ObvaRix.Mars.Engine.Models.World.Actor actor, Db db, bool overlapEnabled, bool isSelf, bool isAlly = false)
         {
             var actorDef = db.FindActorDef(actor.Identity);
 

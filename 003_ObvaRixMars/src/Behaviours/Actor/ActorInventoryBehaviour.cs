@@ -268,7 +268,7 @@ namespace ObvaRix.Mars.Behaviours.Actor
         /// </summary>
         public class OverlapItem
         {
-            public OverlapItem(Item item, DropBox dropBox)
+            public OverlapItem(Item item, DropBox dropBox = null)
             {
                 Item = item;
                 DropBox = dropBox;

@@ -103,7 +103,7 @@ namespace ObvaRix.Mars.Behaviours.Actor
 
             if (null != currentItem)
             {
-                Hive.Db db = Storage.SimpleStorage.Instance.Db;
+                var db = Storage.SimpleStorage.Instance.Db;
                 var itemDef = db.FindItemDef(item);
                 currentItemId = currentItem.Id;
                 currentDetonationDelay = itemDef.DetonationDelay;

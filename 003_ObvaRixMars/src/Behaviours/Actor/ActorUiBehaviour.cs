@@ -72,7 +72,7 @@ namespace ObvaRix.Mars.Behaviours.Actor
             layoutTransform.LookAt(mainCamera.transform);
         }
 
-        public void RenderDamage(string value, Color color, bool isCritical, bool isMiss = false)
+        public void RenderDamage(string value, Color color, bool isCritical = false, bool isMiss = false)
         {
             var damageText = textBuffer.Instantiate(Vector3.zero, Quaternion.identity, null);
             if (null != damageText)

@@ -29,6 +29,8 @@ using Room = ExitGames.Client.Photon.LoadBalancing.Room;
 using Time = ObvaRix.Mars.Engine.Utils.Time;
 using Items = ObvaRix.Mars.Engine.Models.Packets.Items;
 using Triggers = ObvaRix.Mars.Engine.Models.Packets.Triggers;
+using Explode = ObvaRix.Mars.Engine.Models.Packets.Triggers.Explode;
+using Stage = ObvaRix.Mars.Engine.Models.Packets.Triggers.Stage;
 
 namespace ObvaRix.Mars.Scenes.Hive
 {
@@ -341,7 +343,7 @@ namespace ObvaRix.Mars.Scenes.Hive
             localWire.Reliable(IdentityCode, bytes);
         }
 
-        public void SendEquip(byte doll, string whatId, bool autoResolve, bool shallow)
+        public void SendEquip(byte doll, string whatId, bool autoResolve = false, bool shallow = false)
         {
             var packet = Identity.New(LocalIdentity, EquipPayload, new Equip(whatId, doll, autoResolve, shallow));
             var bytes = packet.AsCompact();
@@ -370,7 +372,7 @@ namespace ObvaRix.Mars.Scenes.Hive
             localWire.Reliable(IdentityCode, bytes);
         }
 
-        public void SendConsume(byte state, string itemId)
+        public void SendConsume(byte state, string itemId = null)
         {
             var consume = new Items.Consume(state, itemId);
             var packet = Identity.New(LocalIdentity, ConsumePayload, consume);

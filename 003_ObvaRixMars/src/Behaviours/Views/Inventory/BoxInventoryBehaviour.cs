@@ -74,9 +74,10 @@ namespace ObvaRix.Mars.Behaviours.Views.Inventory {
                     .CreateObject(listLayout)
                     .GetComponent<BoxInventoryListItemBehaviour>();
 
-                // Each cell gets Open as its callback, so a cell can reopen this panel in chest or
-                // default position.
-                behaviour.Render(new BoxInventoryListItemBehaviour.BoxInventoryListArgs(overlapItem, Open));
+                // Loose world items go with the unboxed id; a cell's click is handed on as this
+                // panel's action.
+                behaviour.Render(overlapItem.DropBox?.Id ?? BoxInventoryListItemBehaviour.BoxInventoryListArgs.UnboxedId, overlapItem.Item);
+                behaviour.ActionListener.Subscribe(actionSubject.OnNext);
 
                 ++itemCount;
             });

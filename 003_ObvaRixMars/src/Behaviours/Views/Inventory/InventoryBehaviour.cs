@@ -253,7 +253,7 @@ namespace ObvaRix.Mars.Behaviours.Views.Inventory
                 cell.transform.localPosition = new Vector3(lpX, lpY, 0f);
 
                 var listItemBehaviour = cell.GetComponent<InventoryListItemBehaviour>();
-                listItemBehaviour.Render(item);
+                listItemBehaviour.Render(actor, item);
             });
 
             for (int i = 0; i < emptySlots; i++)
@@ -306,9 +306,9 @@ namespace ObvaRix.Mars.Behaviours.Views.Inventory
                 if (formula.RootItemDefId != Engine.Models.Settings.ItemDef.EmptyWeapon)
                 {
                     var itemDef = db.FindItemDef(formula.RootItemDefId);
-                    var projectileDef = db.FindProjectileDef(itemDef.ProjectileDefId);
+                    var projectileDef = db.FindProjectileDef(itemDef?.ProjectileDefId);
                     var listItemBehaviour = cell.GetComponent<AssembleListItemBehaviour>();
-                    listItemBehaviour.Render(formula, actor);
+                    listItemBehaviour.Render(new AssembleListItemBehaviour.AssembleListItemArgs(formula, actor));
                 }
                 else
                 {

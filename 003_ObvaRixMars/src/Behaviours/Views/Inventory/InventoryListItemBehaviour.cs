@@ -6,6 +6,7 @@ using UnityEngine.UI;
 using ObvaRix.Mars.Behaviours.Items;
 using ObvaRix.Mars.Engine.Models.Commons;
 using ObvaRix.Mars.Engine.Models.World;
+using ObvaRix.Mars.Engine.Models.World.ExtensionMethods;
 using ObvaRix.Mars.Models.Meta;
 using ObvaRix.Mars.Navigation;
 using ObvaRix.Mars.Scenes.SharedElements.Sounds;

@@ -14,6 +14,7 @@ using ObvaRix.Mars.Engine.Models;
 using ObvaRix.Mars.Engine.Models.Packets.Meta;
 using ObvaRix.Mars.Engine.Models.Settings;
 using ObvaRix.Mars.Engine.Models.World.Hive;
+using ObvaRix.Mars.Models;
 using ObvaRix.Mars.Models.CustomizationActor;
 using ObvaRix.Mars.Models.Match;
 using ObvaRix.Mars.Models.Meta;

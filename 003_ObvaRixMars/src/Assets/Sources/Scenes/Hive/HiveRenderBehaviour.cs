@@ -322,7 +322,7 @@ namespace ObvaRix.Mars.Assets.Sources.Scenes.Hive
             var actorSource = actor.GetComponent<AudioSource>();
             var actorTrapBehaviour = actor.GetComponent<ActorTrapBehaviour>();
 
-            if (Spray.State.Start == sprayTrigger.State)
+            if (Spray.States.Start == sprayTrigger.State)
             {
                 SoundsManagerBehaviour.PlaySound(Sound.Spray, actorSource, WxScene.Hive, false, 20f);
 
@@ -345,7 +345,7 @@ namespace ObvaRix.Mars.Assets.Sources.Scenes.Hive
                 {
                     // Only a Launched spray starts the local cooldown; a cancelled or interrupted
                     // spray ends the animation without consuming the delay.
-                    if (Spray.State.Launched == sprayTrigger.State)
+                    if (Spray.States.Launched == sprayTrigger.State)
                     {
                         uiBehaviour.SetSprayDelay();
                     }
@@ -373,7 +373,7 @@ namespace ObvaRix.Mars.Assets.Sources.Scenes.Hive
 
             var actorTrapBehaviour = actor.GetComponent<ActorTrapBehaviour>();
 
-            if (Trap.State.Start == trapTrigger.State)
+            if (Trap.States.Start == trapTrigger.State)
             {
                 if (self)
                 {
@@ -1023,7 +1023,7 @@ namespace ObvaRix.Mars.Assets.Sources.Scenes.Hive
                 {
                     if (!buffer.IsEmpty())
                     {
-                        buffer.Projectiles.ForEach(projectile =>
+                        buffer.Projectiles.ToList().ForEach(projectile =>
                         {
                             if (Projectile.Melee == projectile.Type)
                             {
@@ -1056,7 +1056,7 @@ namespace ObvaRix.Mars.Assets.Sources.Scenes.Hive
                 var animator = renderActor.GetComponent<Animator>();
 
                 // Complete and Cancel both clear the progress bar and end the healing animation.
-                if (Consume.State.Complete == consume.State || Consume.State.Cancel == consume.State)
+                if (Consume.States.Complete == consume.State || Consume.States.Cancel == consume.State)
                 {
                     uiBehaviour.RenderProgress(0f);
                     animator.SetTrigger("HealingEnd");
@@ -1066,7 +1066,7 @@ namespace ObvaRix.Mars.Assets.Sources.Scenes.Hive
                         Consuming = false;
                     }
                 }
-                else if (Consume.State.Start == consume.State)
+                else if (Consume.States.Start == consume.State)
                 {
                     // Start is ignored unless the item is still in the engine inventory and has a
                     // definition.
@@ -1103,19 +1103,19 @@ namespace ObvaRix.Mars.Assets.Sources.Scenes.Hive
             {
                 if (uiBehaviour.Assembling)
                 {
-                    wireBehaviour.SendAssemble(Assemble.State.Cancel);
+                    wireBehaviour.SendAssemble(Assemble.States.Cancel);
                 }
 
                 if (Consuming)
                 {
-                    wireBehaviour.SendConsume(Consume.State.Cancel);
+                    wireBehaviour.SendConsume(Consume.States.Cancel);
                 }
 
                 if (behaviours.ActorTrapBehaviour.Animating)
                 {
                     behaviours.ActorTrapBehaviour.Interrupt();
-                    wireBehaviour.SendSpray(Spray.State.Cancel);
-                    wireBehaviour.SendTrap(Trap.State.Cancel);
+                    wireBehaviour.SendSpray(Spray.States.Cancel);
+                    wireBehaviour.SendTrap(Trap.States.Cancel);
                 }
             }
 
@@ -1300,12 +1300,12 @@ namespace ObvaRix.Mars.Assets.Sources.Scenes.Hive
 
         private void OnItemsOverlapLeft(Unit unit)
         {
-            uiBehaviour.SetNearbyEnabled();
+            uiBehaviour.SetNearbyEnabled(false);
         }
 
         private void OnMeleeOverlapEnter(Unit unit)
         {
-            uiBehaviour.SetMeleeButtonEnabled();
+            uiBehaviour.SetMeleeButtonEnabled(true);
         }
 
         private void OnMeleeOverlapLeft(Unit unit)
