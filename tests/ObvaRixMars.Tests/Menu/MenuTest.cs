@@ -17,8 +17,11 @@ using ObvaRix.Mars.Scenes.Menu;
 using ObvaRix.Mars.Scenes.Menu.Navigation;
 using ObvaRix.Mars.Scenes.Menu.Popups;
 using ObvaRix.Mars.Scenes.Menu.Shop;
+using ObvaRix.Mars.Scenes.Menu.Slots;
+using ObvaRix.Mars.Scenes.Menu.Slots.WeaponInfo;
 using ObvaRix.Mars.Scenes.SharedElements;
 using ObvaRix.Mars.Scenes.SharedElements.Popups;
+using ObvaRix.Mars.Sources.Scenes.Root.Messages;
 using ObvaRix.Mars.Tests.Client;
 using Object = UnityEngine.Object;
 
@@ -81,6 +84,36 @@ namespace ObvaRix.Mars.Tests.Menu
             Build<ShopItemsUpdaterBehaviour>(shop.transform, ("subShopBehaviours", sections), ("offersBehaviour", offers));
             Build<ShopNavigationBehaviour>(root.transform, ("shopNavigationItem", shop), ("anchorInShopLayout", strip));
             return Activate(root);
+        }
+
+        /// <summary>
+        /// The menu's controller with the row of four slots that keeps its cards in the player's
+        /// preferences, the collection screen with the card panel, and the messages view.
+        /// </summary>
+        protected MainMenuBehaviour MainMenu(RootMenuNavigationBehaviour navigation)
+        {
+            var slots = Create<SlotsColectionReflectorBehaviour>();
+            var row = Enumerable.Range(0, 4).Select(_ => Card<SlotBehaviour>(slots.transform, ("slotsColection", slots))).ToArray();
+            Activate(slots.Set("slots", row));
+            Build<SlotsPlayerPreferencesBehaviour>(("slots", row));
+            var screen = Item<UiNavogationItemsBehaviour>(navigation, ("navigationItem", NavigationItems.CollectionScreen));
+            var cardItem = Item<UiNavogationItemBehaviour>(screen);
+            var stats = Create<WeaponInfoStatsBehaviour>();
+            stats.Set("propertySliders", Enumerable.Range(0, 5).Select(_ => Build<SupposedProgressBarBehaviour>(stats.transform)).ToArray());
+            var cardInfo = Build<CardInfoBehaviour>(cardItem.transform, ("weaponInfoStats", Activate(stats)));
+            var messages = Build<MessagesViewBehaviour>(("dotPrefab", Prefab<PageIndicatorBehaviour>()));
+            return Build<MainMenuBehaviour>(("cardInfoItem", cardItem), ("slotsPanelItem", Item<UiNavogationItemBehaviour>(screen)),
+                ("infoItemBehaviour", cardInfo), ("slotsColection", slots), ("messagesBehaviour", messages));
+        }
+
+        /// <summary>
+        /// A card with its info panel.
+        /// </summary>
+        protected static T Card<T>(Transform parent, params (string Field, object Value)[] fields) where T : CardBehaviour
+        {
+            var card = Create<T>(fields);
+            card.Set("infoSlot", Build<InfoSlotBehaviour>(card.transform)).transform.SetParent(parent, false);
+            return Activate(card);
         }
 
         /// <summary>
