@@ -120,8 +120,7 @@ namespace ObvaRix.Mars.Tests.Menu
         [Fact]
         public void AnUpgradeWithoutEnoughSoftOffersTheShop()
         {
-            Player.Data["soft"] = 10;
-            Await(MetaManager.Instance.InitDataAsync(AuthorizationManager.Instance.CurrentAccount));
+            SetBalance("soft", 10);
             var details = Details("100101");
 
             Click(Field<Button>(details, "upgradeButton"));

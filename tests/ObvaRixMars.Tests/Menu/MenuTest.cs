@@ -21,6 +21,8 @@ using ObvaRix.Mars.Scenes.Menu.Slots;
 using ObvaRix.Mars.Scenes.Menu.Slots.WeaponInfo;
 using ObvaRix.Mars.Scenes.SharedElements;
 using ObvaRix.Mars.Scenes.SharedElements.Popups;
+using ObvaRix.Mars.Services;
+using ObvaRix.Mars.Settings.Meta;
 using ObvaRix.Mars.Sources.Scenes.Root.Messages;
 using ObvaRix.Mars.Tests.Client;
 using Object = UnityEngine.Object;
@@ -45,6 +47,7 @@ namespace ObvaRix.Mars.Tests.Menu
             sharedUi.Set("scene", WxScene.Menu).Set("currentCanvasTransform", Child(null, "Canvas")).gameObject.SetActive(true);
             Build<MenuItemStorageBehaviour>();
             Build<MenuStylingBehaviour>();
+            Build<UnityAdsBehaviour>();
         }
 
         /// <summary>
@@ -53,6 +56,15 @@ namespace ObvaRix.Mars.Tests.Menu
         protected GameServer.Player Player
         {
             get { return ServerStore.Players.Single(x => x.Token == AuthorizationManager.Instance.CurrentAccount.Token); }
+        }
+
+        /// <summary>
+        /// Sets the player's balance on the server and loads the player again.
+        /// </summary>
+        protected void SetBalance(string currency, long value)
+        {
+            Player.Data[currency] = value;
+            Await(MetaManager.Instance.InitDataAsync(AuthorizationManager.Instance.CurrentAccount));
         }
 
         /// <summary>
@@ -69,7 +81,7 @@ namespace ObvaRix.Mars.Tests.Menu
             var strip = Create<SetAnchorInShopLayout>();
             strip.gameObject.AddComponent<HorizontalLayoutGroup>();
             strip.transform.SetParent(shop.transform, false);
-            var types = new[] {ProductType.Currency, ProductType.Inapp, ProductType.Consumable, ProductType.Chest};
+            var types = new[] {ProductType.Currency, ProductType.Inapp, ProductType.Consumable, ProductType.Chest, ProductType.Token};
             var itemPrefab = Prefab<ShopItemBehaviour>(x => x.gameObject.AddComponent<Button>().onClick.AddPersistentListener(x, "BuyItem"));
             var sections = types.Select(type => Build<SubShopBehaviour>(Child(strip.transform, type.ToString()),
                 ("type", new[] {type}), ("itemPrefab", itemPrefab))).ToArray();

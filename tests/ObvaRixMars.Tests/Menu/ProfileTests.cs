@@ -76,8 +76,7 @@ namespace ObvaRix.Mars.Tests.Menu
         {
             var navigation = Navigation();
             Player.Data["nicknameChangeCount"] = 1;
-            Player.Data["hard"] = 1;
-            Await(MetaManager.Instance.InitDataAsync(AuthorizationManager.Instance.CurrentAccount));
+            SetBalance("hard", 1);
             var profile = Profile();
 
             Rename(profile, "Marsian");
