@@ -149,13 +149,21 @@ namespace ObvaRix.Mars.Tests.Menu
         }
 
         /// <summary>
-        /// A navigation item under the root, opened and closed by it.
+        /// A navigation item under the root, opened and closed by it; its parts are built under it
+        /// before it wakes.
         /// </summary>
+        protected static T Item<T>(UiNavogationItemsBehaviour root, Action<T> parts, params (string Field, object Value)[] fields) where T : UiNavogationItemBehaviour
+        {
+            var item = Create<T>(fields.Append(("parent", root)).ToArray());
+            item.transform.SetParent(root.transform, false);
+            parts?.Invoke(item);
+            root.AddedChild(Activate(item));
+            return item;
+        }
+
         protected static T Item<T>(UiNavogationItemsBehaviour root, params (string Field, object Value)[] fields) where T : UiNavogationItemBehaviour
         {
-            var item = Build<T>(root.transform, fields.Append(("parent", root)).ToArray());
-            root.AddedChild(item);
-            return item;
+            return Item<T>(root, null, fields);
         }
 
         /// <summary>

@@ -77,10 +77,11 @@ namespace ObvaRix.Mars.Tests.Menu
         public void AChestIsBoughtAndOpenedCardByCardAndAnAdGivesOneMore()
         {
             SetBalance("hard", 100);
-            var box = Create<BoxOpenedBehaviour>(("parent", navigation), ("cardRewardPrefab", Prefab<CardRewardBehaviour>()));
-            Build<LootCardBehaviour>(box.transform);
-            Build<BoxModelSelectingBehaviour>(box.transform);
-            navigation.AddedChild(Activate(box));
+            var box = Item<BoxOpenedBehaviour>(navigation, x =>
+            {
+                Build<LootCardBehaviour>(x.transform);
+                Build<BoxModelSelectingBehaviour>(x.transform);
+            }, ("cardRewardPrefab", Prefab<CardRewardBehaviour>()));
             Field<GameObject>(box, "tapToOpenTextObject").AddComponent<Animator>();
             Field<GameObject>(box, "tapToShowNextCardTextObject").AddComponent<Animator>();
             Build<InitiatorOpeningBoxBehaviour>();

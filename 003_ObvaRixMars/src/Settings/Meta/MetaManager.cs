@@ -43,9 +43,10 @@ namespace ObvaRix.Mars.Settings.Meta
         }
 
         /// <summary>
-        /// Loads the player and applies it and its saved preferences; emits the reply once and
-        /// completes. For a new account the balances start over, so their first values log no
-        /// earn or spend.
+        /// Loads the player and applies its saved preferences, then the player, so that what follows
+        /// the player (the level-up screen) compares with the saved preferences; emits the reply
+        /// once and completes. For a new account the balances start over, so their first values
+        /// log no earn or spend.
         /// </summary>
         public IObservable<BaseAuthResult> InitDataAsync(Account account, bool newAccount = false)
         {
@@ -56,8 +57,8 @@ namespace ObvaRix.Mars.Settings.Meta
                     {
                         metaData.ResetSoftAndHard();
                     }
-                    metaData.UpdateValue(result.PlayerMetaData);
                     PlayerPreferencesManager.Instance.Restore(result.PlayerMetaData.Settings, result.PlayerMetaData.Level);
+                    metaData.UpdateValue(result.PlayerMetaData);
                 });
         }
 
