@@ -87,7 +87,7 @@ namespace ObvaRix.Mars.Tests.Menu
             card.Blueprint.IsNew = true;
 
             var details = Details("100101");
-            RunUntil(() => false, 0.1);
+            Wait(0.1);
 
             Assert.False(card.Blueprint.IsNew);
             Assert.True(Field<UiNavogationItemBehaviour>(menu, "cardInfoItem").IsOpen);

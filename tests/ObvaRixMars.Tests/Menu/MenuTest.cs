@@ -113,7 +113,8 @@ namespace ObvaRix.Mars.Tests.Menu
             var stats = Create<WeaponInfoStatsBehaviour>();
             stats.Set("propertySliders", Enumerable.Range(0, 5).Select(_ => Build<SupposedProgressBarBehaviour>(stats.transform)).ToArray());
             var cardInfo = Build<CardInfoBehaviour>(cardItem.transform, ("weaponInfoStats", Activate(stats)));
-            var messages = Build<MessagesViewBehaviour>(("dotPrefab", Prefab<PageIndicatorBehaviour>()));
+            var messages = Build<MessagesViewBehaviour>(("dotPrefab", Prefab<PageIndicatorBehaviour>(x => x.gameObject.AddComponent<Image>())));
+            messages.gameObject.SetActive(false);
             return Build<MainMenuBehaviour>(("cardInfoItem", cardItem), ("slotsPanelItem", Item<UiNavogationItemBehaviour>(screen)),
                 ("infoItemBehaviour", cardInfo), ("slotsColection", slots), ("messagesBehaviour", messages));
         }
@@ -204,6 +205,14 @@ namespace ObvaRix.Mars.Tests.Menu
             Fill(behaviour, behaviour.transform);
             behaviour.gameObject.SetActive(true);
             return behaviour;
+        }
+
+        /// <summary>
+        /// Runs the player loop for that long, requests that are on their way included.
+        /// </summary>
+        protected static void Wait(double seconds)
+        {
+            RunUntil(() => false, seconds);
         }
 
         /// <summary>

@@ -116,7 +116,7 @@ namespace ObvaRix.Mars.Tests.Menu
                 }
             }, ("isPopup", true));
             Item<FirstMenuViewNavigationBehaviour>(navigation, ("levelUpInitiator", Build<InitiatorLevelUpBehaviour>(("levelUpScreenBehaviour", screen))));
-            RunUntil(() => false, 0.1);
+            Wait(0.1);
             Assert.False(screen.IsOpen);
 
             Player.Data["xp"] = 100;

@@ -126,7 +126,7 @@ namespace ObvaRix.Mars.Tests.Menu
             Click(Field<Button>(navigation.NeedMoreCurrencyPopupBehaviour, "goToShopButton"));
 
             Assert.True(Field<UiNavogationItemBehaviour>(navigation.ShopNavigationBehaviour, "shopNavigationItem").IsOpen);
-            RunUntil(() => false, 0.5);
+            Wait(0.5);
             Assert.Equal(1, (long) Player.Data["hard"]);
             Assert.Equal(3, MetaManager.Instance.MetaData.AidKitCount);
         }
@@ -135,7 +135,7 @@ namespace ObvaRix.Mars.Tests.Menu
         public void AnInAppPurchaseIsRefusedByTheStoreAndAnUnverifiedReceiptByTheServer()
         {
             Click(Tile("hard_1"));
-            RunUntil(() => false, 0.5);
+            Wait(0.5);
             Assert.Null(Popup("SERVER ERROR"));
 
             StoreController.Instance.PaymentsAccepted = true;
@@ -166,7 +166,7 @@ namespace ObvaRix.Mars.Tests.Menu
 
             Assert.False(item.IsOpen);
             Assert.True(PrefsStorage.Instance.DidShowStarterPack);
-            RunUntil(() => false, 0.5);
+            Wait(0.5);
             Assert.Equal(20, (long) Player.Data["hard"]);
 
             var offer = Object.FindObjectsOfType<ShopOfferItemBehaviour>().Single(x => x.CurrentItem.Name == "starterPack1");

@@ -59,7 +59,7 @@ namespace ObvaRix.Mars.Tests.Menu
 
             Tile("Jacket1").ClickOnSkin();
             PlayerPreferencesManager.Instance.SavePlayerPreferences();
-            RunUntil(() => false, 0.5);
+            Wait(0.5);
             Assert.Equal("Shirt1", (string) Player.Data["bodySkin"]);
         }
 

@@ -21,6 +21,7 @@ namespace ObvaRix.Mars.Scenes.Menu.RateUs {
     Action onDismissAction;
 
     void Awake() {
+      RateBox.Instance.AlertAdapter = this;
       this.positiveButton.OnClickAsObservable().Subscribe(_ => {
         // Handlers run before Dismiss, so the alert's action happens before the dismiss callback
         // and hiding.
