@@ -6,6 +6,7 @@ using ObvaRix.Mars.Accounts;
 using ObvaRix.Mars.Navigation.UINavigation;
 using ObvaRix.Mars.Scenes.Menu.Profile;
 using ObvaRix.Mars.Scenes.Menu.Settings;
+using ObvaRix.Mars.Scenes.Menu.UserInfo;
 using ObvaRix.Mars.Settings;
 using ObvaRix.Mars.Settings.Meta;
 using ObvaRix.Mars.Storage;
@@ -39,6 +40,7 @@ namespace ObvaRix.Mars.Tests.Menu
         {
             var profile = Profile();
             var label = Field<Text>(profile, "userNameText");
+            var header = Field<Text>(Build<UserNameReflectorBehaviour>(), "userNameText");
 
             Rename(profile, "Ab");
             Rename(profile, label.text);
@@ -48,6 +50,7 @@ namespace ObvaRix.Mars.Tests.Menu
             Assert.Null(Popup("SERVER ERROR"));
             Assert.Equal("Marsian", (string) Player.Data["nickname"]);
             Assert.Equal("Marsian", label.text);
+            Assert.Equal("Marsian", header.text);
             Assert.True(Field<GameObject[]>(profile, "renamePrices")[0].activeSelf);
 
             var hard = MetaManager.Instance.MetaData.Hard;

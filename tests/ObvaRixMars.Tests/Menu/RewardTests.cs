@@ -10,6 +10,9 @@ using ObvaRix.Mars.Scenes.Menu.DailyRewards;
 using ObvaRix.Mars.Scenes.Menu.DailyRewards.WheelOfFortune;
 using ObvaRix.Mars.Scenes.Menu.LevelUp;
 using ObvaRix.Mars.Scenes.Menu.Navigation;
+using ObvaRix.Mars.Scenes.Menu.Profile;
+using ObvaRix.Mars.Scenes.Menu.Rank;
+using ObvaRix.Mars.Scenes.Menu.UserInfo;
 using ObvaRix.Mars.Scenes.Menu.Quests;
 using ObvaRix.Mars.Settings.Meta;
 using ObvaRix.Mars.Settings.Player;
@@ -106,7 +109,7 @@ namespace ObvaRix.Mars.Tests.Menu
         }
 
         [Fact]
-        public void ARisenLevelShowsItsRewardsOnce()
+        public void ARisenLevelShowsItsRewardsOnceAndTheHeaderFollows()
         {
             var screen = Item<LevelUpScreenBehaviour>(navigation, x =>
             {
@@ -116,10 +119,16 @@ namespace ObvaRix.Mars.Tests.Menu
                 }
             }, ("isPopup", true));
             Item<FirstMenuViewNavigationBehaviour>(navigation, ("levelUpInitiator", Build<InitiatorLevelUpBehaviour>(("levelUpScreenBehaviour", screen))));
+            var level = Create<LevelReflectorBehaviour>();
+            level.gameObject.AddComponent<Text>();
+            Activate(level);
+            var experience = Build<ExperienceSliderBehaviour>();
+            var rank = Build<RankBehaviour>();
             Wait(0.1);
             Assert.False(screen.IsOpen);
 
             Player.Data["xp"] = 100;
+            Player.Data["ratingPoints"] = 150;
             Player.Recount();
             Await(MetaManager.Instance.InitDataAsync(AuthorizationManager.Instance.CurrentAccount));
 
@@ -129,6 +138,9 @@ namespace ObvaRix.Mars.Tests.Menu
             Assert.Contains("+</color> <color=\"#fe9f23\">10 HP", Field<Text>(Field<ReawardBehaviour>(screen, "rewardHp"), "countRevardText").text);
             Assert.True(RunUntil(() => (int?) Player.Data["settings"]["previous_Level"] == 2));
             Assert.Equal(2, PlayerPreferencesManager.Instance.PlayerPreferences.PreviousLevel);
+            Assert.Equal("Level 2", level.GetComponent<Text>().text);
+            Assert.Equal("100/300 XP", Field<Text>(experience, "subscriptionProgressText").text);
+            Assert.Equal("150", Field<Text>(rank, "ratingPointsText").text);
         }
     }
 }
