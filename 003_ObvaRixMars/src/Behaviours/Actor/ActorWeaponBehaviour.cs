@@ -270,7 +270,8 @@ namespace ObvaRix.Mars.Behaviours.Actor
         }
 
         /// <summary>
-        /// The nearest living enemy in sight within the arc and range of the weapon.
+        /// The nearest enemy in sight within the arc and range of the weapon; the arc is measured
+        /// on the ground, whatever the heights.
         /// </summary>
         private LookResult Look()
         {
@@ -280,15 +281,20 @@ namespace ObvaRix.Mars.Behaviours.Actor
             }
 
             var origin = Aim.position;
-            var forward = Aim.forward;
+            var forward = Flat(Aim.forward);
             return FindObjectsOfType<ActorBehaviour>()
                 .Where(a => a != actorBehaviour && !a.Ally && !a.Occluded)
                 .Select(a => new LookResult(a, Vector3.Distance(origin, a.transform.position)))
                 .Where(r => r.Distance <= currentItemDef.FireDistance &&
-                            Vector3.Angle(forward, r.Actor.transform.position - origin) <= currentItemDef.FireArcDegrees / 2f &&
+                            Vector3.Angle(forward, Flat(r.Actor.transform.position - origin)) <= currentItemDef.FireArcDegrees / 2f &&
                             !Physics.Linecast(origin, r.Actor.transform.position, obstacleMask))
                 .OrderBy(r => r.Distance)
                 .FirstOrDefault();
+        }
+
+        private static Vector3 Flat(Vector3 direction)
+        {
+            return new Vector3(direction.x, 0f, direction.z);
         }
 
         private void Shoot()

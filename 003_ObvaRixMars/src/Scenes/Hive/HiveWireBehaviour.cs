@@ -252,7 +252,7 @@ namespace ObvaRix.Mars.Scenes.Hive
                         isReconnect = false;
                         reconnectCount = 0;
                         uiBehaviour.RenderConnectLayout(null);
-                    });
+                    }, error => TryReconnect());
                 });
         }
 

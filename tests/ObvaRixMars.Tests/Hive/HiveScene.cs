@@ -1,0 +1,397 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using ExitGames.Client.Photon;
+using ExitGames.Client.Photon.LoadBalancing;
+using UniRx;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityPlayer;
+using Xunit;
+using ObvaRix.Mars.Assets.Sources.Scenes.Hive;
+using ObvaRix.Mars.Behaviours;
+using ObvaRix.Mars.Behaviours.Actor;
+using ObvaRix.Mars.Behaviours.Boxes;
+using ObvaRix.Mars.Behaviours.Items;
+using ObvaRix.Mars.Behaviours.Noise;
+using ObvaRix.Mars.Behaviours.Views.Inventory;
+using ObvaRix.Mars.Behaviours.Zone;
+using ObvaRix.Mars.Engine.Models;
+using ObvaRix.Mars.Engine.Models.Contracts;
+using ObvaRix.Mars.Engine.Models.Packets;
+using ObvaRix.Mars.Engine.Models.Settings;
+using ObvaRix.Mars.Engine.Models.World;
+using ObvaRix.Mars.Engine.Models.World.Hive;
+using ObvaRix.Mars.Models.CustomizationActor;
+using ObvaRix.Mars.Scenes.Hive;
+using ObvaRix.Mars.Scenes.Hive.Buffers;
+using ObvaRix.Mars.Scenes.Hive.Ui;
+using ObvaRix.Mars.Scenes.Menu.Customization;
+using ObvaRix.Mars.Services;
+using ObvaRix.Mars.Settings;
+using ObvaRix.Mars.Storage;
+using Object = UnityEngine.Object;
+using Time = ObvaRix.Mars.Engine.Utils.Time;
+using SprayBehaviour = ObvaRix.Mars.Sources.Behaviours.Items.SprayBehaviour;
+
+namespace ObvaRix.Mars.Tests.HiveWire
+{
+    /// <summary>
+    /// The Hive scene as its file would hold it, for the fixture match with the local player as
+    /// actor 1: the scene object with its behaviours, the actor, ragdoll and drop box prefabs, the
+    /// main camera; every other serialized field gets a blank object of its type. Server is the
+    /// realtime server's side: a client in the hive's room.
+    /// </summary>
+    public sealed class HiveScene : IDisposable
+    {
+        public readonly GameObject Root;
+        public readonly HiveWireBehaviour Wire;
+        public readonly HiveRenderBehaviour Render;
+        public readonly HiveUiBehaviour Ui;
+        public readonly Server Server;
+        public readonly string RoomName;
+
+        private static GameObject prefabs;
+
+        public HiveScene(int emptyRoomTtl = 32000)
+        {
+            PlayerLoop.Reset();
+            // The fixture's match in a room of its own, its settings with a medkit formula.
+            var hive = Fixtures.HiveJson.Replace("hive-1", Guid.NewGuid().ToString()).FromJson<Mars.Engine.Models.Hive>();
+            var settings = Fixtures.SettingsJson.Replace("\"formulas\": [",
+                "\"formulas\": [ { \"id\": \"f2\", \"frame_id\": \"-1\", \"item_id\": \"2000\", \"assembles_after\": 1 },");
+            SimpleStorage.Instance.Db = new Db(hive, settings.FromJson<SettingsDef>());
+            SimpleStorage.Instance.LocalIdentity = 1;
+            Servers.Instance.Initialize();
+            RoomName = new RoomId("v1", hive.Id).ToString();
+            Server = new Server(RoomName, emptyRoomTtl);
+
+            new GameObject("Camera", typeof(Camera)).tag = "MainCamera";
+            Root = new GameObject("Hive", typeof(RectTransform));
+            Root.SetActive(false);
+            Wire = Root.AddComponent<HiveWireBehaviour>();
+            Render = Root.AddComponent<HiveRenderBehaviour>()
+                .Set("renderActorPrefab", ActorPrefab())
+                .Set("ragdollActorPrefab", Dress(Prefab("Ragdoll", typeof(ActorRagdollBehaviour), typeof(AudioSource),
+                    typeof(ManikinCustomizationManagerBehaviour))))
+                .Set("dropBoxPrefab", Prefab("DropBox", typeof(DropBoxBehaviour)))
+                .Set("zoneObject", Zone());
+            Ui = Root.AddComponent<HiveUiBehaviour>();
+            foreach (var type in new[]
+                     {
+                         typeof(MapBehaviour), typeof(StatusEffectsUiBehaviour), typeof(DamageIndicatorBehaviour),
+                         typeof(InventoryBehaviour), typeof(AssembleViewBehaviour), typeof(SimpleCameraBehaviour),
+                         typeof(SprayBehaviour), typeof(SharedBuffersBehaviour), typeof(NoiseRepositoryBehaviour),
+                         typeof(ItemsStorageBehaviour), typeof(UnityAdsBehaviour)
+                     })
+            {
+                Root.AddComponent(type);
+            }
+
+            Root.GetComponent<ItemsStorageBehaviour>().Set("itemsPrefabs", new[] {WeaponPrefab()});
+            foreach (var behaviour in Root.GetComponentsInChildren<MonoBehaviour>(true)
+                         .Concat(prefabs.GetComponentsInChildren<MonoBehaviour>(true)).ToList())
+            {
+                Blank(behaviour);
+            }
+
+            // What the placeholders lack: the animated notices; the closed inventory is hidden.
+            Field<GameObject>(Ui.NotifyLayout, "rootLayout").AddComponent<Animator>();
+            Field<Text>(Ui.PositionLayout, "noticeText").gameObject.AddComponent<Animator>();
+            Field<InventoryDollBehaviour>(Root.GetComponent<InventoryBehaviour>(), "dollBehaviour").gameObject
+                .SetActive(false);
+            Root.SetActive(true);
+            ItemsStorageBehaviour.Instance.Initialize(SimpleStorage.Instance.Db.SettingsDef);
+        }
+
+        /// <summary>
+        /// Steps the player loop until the condition holds; false after 10 s of wall clock.
+        /// </summary>
+        public bool Until(Func<bool> condition)
+        {
+            return PlayerLoop.RunUntil(() =>
+            {
+                Server.Step();
+                return condition();
+            }, TimeSpan.FromSeconds(10), PlayerLoop.DefaultDelta);
+        }
+
+        /// <summary>
+        /// Connects as the scene's start does and waits until the hive is in the room.
+        /// </summary>
+        public HiveScene Joined()
+        {
+            var joined = false;
+            Wire.JoinListener.Subscribe(unit => joined = true);
+            Wire.Connect();
+            if (!Until(() => joined))
+            {
+                throw new TimeoutException("the hive did not join " + RoomName);
+            }
+
+            return this;
+        }
+
+        /// <summary>
+        /// Raises frames of the fixture world as the server sends them before the start and waits
+        /// until both actors are rendered with the pistol in hand: the local actor at the origin,
+        /// facing actor 2 three units ahead, with a medkit in its bag.
+        /// </summary>
+        public void Spawn(EventsBuffer buffer = null)
+        {
+            var db = SimpleStorage.Instance.Db;
+            var now = Time.UnixTime();
+            var world = WorldDefines.Inflate(db.Hive, db.SettingsDef, now);
+            var pistol = world.Items.First(i => i.Id == "i1").AsItem();
+            var local = world.FindActor(1);
+            local.Inventory.Add(world.Items.First(i => i.Id == "i4").AsItem());
+            local.ActiveWeapon = pistol;
+            var remote = world.FindActor(2);
+            remote.Orientation = new Orientation(new Position(0f, 0f, 3f), Rotation.Zero);
+            remote.ActiveWeapon = pistol;
+            var frame = new FrameWrapper(TimelineDefines.NewInstance(world, 2, 0, now), world, new List<byte>(), buffer);
+            Server.Raise(Codes.FrameWrapper, frame);
+            Until(() => null != Actor(1) && null != Actor(2));
+            Server.Raise(Codes.FrameWrapper, new FrameWrapper(frame.Timeline, world, frame.Ready, null));
+            if (!Until(() => new byte[] {1, 2}.All(a =>
+                    "i1" == Actor(a).GetComponent<ActorInventoryBehaviour>().CurrentItemId)))
+            {
+                throw new TimeoutException("the frame was not rendered");
+            }
+        }
+
+        /// <summary>
+        /// The first Identity packet of that payload type (and match) that the hive raised, once
+        /// it arrives.
+        /// </summary>
+        public Identity Sent(byte payloadType, Func<Identity, bool> matches = null)
+        {
+            Identity identity = null;
+            Until(() => null != (identity = Server.Received
+                .Where(e => Codes.Identity == e.Code)
+                .Select(e => ((byte[]) e.CustomData).FromCompact<Identity>())
+                .FirstOrDefault(i => i.PayloadType == payloadType && (null == matches || matches(i)))));
+            Assert.NotNull(identity);
+            Assert.Equal(SimpleStorage.Instance.LocalIdentity, identity.Who);
+            return identity;
+        }
+
+        public static bool Exists(string name)
+        {
+            return Object.FindObjectsOfType<Transform>().Any(t => t.gameObject.activeInHierarchy && name == t.name);
+        }
+
+        public static T Field<T>(object owner, string name)
+        {
+            for (var type = owner.GetType(); type != null; type = type.BaseType)
+            {
+                var field = type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                if (null != field)
+                {
+                    return (T) field.GetValue(owner);
+                }
+            }
+
+            throw new MissingFieldException(owner.GetType().Name, name);
+        }
+
+        public void Dispose()
+        {
+            Server.Leave();
+            PlayerLoop.Reset();
+        }
+
+        /// <summary>
+        /// The render actor of an identity once a frame has spawned it.
+        /// </summary>
+        public GameObject Actor(byte identity)
+        {
+            return Render.FindActor(identity);
+        }
+
+        private static GameObject WeaponPrefab()
+        {
+            var weapon = Prefab("Pistol", typeof(WeaponBehaviour));
+            weapon.AddComponent<ItemIdentityBehaviour>().Set("definedIds", "100");
+            return weapon;
+        }
+
+        private GameObject Zone()
+        {
+            var zone = Child(Root, "Zone");
+            var inner = Child(zone, "Inner");
+            inner.AddComponent<ZoneLineRender>();
+            zone.AddComponent<ZoneLineRender>();
+            zone.AddComponent<ZoneBehaviour>().Set("innerArea", inner);
+            return zone;
+        }
+
+        private static GameObject ActorPrefab()
+        {
+            var actor = Prefab("Actor", typeof(Animator), typeof(CharacterController), typeof(AudioSource),
+                typeof(ActorBehaviour), typeof(ActorTransformBehaviour), typeof(ActorInventoryBehaviour),
+                typeof(ActorWeaponBehaviour), typeof(ActorCrouchBehaviour), typeof(ActorMeleeBehaviour),
+                typeof(ActorThrowBehaviour), typeof(ActorTrapBehaviour), typeof(ActorUiBehaviour),
+                typeof(ActorTakeQueueBehaviour), typeof(ActorAssistBehaviour), typeof(NoiseInputBehaviour),
+                typeof(NoiseOutputBehaviour), typeof(ManikinCustomizationManagerBehaviour));
+            actor.GetComponent<ActorWeaponBehaviour>().Set("bulletPrefab", Prefab("Bullet", typeof(SimpleBulletBehaviour)));
+            actor.GetComponent<ActorThrowBehaviour>()
+                .Set("explosionPrefab", Prefab("explosionPrefab", typeof(AudioSource), typeof(NoiseOutputBehaviour)));
+            actor.GetComponent<ActorUiBehaviour>()
+                .Set("damageCountTextObject", Prefab("DamageText", typeof(Text), typeof(Animator), typeof(DamageUiBehaviour)));
+            return Dress(actor);
+        }
+
+        /// <summary>
+        /// The outfit of the fixture's actors, who name no skins: the first head, legs and body.
+        /// </summary>
+        private static GameObject Dress(GameObject dressed)
+        {
+            var manikin = dressed.GetComponent<ManikinCustomizationManagerBehaviour>();
+            manikin
+                .Set("skinsObjects", Entries(manikin, "SkinObj", ("Head", HeadSkin.Head1a),
+                    ("HeadsObjects", new GameObject[0])))
+                .Set("legsObjects", new[] {Child(manikin.gameObject, "Legs")})
+                .Set("bodyesObjects", Entries(manikin, "BodyesObjects", ("Body", BodySkin.Pullover1),
+                    ("BodyesObject", Child(manikin.gameObject, "Body")),
+                    ("MeshRenderer", Child(manikin.gameObject, "Mesh").AddComponent<SkinnedMeshRenderer>())));
+            return dressed;
+        }
+
+        /// <summary>
+        /// An array of one entry of a serializable class nested in the component's type.
+        /// </summary>
+        private static Array Entries(Component owner, string type, params (string Field, object Value)[] values)
+        {
+            var entryType = owner.GetType().GetNestedType(type, BindingFlags.NonPublic);
+            var entry = Activator.CreateInstance(entryType, true);
+            foreach (var (field, value) in values)
+            {
+                entryType.GetField(field).SetValue(entry, value);
+            }
+
+            var entries = Array.CreateInstance(entryType, 1);
+            entries.SetValue(entry, 0);
+            return entries;
+        }
+
+        /// <summary>
+        /// Gives each serialized field left empty a blank object of its type under the component's
+        /// object, its own fields filled the same way (placeholders for the scene's art and UI).
+        /// </summary>
+        private static T Blank<T>(T component, int depth = 4) where T : Component
+        {
+            for (var type = component.GetType(); type != null && type != typeof(MonoBehaviour); type = type.BaseType)
+            {
+                foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public |
+                                                     BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    var serialized = field.IsPublic || field.IsDefined(typeof(SerializeField));
+                    if (!serialized || null != field.GetValue(component))
+                    {
+                        continue;
+                    }
+
+                    if (field.FieldType.IsArray)
+                    {
+                        field.SetValue(component, Array.CreateInstance(field.FieldType.GetElementType(), 0));
+                    }
+                    else if (field.FieldType.IsGenericType && typeof(List<>) == field.FieldType.GetGenericTypeDefinition())
+                    {
+                        field.SetValue(component, Activator.CreateInstance(field.FieldType));
+                    }
+                    else if (typeof(GameObject) == field.FieldType)
+                    {
+                        field.SetValue(component, Child(component.gameObject, field.Name));
+                    }
+                    else if (typeof(Transform) == field.FieldType || typeof(RectTransform) == field.FieldType)
+                    {
+                        field.SetValue(component, Child(component.gameObject, field.Name).transform);
+                    }
+                    else if (typeof(Component).IsAssignableFrom(field.FieldType) && !field.FieldType.IsAbstract)
+                    {
+                        var added = Child(component.gameObject, field.Name).AddComponent(field.FieldType);
+                        field.SetValue(component, added);
+                        if (added is Button)
+                        {
+                            Child(added.gameObject, "Text").AddComponent<Text>();
+                        }
+
+                        if (depth > 0 && added is MonoBehaviour)
+                        {
+                            Blank(added, depth - 1);
+                        }
+                    }
+                }
+            }
+
+            return component;
+        }
+
+        /// <summary>
+        /// A prefab is an asset, not an object of the scene: it waits, inactive, outside it. Its
+        /// components' serialized fields are filled after the fields set by the caller.
+        /// </summary>
+        private static GameObject Prefab(string name, params Type[] components)
+        {
+            if (null == prefabs)
+            {
+                prefabs = new GameObject("Prefabs");
+                prefabs.SetActive(false);
+            }
+
+            var prefab = Child(prefabs, name);
+            foreach (var type in components)
+            {
+                prefab.AddComponent(type);
+            }
+
+            return prefab;
+        }
+
+        private static GameObject Child(GameObject parent, string name)
+        {
+            var child = new GameObject(name, typeof(RectTransform));
+            child.transform.SetParent(parent.transform);
+            return child;
+        }
+    }
+
+    /// <summary>
+    /// The realtime server's side of the hive's room: it raises packets to the hive and keeps what
+    /// the hive raises.
+    /// </summary>
+    public sealed class Server
+    {
+        private readonly LoadBalancingClient client = new LoadBalancingClient();
+
+        public readonly List<EventData> Received = new List<EventData>();
+
+        public Server(string roomName, int emptyRoomTtl)
+        {
+            client.OnEventAction += e => Received.Add(e);
+            client.Connect();
+            client.OpJoinOrCreateRoom(roomName, new RoomOptions { EmptyRoomTtl = emptyRoomTtl });
+            client.Service();
+        }
+
+        /// <summary>
+        /// A null packet goes as no bytes (a trigger without payload).
+        /// </summary>
+        public void Raise(byte code, ICompactSerializable packet)
+        {
+            client.OpRaiseEvent(code, null == packet ? new byte[0] : packet.AsCompact(), true);
+        }
+
+        public void Step()
+        {
+            client.Service();
+        }
+
+        public void Leave()
+        {
+            client.Disconnect();
+        }
+    }
+}
