@@ -187,7 +187,7 @@ namespace ObvaRix.Mars.Scenes.Hive
             // and the local orientation is sent at the same rate.
             localLoop = new Loop(LoopDelay, true);
 
-            localLoop.Listener.DoOnError(WxLogger.Err);
+            localLoop.Listener.DoOnError(WxLogger.Err).FireAndForget();
 
             // Wire.Step must keep running for the connection to process traffic, which is why the
             // loop starts before Connect is called.
