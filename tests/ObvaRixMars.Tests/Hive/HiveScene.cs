@@ -23,13 +23,17 @@ using ObvaRix.Mars.Engine.Models.Packets;
 using ObvaRix.Mars.Engine.Models.Settings;
 using ObvaRix.Mars.Engine.Models.World;
 using ObvaRix.Mars.Engine.Models.World.Hive;
+using ObvaRix.Mars.Models;
 using ObvaRix.Mars.Models.CustomizationActor;
+using ObvaRix.Mars.Models.Meta;
+using ObvaRix.Mars.Models.Meta.RequestModels.Settings;
 using ObvaRix.Mars.Scenes.Hive;
 using ObvaRix.Mars.Scenes.Hive.Buffers;
 using ObvaRix.Mars.Scenes.Hive.Ui;
 using ObvaRix.Mars.Scenes.Menu.Customization;
 using ObvaRix.Mars.Services;
 using ObvaRix.Mars.Settings;
+using ObvaRix.Mars.Settings.Meta;
 using ObvaRix.Mars.Storage;
 using Object = UnityEngine.Object;
 using Time = ObvaRix.Mars.Engine.Utils.Time;
@@ -52,13 +56,17 @@ namespace ObvaRix.Mars.Tests.HiveWire
         public readonly Server Server;
         public readonly string RoomName;
 
+        private static readonly PropertyInfo MenuConfig = typeof(MetaSettings).GetProperty(nameof(MetaSettings.Settings));
+
         private static GameObject prefabs;
 
         public HiveScene(int emptyRoomTtl = 32000)
         {
             PlayerLoop.Reset();
-            // The fixture's match in a room of its own, its settings with a medkit formula.
-            var hive = Fixtures.HiveJson.Replace("hive-1", Guid.NewGuid().ToString()).FromJson<Mars.Engine.Models.Hive>();
+            // The fixture's match in a room of its own, its settings with a medkit formula; the
+            // client has no name for the fixture's pistol, so the local player has no craft slot for it.
+            var hive = Fixtures.HiveJson.Replace("hive-1", Guid.NewGuid().ToString())
+                .Replace("[\"100\", \"#\"]", "[\"#\"]").FromJson<Mars.Engine.Models.Hive>();
             var settings = Fixtures.SettingsJson.Replace("\"formulas\": [",
                 "\"formulas\": [ { \"id\": \"f2\", \"frame_id\": \"-1\", \"item_id\": \"2000\", \"assembles_after\": 1 },");
             SimpleStorage.Instance.Db = new Db(hive, settings.FromJson<SettingsDef>());
@@ -89,18 +97,28 @@ namespace ObvaRix.Mars.Tests.HiveWire
                 Root.AddComponent(type);
             }
 
-            Root.GetComponent<ItemsStorageBehaviour>().Set("itemsPrefabs", new[] {WeaponPrefab()});
+            Root.GetComponent<ItemsStorageBehaviour>().Set("itemsPrefabs", new[] {WeaponPrefab()})
+                .Set("itemsInventoryBackgrounds", new[] {new Sprite()}).Set("itemsRarityBackgrounds", new[] {new Sprite()});
+            var inventory = Root.GetComponent<InventoryBehaviour>()
+                .Set("inventoryCellPrefab", Prefab("InventoryCell", typeof(Button), typeof(InventoryListItemBehaviour)))
+                .Set("assembleCellPrefab", Prefab("AssembleCell", typeof(AssembleListItemBehaviour)));
+            // What the menu left for the inventory's cells: the medkit's rarity, a player without cards.
+            MenuConfig.SetValue(null, Json.FromJson<MetaSettingsDef>("{\"items\": [], \"cardsRarity\": {\"medkit\": " +
+                "[{\"items\": [\"2000\"], \"upgrade_pattern\": \"medkit\"}], \"frame\": [], \"common\": [], " +
+                "\"uncommon\": [], \"rare\": [], \"legendary\": []}}"));
+            MetaManager.Instance.MetaData.UpdateValue(Json.FromJson<BaseAuthResult>("{\"player\": {\"settings\": {}}}").PlayerMetaData);
             foreach (var behaviour in Root.GetComponentsInChildren<MonoBehaviour>(true)
                          .Concat(prefabs.GetComponentsInChildren<MonoBehaviour>(true)).ToList())
             {
                 Blank(behaviour);
             }
 
-            // What the placeholders lack: the animated notices; the closed inventory is hidden.
+            // What the placeholders lack: the animated notices; the closed inventory is hidden, its
+            // doll inside it.
             Field<GameObject>(Ui.NotifyLayout, "rootLayout").AddComponent<Animator>();
             Field<Text>(Ui.PositionLayout, "noticeText").gameObject.AddComponent<Animator>();
-            Field<InventoryDollBehaviour>(Root.GetComponent<InventoryBehaviour>(), "dollBehaviour").gameObject
-                .SetActive(false);
+            Field<InventoryDollBehaviour>(inventory, "dollBehaviour").transform.SetParent(inventory.InventoryLayout.transform);
+            inventory.InventoryLayout.SetActive(false);
             Root.SetActive(true);
             ItemsStorageBehaviour.Instance.Initialize(SimpleStorage.Instance.Db.SettingsDef);
         }
@@ -196,10 +214,15 @@ namespace ObvaRix.Mars.Tests.HiveWire
             throw new MissingFieldException(owner.GetType().Name, name);
         }
 
+        /// <summary>
+        /// The menu's data goes as well, so the client's tests start without it.
+        /// </summary>
         public void Dispose()
         {
             Server.Leave();
             PlayerLoop.Reset();
+            MenuConfig.SetValue(null, null);
+            typeof(MetaManager).GetField("instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
         }
 
         /// <summary>

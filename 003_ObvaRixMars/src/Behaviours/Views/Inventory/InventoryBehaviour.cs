@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using JetBrains.Annotations;
 using ObvaRix.Mars.Behaviours.Items;
 using ObvaRix.Mars.Engine.Models.Commons;
 using ObvaRix.Mars.Engine.Models.World;
@@ -84,6 +85,24 @@ namespace ObvaRix.Mars.Behaviours.Views.Inventory
         private int currentAssamblingItemsCount = 0;
 
         private System.IDisposable notifyDisposable;
+
+        [UsedImplicitly]
+        private void Awake()
+        {
+            closeButton.onClick.AsObservable()
+                .Subscribe(_ =>
+                {
+                    Close();
+                    SoundsManagerBehaviour.PlaySound(WxScene.Hive, Sound.ButtonClick);
+                });
+
+            dollBehaviour.ActionListener.Subscribe(dollActionSubject.OnNext);
+            dollBehaviour.UnequipListener.Subscribe(dollUnequipSubject.OnNext);
+            dollBehaviour.DropListener.Subscribe(dollDropSubject.OnNext);
+            DollItems.ForEach(item => item.ClickListener.Subscribe(overlayDollSubject.OnNext));
+
+            DoLocalize();
+        }
 
         private void DoLocalize()
         {
@@ -254,6 +273,8 @@ namespace ObvaRix.Mars.Behaviours.Views.Inventory
 
                 var listItemBehaviour = cell.GetComponent<InventoryListItemBehaviour>();
                 listItemBehaviour.Render(actor, item);
+                listItemBehaviour.ActionListener.Subscribe(inventoryActionSubject.OnNext);
+                listItemBehaviour.DropListener.Subscribe(inventoryDropSubject.OnNext);
             });
 
             for (int i = 0; i < emptySlots; i++)
@@ -309,6 +330,7 @@ namespace ObvaRix.Mars.Behaviours.Views.Inventory
                     var projectileDef = db.FindProjectileDef(itemDef?.ProjectileDefId);
                     var listItemBehaviour = cell.GetComponent<AssembleListItemBehaviour>();
                     listItemBehaviour.Render(new AssembleListItemBehaviour.AssembleListItemArgs(formula, actor));
+                    listItemBehaviour.ActionListener.Subscribe(assembleSubject.OnNext);
                 }
                 else
                 {
