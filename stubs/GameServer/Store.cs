@@ -191,10 +191,12 @@ namespace GameServer
         public string RarityOf(JsonObject token) => rarityOfToken[(string)token["id"]];
 
         /// <summary>
-        /// The weapons (of one rarity, or any) open at the given power level.
+        /// The weapons (of one rarity, or any that has an upgrade pattern: not the medkit) open at
+        /// the given power level.
         /// </summary>
         public List<JsonObject> Tokens(long powerLevel, string rarity = null) =>
-            tokenOfItem.Values.Distinct().Where(x => (rarity == null || RarityOf(x) == rarity) && L(x["pl_available"]) <= powerLevel).ToList();
+            tokenOfItem.Values.Distinct().Where(x => (rarity == null ? Config["cardsRarityPatterns"][RarityOf(x)] != null : RarityOf(x) == rarity)
+                && L(x["pl_available"]) <= powerLevel).ToList();
 
         public long Step(string rarity, string kind, long level) =>
             L(Config["cardsRarityPatterns"][rarity][kind + "_step_" + level]);
