@@ -83,13 +83,16 @@ namespace ObvaRix.Mars.Tests.Menu
             var level = Build<PowerLevelTextBehaviour>();
             var popup = Item<PowerLevelPopupBehaviour>(navigation, ("isPopup", true));
             var info = Build<PowerInfoButtonBehaviour>(("infoPopup", popup));
+            var badge = Build<CountCardReflectorBehaviour>();
             var card = Shown("100101");
             card.Blueprint.IsNew = true;
+            Assert.True(RunUntil(() => badge.gameObject.activeSelf));
 
             var details = Details("100101");
             Wait(0.1);
 
             Assert.False(card.Blueprint.IsNew);
+            Assert.False(badge.gameObject.activeSelf);
             Assert.True(Field<UiNavogationItemBehaviour>(menu, "cardInfoItem").IsOpen);
             Assert.Equal(card.Blueprint.Token.Type.GetLocalizationName(), Field<Text>(details, "nameText").text);
             Assert.Equal("3/2", Field<Text>(details, "progressText").text);

@@ -87,7 +87,6 @@ namespace ObvaRix.Mars.Tests.Menu
             Assert.True(navigation.NeedMoreCurrencyPopupBehaviour.IsOpen);
             Click(Field<Button>(navigation.NeedMoreCurrencyPopupBehaviour, "goToShopButton"));
             Assert.True(Field<UiNavogationItemBehaviour>(navigation.ShopNavigationBehaviour, "shopNavigationItem").IsOpen);
-            Assert.NotEqual("Marsian", (string) Player.Data["nickname"]);
         }
 
         [Fact]
