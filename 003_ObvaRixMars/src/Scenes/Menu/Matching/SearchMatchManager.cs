@@ -100,15 +100,13 @@ namespace ObvaRix.Mars.Scenes.Menu.Matching
     }
 
     /// <summary>
-    /// Leaves the match being searched; the search then ends with CanceledSearchingMatchException.
+    /// Leaves the match being searched (or, while it is still being found, as soon as its id comes);
+    /// the search then ends with CanceledSearchingMatchException, which sets the state back to Idle.
     /// </summary>
     public IObservable<Unit> CancelSearchGame()
     {
       cancelled = true;
-      var leaving = matchId == null
-        ? Observable.Return(Unit.Default)
-        : Executor.Execute(new DeleteMatchLeaveRequest(matchId), false).Select(_ => Unit.Default);
-      return leaving.DoOnCompleted(() => SetState(SearchState.Idle));
+      return Leave(matchId);
     }
 
     private IObservable<FoundMatch> Search(MatchMode mode, bool randomCoop, IObservable<string> partyId)
@@ -132,14 +130,14 @@ namespace ObvaRix.Mars.Scenes.Menu.Matching
         SetState(SearchState.WaitMatch);
         return matchIdSource
           .Do(id => matchId = id)
-          .SelectMany(WaitReady)
+          .SelectMany(id => cancelled ? Leave(id).SelectMany(_ => WaitReady(id)) : WaitReady(id))
           .SelectMany(_ => Executor.Execute(new GetStartMatchRequest(matchId), false))
           .SelectMany(_ => Executor.Execute(new GetMatchRequest(matchId), false))
           .Select(wrapper => ToText(wrapper).FromJson<Hive>())
           .SelectMany(hive => Executor.Execute(new GetSettingsRequest(mode), false)
             .Select(wrapper => new FoundMatch(hive, ToText(wrapper).FromJson<SettingsDef>())))
           .Catch<FoundMatch, HttpException>(ex => Observable.Throw<FoundMatch>(
-            ex.Code == NotFoundCode ? new MatchCantFoundException() : (Exception) ex))
+            cancelled ? new CanceledSearchingMatchException() : ex.Code == NotFoundCode ? new MatchCantFoundException() : (Exception) ex))
           .Finally(() => SetState(SearchState.Idle));
       });
     }
@@ -159,6 +157,13 @@ namespace ObvaRix.Mars.Scenes.Menu.Matching
         .SelectMany(state => state == SearchingMatchState
           ? Observable.Timer(PollDelay).SelectMany(_ => WaitReady(id))
           : Observable.Return(state));
+    }
+
+    private static IObservable<Unit> Leave(string id)
+    {
+      return id == null
+        ? Observable.Return(Unit.Default)
+        : Executor.Execute(new DeleteMatchLeaveRequest(id), false).Select(_ => Unit.Default);
     }
 
     private void SetState(SearchState state)

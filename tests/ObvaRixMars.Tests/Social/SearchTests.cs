@@ -1,0 +1,100 @@
+using System.Linq;
+using Xunit;
+using ObvaRix.Mars.Navigation;
+using ObvaRix.Mars.Net.Http;
+using ObvaRix.Mars.Net.Http.Requests.Friends;
+using ObvaRix.Mars.Scenes.Menu.Friends;
+using ObvaRix.Mars.Scenes.Menu.Friends.Party;
+using ObvaRix.Mars.Scenes.Menu.Matching;
+using ObvaRix.Mars.Scenes.Menu.Matching.MatchSetting;
+using ObvaRix.Mars.Settings.Meta;
+using ObvaRix.Mars.Storage;
+
+namespace ObvaRix.Mars.Tests.Social
+{
+    /// <summary>
+    /// The play button of the Menu: the mode chosen, a solo or random duo search up to the Hive scene
+    /// load, a cancelled search and a match that is not found.
+    /// </summary>
+    public class SearchTests : SocialTest
+    {
+        [Fact]
+        public void ASoloSearchAfterThePromptForMoreDrawingsLoadsTheHive()
+        {
+            StartMenu();
+            BuildFriendMonitor();
+            var search = BuildSearch();
+
+            Click(ButtonOf(search, "playGameButton"));
+            Answer("TAKE MORE DRAWINGS?", "NO");
+
+            var hive = AssertTheHiveLoadsWithMe();
+            Assert.False(hive.Coop);
+            Assert.Equal(4, hive.Actors.Count);
+        }
+
+        [Fact]
+        public void ARandomDuoChosenInTheModesAndTheCoopSelectorLoadsACoopHive()
+        {
+            StartMenu();
+            PrefsStorage.Instance.CountShowTakeMoreDrawingsToday = 3;
+            BuildFriendMonitor();
+            var search = BuildSearch();
+            var modes = (MatchButtonModeBehaviour) Field(search, "modeBehaviour");
+            var coopSelector = (SelectCoopModeBehaviour) Field(search, "coopModeSelector");
+            var buttons = (MatchButtonBehaviour[]) Field(modes, "stateObjects");
+            Assert.True(RunUntil(() => modes.CurrentState == MatchMode.Solo && !buttons[1].gameObject.activeSelf));
+
+            Click(buttons[0].Button);
+            Click(buttons[1].Button);
+            Click(ButtonOf(search, "playGameButton"));
+            Assert.True(coopSelector.gameObject.activeSelf);
+            Click(ButtonOf(coopSelector, "randomDuo"));
+
+            Assert.True(AssertTheHiveLoadsWithMe().Coop);
+            Assert.Equal(MatchMode.Duo, modes.CurrentState);
+            Assert.True(SearchMatchManager.Instance.IsRandomCoop);
+        }
+
+        [Fact]
+        public void ACancelledSearchLeavesTheMatchWithoutAPopup()
+        {
+            StartMenu();
+            PrefsStorage.Instance.CountShowTakeMoreDrawingsToday = 3;
+            SimpleStorage.Instance.DeveloperMinPlayers = 99;
+            BuildFriendMonitor();
+            var search = BuildSearch();
+            var friend = SignIn();
+
+            Click(ButtonOf(search, "playGameButton"));
+            Assert.True(RunUntil(() => ServerStore.Matches.Any(x => x.Players.Contains(Me.Id))));
+            As(friend, () => new GetFriendsInvitePlayerRequest(MetaManager.Instance.MetaData.Code).Execute(false));
+            var view = UnityEngine.Object.FindObjectsOfType<FindGameViewBehaviour>().Single();
+            Assert.True(RunUntil(() => ButtonOf(view, "cancelButton").gameObject.activeInHierarchy));
+            Click(ButtonOf(view, "cancelButton"));
+
+            Assert.True(RunUntil(() => !view.gameObject.activeInHierarchy));
+            Assert.Equal(SearchMatchManager.SearchState.Idle, SearchMatchManager.Instance.SearchingState);
+            Assert.DoesNotContain(ServerStore.Matches, x => x.Players.Contains(Me.Id));
+            Assert.True(RunUntil(() => FriendMonitorBehaviour.FriendsData.GetInvites?.Length == 1), "the friends' polling goes on");
+            Assert.Null(OpenPopup("BLAHHHH"));
+        }
+
+        [Fact]
+        public void AMatchLostBeforeItIsReadyTellsThereAreNotEnoughPlayers()
+        {
+            StartMenu();
+            PrefsStorage.Instance.CountShowTakeMoreDrawingsToday = 3;
+            SimpleStorage.Instance.DeveloperMinPlayers = 99;
+            SimpleStorage.Instance.DeveloperMatchTime = 1;
+            BuildFriendMonitor();
+            var search = BuildSearch();
+
+            Click(ButtonOf(search, "playGameButton"));
+
+            Assert.True(RunUntil(() => OpenPopup("BLAHHHH") != null));
+            Assert.StartsWith("We're in beta test and there not enough players online", OpenPopup("BLAHHHH").BodyText);
+            Assert.True(SceneActive(WxScene.Menu));
+        }
+    }
+}
