@@ -1,13 +1,11 @@
 using System.Linq;
+using UniRx;
 using Xunit;
 using ObvaRix.Mars.Navigation;
-using ObvaRix.Mars.Net.Http;
-using ObvaRix.Mars.Net.Http.Requests.Friends;
 using ObvaRix.Mars.Scenes.Menu.Friends;
 using ObvaRix.Mars.Scenes.Menu.Friends.Party;
 using ObvaRix.Mars.Scenes.Menu.Matching;
 using ObvaRix.Mars.Scenes.Menu.Matching.MatchSetting;
-using ObvaRix.Mars.Settings.Meta;
 using ObvaRix.Mars.Storage;
 
 namespace ObvaRix.Mars.Tests.Social
@@ -64,11 +62,10 @@ namespace ObvaRix.Mars.Tests.Social
             SimpleStorage.Instance.DeveloperMinPlayers = 99;
             BuildFriendMonitor();
             var search = BuildSearch();
-            var friend = SignIn();
 
             Click(ButtonOf(search, "playGameButton"));
             Assert.True(RunUntil(() => ServerStore.Matches.Any(x => x.Players.Contains(Me.Id))));
-            As(friend, () => new GetFriendsInvitePlayerRequest(MetaManager.Instance.MetaData.Code).Execute(false));
+            Asking();
             var view = UnityEngine.Object.FindObjectsOfType<FindGameViewBehaviour>().Single();
             Assert.True(RunUntil(() => ButtonOf(view, "cancelButton").gameObject.activeInHierarchy));
             Click(ButtonOf(view, "cancelButton"));
@@ -78,6 +75,22 @@ namespace ObvaRix.Mars.Tests.Social
             Assert.DoesNotContain(ServerStore.Matches, x => x.Players.Contains(Me.Id));
             Assert.True(RunUntil(() => FriendMonitorBehaviour.FriendsData.GetInvites?.Length == 1), "the friends' polling goes on");
             Assert.Null(OpenPopup("BLAHHHH"));
+        }
+
+        [Fact]
+        public void ASearchCancelledBeforeItsMatchIsFoundLeavesItWhenItComes()
+        {
+            StartMenu();
+            SimpleStorage.Instance.DeveloperMinPlayers = 99;
+            System.Exception error = null;
+            SearchMatchManager.Instance.FindMach(MatchMode.Solo).Subscribe(_ => { }, ex => error = ex);
+
+            Await(SearchMatchManager.Instance.CancelSearchGame());
+
+            Assert.True(RunUntil(() => error != null));
+            Assert.IsType<CanceledSearchingMatchException>(error);
+            Assert.DoesNotContain(ServerStore.Matches, x => x.Players.Contains(Me.Id));
+            Assert.Equal(SearchMatchManager.SearchState.Idle, SearchMatchManager.Instance.SearchingState);
         }
 
         [Fact]

@@ -9,10 +9,12 @@ using UnityPlayer;
 using Xunit;
 using ObvaRix.Mars.Accounts;
 using ObvaRix.Mars.Models.Auth;
+using ObvaRix.Mars.Models.Friends;
 using ObvaRix.Mars.Navigation;
 using ObvaRix.Mars.Navigation.UINavigation;
 using ObvaRix.Mars.Net.Http;
 using ObvaRix.Mars.Net.Http.Requests.Auth;
+using ObvaRix.Mars.Net.Http.Requests.Friends;
 using ObvaRix.Mars.Player;
 using ObvaRix.Mars.Engine.Models;
 using ObvaRix.Mars.Scenes.Menu.Friends;
@@ -22,6 +24,7 @@ using ObvaRix.Mars.Scenes.Menu.Matching.MatchSetting;
 using ObvaRix.Mars.Scenes.Menu.Messages;
 using ObvaRix.Mars.Scenes.SharedElements;
 using ObvaRix.Mars.Scenes.SharedElements.Popups;
+using ObvaRix.Mars.Settings.Meta;
 using ObvaRix.Mars.Storage;
 using ObvaRix.Mars.Tests.Client;
 using Object = UnityEngine.Object;
@@ -99,11 +102,13 @@ namespace ObvaRix.Mars.Tests.Social
         }
 
         /// <summary>
-        /// A popup of the Menu's navigation.
+        /// A popup of the Menu's navigation, closed.
         /// </summary>
         protected T Popup<T>(params (string Field, object Value)[] values) where T : UiNavogationItemBehaviour
         {
-            return Build<T>(values.Concat(new (string, object)[] { ("parent", navigation), ("isPopup", true) }).ToArray());
+            var popup = Build<T>(values.Concat(new (string, object)[] { ("parent", navigation), ("isPopup", true) }).ToArray());
+            popup.gameObject.SetActive(false);
+            return popup;
         }
 
         /// <summary>
@@ -175,12 +180,18 @@ namespace ObvaRix.Mars.Tests.Social
 
         protected static object Field(object target, string name)
         {
-            return target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
+            var type = target.GetType();
+            while (type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic) == null)
+            {
+                type = type.BaseType;
+            }
+
+            return type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
         }
 
-        protected static void Click(Button button)
+        protected static void Click(IPointerClickHandler control)
         {
-            button.OnPointerClick(new PointerEventData(null));
+            control.OnPointerClick(new PointerEventData(null));
         }
 
         protected static Button ButtonOf(Component behaviour, string field)
@@ -257,6 +268,16 @@ namespace ObvaRix.Mars.Tests.Social
         {
             var result = Await(Executor.Execute<AuthResult>(new GetAnonymousAuth(), false));
             return new Account(result.PlayerMetaData, result.Token);
+        }
+
+        /// <summary>
+        /// A new player who asks this one to be friends.
+        /// </summary>
+        protected static (Account Player, InviteResult Invite) Asking()
+        {
+            var code = MetaManager.Instance.MetaData.Code;
+            var asking = SignIn();
+            return (asking, As(asking, () => new GetFriendsInvitePlayerRequest(code).Execute(false)));
         }
 
         /// <summary>
