@@ -127,6 +127,10 @@ namespace ObvaRix.Mars.Tests.Social
             return Fill(gameObject.AddComponent<T>(), values);
         }
 
+        /// <summary>
+        /// As the editor gives a component: its Reset when added, then the given values, then a child
+        /// object for each UI field (and each array of them) still empty.
+        /// </summary>
         private static T Fill<T>(T component, (string Field, object Value)[] values) where T : Component
         {
             component.GetType().GetMethod("Reset", BindingFlags.Instance | BindingFlags.NonPublic)?.Invoke(component, null);
