@@ -159,9 +159,11 @@ namespace ObvaRix.Mars.Tests.Menu
                 ("manikinBehaviour", Build<ManikinCustomizationManagerBehaviour>()), ("timerBehaviour", Build<TimerBehaviour>()));
             Build<StarterPackManagerBehaviour>(("starterPackPopupBehaviour", popup), ("firstMenuView", first));
             var item = Field<UiNavogationItemBehaviour>(popup, "navigationItem");
+            var button = Build<StarterPackButtonBehaviour>();
 
             Assert.True(RunUntil(() => item.IsOpen));
             Assert.Equal(Currency.Real.GetPriceLabel(3), Field<Text[]>(popup, "pricesWithOutSale")[0].text);
+            Assert.Equal(Currency.Real.GetPriceLabel(3), Field<Text[]>(button, "pricesWithOutSale")[0].text);
             Click(Field<Button[]>(popup, "buyButtons")[0]);
 
             Assert.False(item.IsOpen);
