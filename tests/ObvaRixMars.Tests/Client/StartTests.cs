@@ -1,19 +1,16 @@
 using System.Linq;
 using UnityEngine;
-using UnityEngine.EventSystems;
-using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 using Xunit;
 using ObvaRix.Mars.Accounts;
 using ObvaRix.Mars.Models;
 using ObvaRix.Mars.Models.CustomizationActor;
 using ObvaRix.Mars.Navigation;
 using ObvaRix.Mars.Player;
-using ObvaRix.Mars.Scenes.SharedElements.Popups;
 using ObvaRix.Mars.Settings;
 using ObvaRix.Mars.Settings.Meta;
 using ObvaRix.Mars.Settings.Shop;
 using ObvaRix.Mars.Storage;
+using static ObvaRix.Mars.Tests.Client.SceneFiles;
 
 namespace ObvaRix.Mars.Tests.Client
 {
@@ -23,25 +20,6 @@ namespace ObvaRix.Mars.Tests.Client
     /// </summary>
     public class StartTests : ClientTest
     {
-        private static bool MenuActive()
-        {
-            return SceneManager.GetActiveScene().name == WxScene.Menu.GetNameScene();
-        }
-
-        private static PopupBehaviour Popup(string text)
-        {
-            return Object.FindObjectsOfType<PopupBehaviour>()
-                .FirstOrDefault(x => x.TitleText == text || x.BodyText == text);
-        }
-
-        private static void Click(PopupBehaviour popup, string button)
-        {
-            popup.GetComponentsInChildren<PopupButtonBehaviour>()
-                .First(x => x.ButtonText == button)
-                .GetComponent<Button>()
-                .OnPointerClick(new PointerEventData(null));
-        }
-
         [Fact]
         public void TheStartSignsInLoadsThePlayerAndOpensTheMenu()
         {
@@ -49,7 +27,7 @@ namespace ObvaRix.Mars.Tests.Client
 
             RootScene.Build();
 
-            Assert.True(RunUntil(MenuActive));
+            Assert.True(RunUntil(() => SceneActive(WxScene.Menu)));
             Assert.Equal(players + 1, ServerStore.Players.Count);
             var player = ServerStore.Players.Single(x => x.Token == AuthorizationManager.Instance.CurrentAccount.Token);
             Assert.Equal((long) player.Data["soft"], MetaManager.Instance.MetaData.Soft);
@@ -67,7 +45,7 @@ namespace ObvaRix.Mars.Tests.Client
 
             RootScene.Build();
 
-            Assert.True(RunUntil(MenuActive));
+            Assert.True(RunUntil(() => SceneActive(WxScene.Menu)));
             Assert.Equal(players, ServerStore.Players.Count);
             Assert.Equal(account.Token, AuthorizationManager.Instance.CurrentAccount.Token);
         }
@@ -93,9 +71,9 @@ namespace ObvaRix.Mars.Tests.Client
 
             RootScene.Build();
 
-            Assert.True(RunUntil(() => Popup("Not found your user") != null));
-            Click(Popup("Not found your user"), "Create new user");
-            Assert.True(RunUntil(MenuActive));
+            Assert.True(RunUntil(() => OpenPopup("Not found your user") != null));
+            ClickPopup("Not found your user", "Create new user");
+            Assert.True(RunUntil(() => SceneActive(WxScene.Menu)));
             Assert.NotEqual("gone", AuthorizationManager.Instance.CurrentAccount.Token);
         }
 
@@ -106,8 +84,8 @@ namespace ObvaRix.Mars.Tests.Client
 
             RootScene.Build();
 
-            Assert.True(RunUntil(() => Popup("You need to update the game") != null));
-            Assert.False(MenuActive());
+            Assert.True(RunUntil(() => OpenPopup("You need to update the game") != null));
+            Assert.False(SceneActive(WxScene.Menu));
         }
 
         [Fact]
@@ -117,7 +95,7 @@ namespace ObvaRix.Mars.Tests.Client
 
             RootScene.Build();
 
-            Assert.True(RunUntil(() => Popup("CONNECTION PROBLEM") != null));
+            Assert.True(RunUntil(() => OpenPopup("CONNECTION PROBLEM") != null));
             Assert.Null(PrefsStorage.Instance.Account);
         }
     }

@@ -24,7 +24,6 @@ using ObvaRix.Mars.Engine.Models.Settings;
 using ObvaRix.Mars.Engine.Models.World;
 using ObvaRix.Mars.Engine.Models.World.Hive;
 using ObvaRix.Mars.Models;
-using ObvaRix.Mars.Models.CustomizationActor;
 using ObvaRix.Mars.Models.Meta;
 using ObvaRix.Mars.Models.Meta.RequestModels.Settings;
 using ObvaRix.Mars.Scenes.Hive;
@@ -36,6 +35,7 @@ using ObvaRix.Mars.Settings;
 using ObvaRix.Mars.Settings.Meta;
 using ObvaRix.Mars.Storage;
 using Object = UnityEngine.Object;
+using static ObvaRix.Mars.Tests.Client.SceneFiles;
 using Time = ObvaRix.Mars.Engine.Utils.Time;
 using SprayBehaviour = ObvaRix.Mars.Sources.Behaviours.Items.SprayBehaviour;
 
@@ -58,8 +58,6 @@ namespace ObvaRix.Mars.Tests.HiveWire
 
         private static readonly PropertyInfo MenuConfig = typeof(MetaSettings).GetProperty(nameof(MetaSettings.Settings));
 
-        private static GameObject prefabs;
-
         public HiveScene(int emptyRoomTtl = 32000)
         {
             PlayerLoop.Reset();
@@ -81,8 +79,8 @@ namespace ObvaRix.Mars.Tests.HiveWire
             Wire = Root.AddComponent<HiveWireBehaviour>();
             Render = Root.AddComponent<HiveRenderBehaviour>()
                 .Set("renderActorPrefab", ActorPrefab())
-                .Set("ragdollActorPrefab", Dress(Prefab("Ragdoll", typeof(ActorRagdollBehaviour), typeof(AudioSource),
-                    typeof(ManikinCustomizationManagerBehaviour))))
+                .Set("ragdollActorPrefab", Prefab("Ragdoll", typeof(ActorRagdollBehaviour), typeof(AudioSource),
+                    typeof(ManikinCustomizationManagerBehaviour)))
                 .Set("dropBoxPrefab", Prefab("DropBox", typeof(DropBoxBehaviour)))
                 .Set("zoneObject", Zone());
             Ui = Root.AddComponent<HiveUiBehaviour>();
@@ -108,9 +106,9 @@ namespace ObvaRix.Mars.Tests.HiveWire
                 "\"uncommon\": [], \"rare\": [], \"legendary\": []}}"));
             MetaManager.Instance.MetaData.UpdateValue(Json.FromJson<BaseAuthResult>("{\"player\": {\"settings\": {}}}").PlayerMetaData);
             foreach (var behaviour in Root.GetComponentsInChildren<MonoBehaviour>(true)
-                         .Concat(prefabs.GetComponentsInChildren<MonoBehaviour>(true)).ToList())
+                         .Concat(Prefabs.GetComponentsInChildren<MonoBehaviour>(true)).ToList())
             {
-                Blank(behaviour);
+                Blank(behaviour, behaviour.transform, fromScene: false);
             }
 
             // What the placeholders lack: the animated notices; the closed inventory is hidden, its
@@ -200,20 +198,6 @@ namespace ObvaRix.Mars.Tests.HiveWire
             return Object.FindObjectsOfType<Transform>().Any(t => t.gameObject.activeInHierarchy && name == t.name);
         }
 
-        public static T Field<T>(object owner, string name)
-        {
-            for (var type = owner.GetType(); type != null; type = type.BaseType)
-            {
-                var field = type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-                if (null != field)
-                {
-                    return (T) field.GetValue(owner);
-                }
-            }
-
-            throw new MissingFieldException(owner.GetType().Name, name);
-        }
-
         /// <summary>
         /// The menu's data goes as well, so the client's tests start without it.
         /// </summary>
@@ -242,8 +226,8 @@ namespace ObvaRix.Mars.Tests.HiveWire
 
         private GameObject Zone()
         {
-            var zone = Child(Root, "Zone");
-            var inner = Child(zone, "Inner");
+            var zone = Child(Root.transform, "Zone");
+            var inner = Child(zone.transform, "Inner");
             inner.AddComponent<ZoneLineRender>();
             zone.AddComponent<ZoneLineRender>();
             zone.AddComponent<ZoneBehaviour>().Set("innerArea", inner);
@@ -263,121 +247,7 @@ namespace ObvaRix.Mars.Tests.HiveWire
                 .Set("explosionPrefab", Prefab("explosionPrefab", typeof(AudioSource), typeof(NoiseOutputBehaviour)));
             actor.GetComponent<ActorUiBehaviour>()
                 .Set("damageCountTextObject", Prefab("DamageText", typeof(Text), typeof(Animator), typeof(DamageUiBehaviour)));
-            return Dress(actor);
-        }
-
-        /// <summary>
-        /// The outfit of the fixture's actors, who name no skins: the first head, legs and body.
-        /// </summary>
-        private static GameObject Dress(GameObject dressed)
-        {
-            var manikin = dressed.GetComponent<ManikinCustomizationManagerBehaviour>();
-            manikin
-                .Set("skinsObjects", Entries(manikin, "SkinObj", ("Head", HeadSkin.Head1a),
-                    ("HeadsObjects", new GameObject[0])))
-                .Set("legsObjects", new[] {Child(manikin.gameObject, "Legs")})
-                .Set("bodyesObjects", Entries(manikin, "BodyesObjects", ("Body", BodySkin.Pullover1),
-                    ("BodyesObject", Child(manikin.gameObject, "Body")),
-                    ("MeshRenderer", Child(manikin.gameObject, "Mesh").AddComponent<SkinnedMeshRenderer>())));
-            return dressed;
-        }
-
-        /// <summary>
-        /// An array of one entry of a serializable class nested in the component's type.
-        /// </summary>
-        private static Array Entries(Component owner, string type, params (string Field, object Value)[] values)
-        {
-            var entryType = owner.GetType().GetNestedType(type, BindingFlags.NonPublic);
-            var entry = Activator.CreateInstance(entryType, true);
-            foreach (var (field, value) in values)
-            {
-                entryType.GetField(field).SetValue(entry, value);
-            }
-
-            var entries = Array.CreateInstance(entryType, 1);
-            entries.SetValue(entry, 0);
-            return entries;
-        }
-
-        /// <summary>
-        /// Gives each serialized field left empty a blank object of its type under the component's
-        /// object, its own fields filled the same way (placeholders for the scene's art and UI).
-        /// </summary>
-        private static T Blank<T>(T component, int depth = 4) where T : Component
-        {
-            for (var type = component.GetType(); type != null && type != typeof(MonoBehaviour); type = type.BaseType)
-            {
-                foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public |
-                                                     BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                {
-                    var serialized = field.IsPublic || field.IsDefined(typeof(SerializeField));
-                    if (!serialized || null != field.GetValue(component))
-                    {
-                        continue;
-                    }
-
-                    if (field.FieldType.IsArray)
-                    {
-                        field.SetValue(component, Array.CreateInstance(field.FieldType.GetElementType(), 0));
-                    }
-                    else if (field.FieldType.IsGenericType && typeof(List<>) == field.FieldType.GetGenericTypeDefinition())
-                    {
-                        field.SetValue(component, Activator.CreateInstance(field.FieldType));
-                    }
-                    else if (typeof(GameObject) == field.FieldType)
-                    {
-                        field.SetValue(component, Child(component.gameObject, field.Name));
-                    }
-                    else if (typeof(Transform) == field.FieldType || typeof(RectTransform) == field.FieldType)
-                    {
-                        field.SetValue(component, Child(component.gameObject, field.Name).transform);
-                    }
-                    else if (typeof(Component).IsAssignableFrom(field.FieldType) && !field.FieldType.IsAbstract)
-                    {
-                        var added = Child(component.gameObject, field.Name).AddComponent(field.FieldType);
-                        field.SetValue(component, added);
-                        if (added is Button)
-                        {
-                            Child(added.gameObject, "Text").AddComponent<Text>();
-                        }
-
-                        if (depth > 0 && added is MonoBehaviour)
-                        {
-                            Blank(added, depth - 1);
-                        }
-                    }
-                }
-            }
-
-            return component;
-        }
-
-        /// <summary>
-        /// A prefab is an asset, not an object of the scene: it waits, inactive, outside it. Its
-        /// components' serialized fields are filled after the fields set by the caller.
-        /// </summary>
-        private static GameObject Prefab(string name, params Type[] components)
-        {
-            if (null == prefabs)
-            {
-                prefabs = new GameObject("Prefabs");
-                prefabs.SetActive(false);
-            }
-
-            var prefab = Child(prefabs, name);
-            foreach (var type in components)
-            {
-                prefab.AddComponent(type);
-            }
-
-            return prefab;
-        }
-
-        private static GameObject Child(GameObject parent, string name)
-        {
-            var child = new GameObject(name, typeof(RectTransform));
-            child.transform.SetParent(parent.transform);
-            return child;
+            return actor;
         }
     }
 

@@ -1,11 +1,11 @@
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using UnityPlayer;
 using Xunit;
 using ObvaRix.Mars.Behaviours.Views.Inventory;
 using ObvaRix.Mars.Engine.Models.Packets;
 using ObvaRix.Mars.Engine.Models.Packets.Items;
+using static ObvaRix.Mars.Tests.Client.SceneFiles;
 
 namespace ObvaRix.Mars.Tests.HiveWire
 {
@@ -35,7 +35,7 @@ namespace ObvaRix.Mars.Tests.HiveWire
             {
                 OpenWithMedkit(scene);
                 TapMedkitCell(scene, "actionButton");
-                Tap(HiveScene.Field<Button>(Inventory(scene).GetComponentInChildren<InventoryDollBehaviour>(), "consumableButton"));
+                Click(Field<Button>(Inventory(scene).GetComponentInChildren<InventoryDollBehaviour>(), "consumableButton"));
 
                 var equip = scene.Sent(Codes.Equip).GetBytesAs<Equip>();
                 Assert.Equal("i4", equip.ItemId);
@@ -49,7 +49,7 @@ namespace ObvaRix.Mars.Tests.HiveWire
             using (var scene = new HiveScene().Joined())
             {
                 OpenWithMedkit(scene);
-                Tap(HiveScene.Field<Button>(FirstCell(scene, "rootAssembleListLayout").GetComponent<AssembleListItemBehaviour>(), "actionButton"));
+                Click(Field<Button>(FirstCell(scene, "rootAssembleListLayout").GetComponent<AssembleListItemBehaviour>(), "actionButton"));
 
                 var assemble = scene.Sent(Codes.Assemble).GetBytesAs<Assemble>();
                 Assert.Equal("f2", assemble.FormulaId);
@@ -65,13 +65,13 @@ namespace ObvaRix.Mars.Tests.HiveWire
         {
             scene.Spawn();
             scene.Ui.Initialize();
-            Tap(HiveScene.Field<Button>(scene.Ui, "inventoryButton"));
+            Click(Field<Button>(scene.Ui, "inventoryButton"));
             PlayerLoop.Step(PlayerLoop.DefaultDelta);
         }
 
         private static Transform FirstCell(HiveScene scene, string list)
         {
-            return HiveScene.Field<GameObject>(Inventory(scene), list).transform.GetChild(0);
+            return Field<GameObject>(Inventory(scene), list).transform.GetChild(0);
         }
 
         /// <summary>
@@ -80,18 +80,13 @@ namespace ObvaRix.Mars.Tests.HiveWire
         private static void TapMedkitCell(HiveScene scene, string button)
         {
             var cell = FirstCell(scene, "rootInventoryListLayout");
-            Tap(cell.GetComponent<Button>());
-            Tap(HiveScene.Field<Button>(cell.GetComponent<InventoryListItemBehaviour>(), button));
+            Click(cell.GetComponent<Button>());
+            Click(Field<Button>(cell.GetComponent<InventoryListItemBehaviour>(), button));
         }
 
         private static InventoryBehaviour Inventory(HiveScene scene)
         {
             return scene.Root.GetComponent<InventoryBehaviour>();
-        }
-
-        private static void Tap(Button button)
-        {
-            button.OnPointerClick(new PointerEventData(null));
         }
     }
 }

@@ -18,6 +18,7 @@ using ObvaRix.Mars.Settings.Player;
 using ObvaRix.Mars.Storage;
 using Object = UnityEngine.Object;
 using Stage = ObvaRix.Mars.Engine.Models.Packets.Triggers.Stage;
+using static ObvaRix.Mars.Tests.Client.SceneFiles;
 
 namespace ObvaRix.Mars.Tests.HiveWire
 {
@@ -96,7 +97,7 @@ namespace ObvaRix.Mars.Tests.HiveWire
             using (var scene = new HiveScene().Joined())
             {
                 scene.Spawn();
-                var progress = HiveScene.Field<GameObject>(scene.Actor(1).GetComponent<ActorUiBehaviour>(), "cooldownIndicatorObject");
+                var progress = Field<GameObject>(scene.Actor(1).GetComponent<ActorUiBehaviour>(), "cooldownIndicatorObject");
                 progress.SetActive(false);
                 scene.Server.Raise(Codes.ConsumeTrigger, new Consume(1, "i4", Consume.States.Start));
 
@@ -140,7 +141,7 @@ namespace ObvaRix.Mars.Tests.HiveWire
                 scene.Server.Raise(Codes.EndTrigger, new End(1, new HiveResults {Identity = 1, Place = 1}));
 
                 Assert.True(scene.Until(() => finished + 2 == preferences.CountFinishedGame));
-                Assert.True(scene.Until(() => HiveScene.Field<ResultsLayoutBehaviour>(scene.Ui, "resultsLayout").Layout.activeSelf));
+                Assert.True(scene.Until(() => Field<ResultsLayoutBehaviour>(scene.Ui, "resultsLayout").Layout.activeSelf));
             }
         }
 
@@ -164,7 +165,7 @@ namespace ObvaRix.Mars.Tests.HiveWire
             using (var scene = new HiveScene().Joined())
             {
                 scene.Spawn();
-                var zone = HiveScene.Field<GameObject>(scene.Render, "zoneObject");
+                var zone = Field<GameObject>(scene.Render, "zoneObject");
                 scene.Server.Raise(Codes.StageTrigger, new Stage("s1", "s2", 2));
                 scene.Server.Raise(Codes.Squeeze, new Squeeze(new Position(0f, 0f, 0f), 500f, new Position(100f, 0f, 0f), 100f, new List<byte> {1}, 5));
 
@@ -178,7 +179,7 @@ namespace ObvaRix.Mars.Tests.HiveWire
         {
             using (var scene = new HiveScene().Joined())
             {
-                var notice = HiveScene.Field<Text>(HiveScene.Field<InventoryBehaviour>(scene.Ui, "inventoryBehaviour"), "inventoryNotificationText");
+                var notice = Field<Text>(Field<InventoryBehaviour>(scene.Ui, "inventoryBehaviour"), "inventoryNotificationText");
                 scene.Server.Raise(Codes.TakeTrigger, new Take(TakeResult.Full, "i1", null));
 
                 Assert.True(scene.Until(() => "Inventory or ammo is full" == notice.text));
@@ -202,12 +203,12 @@ namespace ObvaRix.Mars.Tests.HiveWire
 
         private static bool DamageShown(HiveScene scene)
         {
-            return HiveScene.Field<CanvasGroup>(scene.Root.GetComponent<DamageIndicatorBehaviour>(), "damageCanvasGroup").alpha > 0f;
+            return Field<CanvasGroup>(scene.Root.GetComponent<DamageIndicatorBehaviour>(), "damageCanvasGroup").alpha > 0f;
         }
 
         private static string NotifyText(HiveScene scene)
         {
-            return HiveScene.Field<Text>(scene.Ui.NotifyLayout, "notifyText").text;
+            return Field<Text>(scene.Ui.NotifyLayout, "notifyText").text;
         }
     }
 }

@@ -7,6 +7,7 @@ using UnityEngine.UI;
 using Xunit;
 using ObvaRix.Mars.Engine.Models.Packets;
 using Object = UnityEngine.Object;
+using static ObvaRix.Mars.Tests.Client.SceneFiles;
 
 namespace ObvaRix.Mars.Tests.HiveWire
 {
@@ -24,7 +25,7 @@ namespace ObvaRix.Mars.Tests.HiveWire
             {
                 var interrupted = false;
                 scene.Wire.InterruptListener.Subscribe(unit => interrupted = true);
-                var connect = HiveScene.Field<GameObject>(scene.Ui, "connectLayout");
+                var connect = Field<GameObject>(scene.Ui, "connectLayout");
                 Drop(scene);
 
                 Assert.True(scene.Until(() => interrupted && connect.activeSelf));
@@ -41,7 +42,7 @@ namespace ObvaRix.Mars.Tests.HiveWire
             using (var scene = new HiveScene(0).Joined())
             {
                 var texts = new List<string>();
-                var connectText = HiveScene.Field<Text>(scene.Ui, "connectText");
+                var connectText = Field<Text>(scene.Ui, "connectText");
                 scene.Server.Leave();
                 Drop(scene);
 
@@ -75,8 +76,8 @@ namespace ObvaRix.Mars.Tests.HiveWire
         /// </summary>
         private static void Drop(HiveScene scene)
         {
-            var wire = HiveScene.Field<Mars.Engine.Wire.Wire>(scene.Wire, "localWire");
-            HiveScene.Field<LoadBalancingClient>(wire, "client").Disconnect();
+            var wire = Field<Mars.Engine.Wire.Wire>(scene.Wire, "localWire");
+            Field<LoadBalancingClient>(wire, "client").Disconnect();
         }
     }
 }

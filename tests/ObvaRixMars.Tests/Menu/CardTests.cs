@@ -15,6 +15,7 @@ using ObvaRix.Mars.Scenes.Menu.Slots.Filters;
 using ObvaRix.Mars.Scenes.Menu.Slots.WeaponInfo;
 using ObvaRix.Mars.Settings.Meta;
 using ObvaRix.Mars.Settings.Player;
+using static ObvaRix.Mars.Tests.Client.SceneFiles;
 
 namespace ObvaRix.Mars.Tests.Menu
 {

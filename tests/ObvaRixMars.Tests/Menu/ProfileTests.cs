@@ -10,6 +10,7 @@ using ObvaRix.Mars.Scenes.Menu.UserInfo;
 using ObvaRix.Mars.Settings;
 using ObvaRix.Mars.Settings.Meta;
 using ObvaRix.Mars.Storage;
+using static ObvaRix.Mars.Tests.Client.SceneFiles;
 
 namespace ObvaRix.Mars.Tests.Menu
 {
@@ -47,7 +48,7 @@ namespace ObvaRix.Mars.Tests.Menu
             Rename(profile, "Marsian");
 
             Assert.True(RunUntil(() => MetaManager.Instance.MetaData.NicknameChangeCount == 1));
-            Assert.Null(Popup("SERVER ERROR"));
+            Assert.Null(OpenPopup("SERVER ERROR"));
             Assert.Equal("Marsian", (string) Player.Data["nickname"]);
             Assert.Equal("Marsian", label.text);
             Assert.Equal("Marsian", header.text);
@@ -69,7 +70,7 @@ namespace ObvaRix.Mars.Tests.Menu
 
             Rename(profile, (string) other.Data["nickname"]);
 
-            Assert.True(RunUntil(() => Popup("SERVER ERROR") != null));
+            Assert.True(RunUntil(() => OpenPopup("SERVER ERROR") != null));
             Assert.Equal(name, Field<Text>(profile, "userNameText").text);
             Assert.Equal(name, (string) Player.Data["nickname"]);
         }

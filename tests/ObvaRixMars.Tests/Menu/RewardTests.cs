@@ -17,6 +17,7 @@ using ObvaRix.Mars.Scenes.Menu.Quests;
 using ObvaRix.Mars.Settings.Meta;
 using ObvaRix.Mars.Settings.Player;
 using ObvaRix.Mars.Storage;
+using static ObvaRix.Mars.Tests.Client.SceneFiles;
 
 namespace ObvaRix.Mars.Tests.Menu
 {

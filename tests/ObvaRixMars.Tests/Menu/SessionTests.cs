@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using UnityPlayer;
 using UTNotifications;
@@ -17,6 +16,7 @@ using ObvaRix.Mars.Scenes.SharedElements.Restarting;
 using ObvaRix.Mars.Settings.Meta;
 using ObvaRix.Mars.Sources.Scenes.Root.Messages;
 using ObvaRix.Mars.Storage;
+using static ObvaRix.Mars.Tests.Client.SceneFiles;
 
 namespace ObvaRix.Mars.Tests.Menu
 {
@@ -119,8 +119,8 @@ namespace ObvaRix.Mars.Tests.Menu
             System.Threading.Thread.Sleep(10);
             PlayerLoop.Pause(false);
 
-            Assert.True(RunUntil(() => SceneManager.GetActiveScene().name == WxScene.Root.GetNameScene()));
-            Assert.True(RunUntil(() => SceneManager.GetActiveScene().name == WxScene.Menu.GetNameScene()));
+            Assert.True(RunUntil(() => SceneActive(WxScene.Root)));
+            Assert.True(RunUntil(() => SceneActive(WxScene.Menu)));
             Assert.Equal(2, PrefsStorage.Instance.SessionNumber);
         }
     }

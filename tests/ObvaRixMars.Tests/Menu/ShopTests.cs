@@ -20,6 +20,7 @@ using ObvaRix.Mars.Settings;
 using ObvaRix.Mars.Settings.Meta;
 using ObvaRix.Mars.Settings.Shop;
 using ObvaRix.Mars.Storage;
+using static ObvaRix.Mars.Tests.Client.SceneFiles;
 
 namespace ObvaRix.Mars.Tests.Menu
 {
@@ -136,13 +137,13 @@ namespace ObvaRix.Mars.Tests.Menu
         {
             Click(Tile("hard_1"));
             Wait(0.5);
-            Assert.Null(Popup("SERVER ERROR"));
+            Assert.Null(OpenPopup("SERVER ERROR"));
 
             StoreController.Instance.PaymentsAccepted = true;
             try
             {
                 Click(Tile("hard_1"));
-                Assert.True(RunUntil(() => Popup("SERVER ERROR") != null));
+                Assert.True(RunUntil(() => OpenPopup("SERVER ERROR") != null));
             }
             finally
             {

@@ -8,6 +8,7 @@ using ObvaRix.Mars.Models.CustomizationActor;
 using ObvaRix.Mars.Scenes.Menu.Customization;
 using ObvaRix.Mars.Settings.Meta;
 using ObvaRix.Mars.Settings.Player;
+using static ObvaRix.Mars.Tests.Client.SceneFiles;
 
 namespace ObvaRix.Mars.Tests.Menu
 {
@@ -26,7 +27,7 @@ namespace ObvaRix.Mars.Tests.Menu
             list = Build<SkinsCollectionBehaviour>(("itemSkinPrefab", Prefab<SkinItemBehaviour>()));
             buy = Build<BuySkinButtonBehaviour>();
             manikin = Create<ManikinCustomizationManagerBehaviour>(("initializeAsLocal", true), ("skinsCollectionBehaviour", list), ("buySkinButtonBehaviour", buy));
-            manikin.Set("legsObjects", Enum.GetValues(typeof(LegsSkin)).Cast<object>().Select(x => Child(manikin.transform, x.ToString()).gameObject).ToArray());
+            manikin.Set("legsObjects", Enum.GetValues(typeof(LegsSkin)).Cast<object>().Select(x => Child(manikin.transform, x.ToString())).ToArray());
             Activate(manikin);
             Build<SkinsButtonBehaviour>(("typeSkinsButton", SkinType.Body));
         }

@@ -14,6 +14,7 @@ using ObvaRix.Mars.Scenes.Menu.Friends.FriendsInformation;
 using ObvaRix.Mars.Scenes.Menu.Friends.Party;
 using ObvaRix.Mars.Scenes.Menu.Matching;
 using ObvaRix.Mars.Settings.Meta;
+using static ObvaRix.Mars.Tests.Client.SceneFiles;
 
 namespace ObvaRix.Mars.Tests.Social
 {
@@ -33,11 +34,10 @@ namespace ObvaRix.Mars.Tests.Social
 
         private FriendMonitorBehaviour BuildFriendsScreen()
         {
-            var cell = Prefab<FriendCellBehaviour>();
-            cell.RectTransform.sizeDelta = new Vector2(0, 100);
+            var cell = Prefab<FriendCellBehaviour>(x => x.RectTransform.sizeDelta = new Vector2(0, 100));
             var monitor = BuildFriendMonitor();
-            list = Build<FriendListBehaviour>(("itemPrefab", cell.gameObject));
-            ((RectTransform) ((ScrollRect) Field(list, "scrollRect")).transform).sizeDelta = new Vector2(0, 1000);
+            list = Build<FriendListBehaviour>(("itemPrefab", cell));
+            ((RectTransform) Field<ScrollRect>(list, "scrollRect").transform).sizeDelta = new Vector2(0, 1000);
             return monitor;
         }
 
@@ -47,7 +47,7 @@ namespace ObvaRix.Mars.Tests.Social
         private string[] Rows()
         {
             return list.GetComponentsInChildren<FriendCellBehaviour>()
-                .Select(x => (FriendCellData) Field(x, "cellData"))
+                .Select(x => Field<FriendCellData>(x, "cellData"))
                 .Select(x => x.Friend?.UserName ?? (x.SendInvate != null
                     ? "sent " + x.SendInvate.Recipient.UserName
                     : "got " + x.GetInvate.Sender.UserName))
@@ -84,17 +84,16 @@ namespace ObvaRix.Mars.Tests.Social
             var friend = Friend();
             var asked = Asked();
             BuildFriendsScreen();
-            var newsItem = Prefab<FriendNewsViewBehaviour>();
-            var news = Build<FrendsNewsShowerBehaviour>(("newsItemPrefab", newsItem.gameObject));
+            var news = Build<FrendsNewsShowerBehaviour>(("newsItemPrefab", Prefab<FriendNewsViewBehaviour>()));
 
             Assert.True(RunUntil(() => Rows().SequenceEqual(new[] { Name(friend), "sent " + Name(asked) })));
             var asking = Asking().Player;
 
             Assert.True(RunUntil(() => news.GetComponentsInChildren<FriendNewsViewBehaviour>().Length == 1));
             var item = news.GetComponentInChildren<FriendNewsViewBehaviour>();
-            Assert.Contains(Name(asking), ((Text) Field(item, "bodyText")).text);
+            Assert.Contains(Name(asking), Field<Text>(item, "bodyText").text);
             Assert.Contains("got " + Name(asking), Rows());
-            Click(ButtonOf(item, "acceptButton"));
+            Click(Field<Button>(item, "acceptButton"));
             Assert.True(RunUntil(() => Rows().Contains(Name(asking)) && !Rows().Contains("got " + Name(asking))));
             Assert.Contains(asking.Id, ServerStore.Find(Me.Id).Friends);
         }
@@ -107,15 +106,15 @@ namespace ObvaRix.Mars.Tests.Social
             var popup = Popup<FriendAddPopupBehaviour>();
             var other = SignIn();
             var friend = Friend();
-            Assert.True(RunUntil(() => ((Text) Field(code, "codeText")).text == "YOUR CODE: " + MyCode));
+            Assert.True(RunUntil(() => Field<Text>(code, "codeText").text == "YOUR CODE: " + MyCode));
 
             popup.Open();
-            var input = (InputField) Field(popup, "codeInputField");
+            var input = Field<InputField>(popup, "codeInputField");
             input.text = Code(other).ToLower();
-            Click(ButtonOf(popup, "addedButton"));
+            Click(Field<Button>(popup, "addedButton"));
 
-            Assert.True(RunUntil(() => ((GameObject) Field(popup, "invitedLayout")).activeSelf));
-            Assert.Contains(Name(other), ((Text) Field(popup, "invitedText")).text);
+            Assert.True(RunUntil(() => Field<GameObject>(popup, "invitedLayout").activeSelf));
+            Assert.Contains(Name(other), Field<Text>(popup, "invitedText").text);
             Assert.Contains(ServerStore.FriendInvites, x => x.SenderId == Me.Id && x.RecipientId == other.Id);
             foreach (var (typed, told) in new[]
             {
@@ -125,9 +124,9 @@ namespace ObvaRix.Mars.Tests.Social
             {
                 popup.Open();
                 input.text = typed;
-                Click(ButtonOf(popup, "addedButton"));
-                Assert.True(RunUntil(() => ((GameObject) Field(popup, "dontInvitedInvitedLayout")).activeSelf));
-                Assert.EndsWith("\n" + told, ((Text) Field(popup, "errorText")).text);
+                Click(Field<Button>(popup, "addedButton"));
+                Assert.True(RunUntil(() => Field<GameObject>(popup, "dontInvitedInvitedLayout").activeSelf));
+                Assert.EndsWith("\n" + told, Field<Text>(popup, "errorText").text);
             }
         }
 
@@ -139,8 +138,8 @@ namespace ObvaRix.Mars.Tests.Social
             var declined = Asking().Player;
             BuildFriendsScreen();
 
-            Click(ButtonOf(Cell("got " + Name(accepted)), "acceptButton"));
-            Click(ButtonOf(Cell("got " + Name(declined)), "declineButton"));
+            Click(Field<Button>(Cell("got " + Name(accepted)), "acceptButton"));
+            Click(Field<Button>(Cell("got " + Name(declined)), "declineButton"));
 
             Assert.True(RunUntil(() => Rows().SequenceEqual(new[] { Name(accepted) })));
             Assert.Equal(new[] { accepted.Id }, ServerStore.Find(Me.Id).Friends);
@@ -155,10 +154,10 @@ namespace ObvaRix.Mars.Tests.Social
             var asked = Asked();
             BuildFriendsScreen();
 
-            Click(ButtonOf(Cell(Name(friend)), "removeButton"));
-            Answer("REMOVE FRIEND", "YES");
-            Click(ButtonOf(Cell("sent " + Name(asked)), "uninviteButton"));
-            Answer("CANCEL INVITATION", "YES");
+            Click(Field<Button>(Cell(Name(friend)), "removeButton"));
+            ClickPopup("REMOVE FRIEND", "YES");
+            Click(Field<Button>(Cell("sent " + Name(asked)), "uninviteButton"));
+            ClickPopup("CANCEL INVITATION", "YES");
 
             Assert.True(RunUntil(() => Rows().Length == 0));
             Assert.Empty(ServerStore.Find(Me.Id).Friends);
@@ -171,12 +170,12 @@ namespace ObvaRix.Mars.Tests.Social
         {
             StartMenu();
             var friend = Friend();
-            var waiting = (WaitingForFriendBehaviour) Field(BuildFriendsScreen(), "partyWaiterBehaviour");
+            var waiting = Field<WaitingForFriendBehaviour>(BuildFriendsScreen(), "partyWaiterBehaviour");
             BuildSearch();
 
-            Click(ButtonOf(Cell(Name(friend)), "addButton"));
+            Click(Field<Button>(Cell(Name(friend)), "addButton"));
             Assert.True(RunUntil(() => waiting.gameObject.activeSelf));
-            Assert.Contains(Name(friend), ((Text) Field(waiting, "bodyText")).text);
+            Assert.Contains(Name(friend), Field<Text>(waiting, "bodyText").text);
             var invite = As(friend, () => new GetPartyInvitesRequest().Execute(false)).GetInvites.Single();
             var party = As(friend, () => Executor.Execute<PartyStatus>(new GetPartyConfirmRequest(invite.Id), false)).Party;
             As(friend, () => Executor.Execute(new GetFindMatchRequest(0, 0, 0, 0, 0, 0, MatchMode.Duo, party.Id), false));
@@ -199,12 +198,12 @@ namespace ObvaRix.Mars.Tests.Social
 
             As(friend, () => new GetPartyInvitesOfferRequest(me).Execute(false));
             Assert.True(RunUntil(() => popup.gameObject.activeSelf));
-            Assert.Equal(Name(friend), ((Text) Field(popup, "friendNameText")).text);
-            Click(((Button[]) Field(popup, "refuseButtons"))[0]);
+            Assert.Equal(Name(friend), Field<Text>(popup, "friendNameText").text);
+            Click(Field<Button[]>(popup, "refuseButtons")[0]);
             Assert.True(RunUntil(() => ServerStore.PartyInvites.Any(x => x.RecipientId == Me.Id && x.IsDenied)));
             As(friend, () => new GetPartyInvitesOfferRequest(me).Execute(false));
             Assert.True(RunUntil(() => popup.gameObject.activeSelf));
-            Click(ButtonOf(popup, "acceptButton"));
+            Click(Field<Button>(popup, "acceptButton"));
 
             var hive = AssertTheHiveLoadsWithMe();
             Assert.True(hive.Coop);

@@ -6,6 +6,7 @@ using ObvaRix.Mars.Scenes.Menu;
 using ObvaRix.Mars.Scenes.Menu.Leaderboard;
 using ObvaRix.Mars.Scenes.Menu.Leaderboard.Scroll;
 using FilterType = ObvaRix.Mars.Scenes.Menu.Leaderboard.LeaderboardFilterBehaviour.FilterType;
+using static ObvaRix.Mars.Tests.Client.SceneFiles;
 
 namespace ObvaRix.Mars.Tests.Social
 {
@@ -32,22 +33,21 @@ namespace ObvaRix.Mars.Tests.Social
             }
 
             Build<MenuItemStorageBehaviour>();
-            var row = Prefab<PlayerItemBehaviour>();
-            row.RectTransform.sizeDelta = new Vector2(0, 100);
+            var row = Prefab<PlayerItemBehaviour>(x => x.RectTransform.sizeDelta = new Vector2(0, 100));
             var toggles = new[] { FilterType.World, FilterType.Country, FilterType.Weekly }
                 .Select(type => Build<LeaderBoardFilterToggleBehaviour>(("type", type)))
                 .ToArray();
-            var list = Build<ScrollContentBehaviour>(("itemPrefab", row.gameObject));
-            ((RectTransform) ((ScrollRect) Field(list, "scrollRect")).transform).sizeDelta = new Vector2(0, 1000);
+            var list = Build<ScrollContentBehaviour>(("itemPrefab", row));
+            ((RectTransform) Field<ScrollRect>(list, "scrollRect").transform).sizeDelta = new Vector2(0, 1000);
             Build<LeaderboardBehaviour>(("listView", list), ("filterBehaviour", Build<LeaderboardFilterBehaviour>(("toggles", toggles))));
             Build<FilterToggleDesignBehaviour>(("toggles", toggles));
 
             string[] Rows()
             {
                 return list.GetComponentsInChildren<PlayerItemBehaviour>()
-                    .Where(x => x.transform.parent == (RectTransform) Field(list, "content"))
+                    .Where(x => x.transform.parent == Field<RectTransform>(list, "content"))
                     .OrderBy(x => -x.RectTransform.anchoredPosition.y)
-                    .Select(x => ((Text) Field(x, "playerNameText")).text + " " + ((Text) Field(x, "statisticText")).text)
+                    .Select(x => Field<Text>(x, "playerNameText").text + " " + Field<Text>(x, "statisticText").text)
                     .ToArray();
             }
 

@@ -1,5 +1,6 @@
 using System.Linq;
 using UniRx;
+using UnityEngine.UI;
 using Xunit;
 using ObvaRix.Mars.Navigation;
 using ObvaRix.Mars.Scenes.Menu.Friends;
@@ -7,6 +8,7 @@ using ObvaRix.Mars.Scenes.Menu.Friends.Party;
 using ObvaRix.Mars.Scenes.Menu.Matching;
 using ObvaRix.Mars.Scenes.Menu.Matching.MatchSetting;
 using ObvaRix.Mars.Storage;
+using static ObvaRix.Mars.Tests.Client.SceneFiles;
 
 namespace ObvaRix.Mars.Tests.Social
 {
@@ -23,8 +25,8 @@ namespace ObvaRix.Mars.Tests.Social
             BuildFriendMonitor();
             var search = BuildSearch();
 
-            Click(ButtonOf(search, "playGameButton"));
-            Answer("TAKE MORE DRAWINGS?", "NO");
+            Click(Field<Button>(search, "playGameButton"));
+            ClickPopup("TAKE MORE DRAWINGS?", "NO");
 
             var hive = AssertTheHiveLoadsWithMe();
             Assert.False(hive.Coop);
@@ -38,16 +40,16 @@ namespace ObvaRix.Mars.Tests.Social
             PrefsStorage.Instance.CountShowTakeMoreDrawingsToday = 3;
             BuildFriendMonitor();
             var search = BuildSearch();
-            var modes = (MatchButtonModeBehaviour) Field(search, "modeBehaviour");
-            var coopSelector = (SelectCoopModeBehaviour) Field(search, "coopModeSelector");
-            var buttons = (MatchButtonBehaviour[]) Field(modes, "stateObjects");
+            var modes = Field<MatchButtonModeBehaviour>(search, "modeBehaviour");
+            var coopSelector = Field<SelectCoopModeBehaviour>(search, "coopModeSelector");
+            var buttons = Field<MatchButtonBehaviour[]>(modes, "stateObjects");
             Assert.True(RunUntil(() => modes.CurrentState == MatchMode.Solo && !buttons[1].gameObject.activeSelf));
 
             Click(buttons[0].Button);
             Click(buttons[1].Button);
-            Click(ButtonOf(search, "playGameButton"));
+            Click(Field<Button>(search, "playGameButton"));
             Assert.True(coopSelector.gameObject.activeSelf);
-            Click(ButtonOf(coopSelector, "randomDuo"));
+            Click(Field<Button>(coopSelector, "randomDuo"));
 
             Assert.True(AssertTheHiveLoadsWithMe().Coop);
             Assert.Equal(MatchMode.Duo, modes.CurrentState);
@@ -63,12 +65,12 @@ namespace ObvaRix.Mars.Tests.Social
             BuildFriendMonitor();
             var search = BuildSearch();
 
-            Click(ButtonOf(search, "playGameButton"));
+            Click(Field<Button>(search, "playGameButton"));
             Assert.True(RunUntil(() => ServerStore.Matches.Any(x => x.Players.Contains(Me.Id))));
             Asking();
             var view = UnityEngine.Object.FindObjectsOfType<FindGameViewBehaviour>().Single();
-            Assert.True(RunUntil(() => ButtonOf(view, "cancelButton").gameObject.activeInHierarchy));
-            Click(ButtonOf(view, "cancelButton"));
+            Assert.True(RunUntil(() => Field<Button>(view, "cancelButton").gameObject.activeInHierarchy));
+            Click(Field<Button>(view, "cancelButton"));
 
             Assert.True(RunUntil(() => !view.gameObject.activeInHierarchy));
             Assert.Equal(SearchMatchManager.SearchState.Idle, SearchMatchManager.Instance.SearchingState);
@@ -103,7 +105,7 @@ namespace ObvaRix.Mars.Tests.Social
             BuildFriendMonitor();
             var search = BuildSearch();
 
-            Click(ButtonOf(search, "playGameButton"));
+            Click(Field<Button>(search, "playGameButton"));
 
             Assert.True(RunUntil(() => OpenPopup("BLAHHHH") != null));
             Assert.StartsWith("We're in beta test and there not enough players online", OpenPopup("BLAHHHH").BodyText);
