@@ -1,7 +1,11 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.Advertisements;
 using UnityEngine.UI;
+using Microsoft.Extensions.DependencyInjection;
+using UniRx;
+using UnityPlayer;
 using Xunit;
 using ObvaRix.Mars.Behaviours;
 using ObvaRix.Mars.Behaviours.Actor;
@@ -13,7 +17,10 @@ using ObvaRix.Mars.Engine.Models.Packets.Meta;
 using ObvaRix.Mars.Engine.Models.Packets.Projectiles;
 using ObvaRix.Mars.Engine.Models.Packets.Triggers;
 using ObvaRix.Mars.Engine.Models.World;
+using ObvaRix.Mars.Accounts;
 using ObvaRix.Mars.Scenes.Hive.Ui;
+using ObvaRix.Mars.Scenes.Menu.Matching.MatchSetting;
+using ObvaRix.Mars.Settings;
 using ObvaRix.Mars.Settings.Player;
 using ObvaRix.Mars.Storage;
 using Object = UnityEngine.Object;
@@ -143,6 +150,52 @@ namespace ObvaRix.Mars.Tests.HiveWire
                 Assert.True(scene.Until(() => finished + 2 == preferences.CountFinishedGame));
                 Assert.True(scene.Until(() => Field<ResultsLayoutBehaviour>(scene.Ui, "resultsLayout").Layout.activeSelf));
             }
+        }
+
+        [Fact]
+        public void AnAdWatchedOnTheResultsGivesTheMatchRewardAgain()
+        {
+            var server = GameServer.Server.Start("http://127.0.0.1:0");
+            Advertisement.SetReady(true);
+            try
+            {
+                using (var scene = new HiveScene().Joined())
+                {
+                    Servers.Instance.Setup(server.Address);
+                    AuthorizationManager.Instance.CurrentAccount = null;
+                    Assert.True(scene.Until(Ended(AuthorizationManager.Instance.Authorize())));
+                    var player = server.App.Services.GetRequiredService<GameServer.Store>().Players.Single();
+                    var soft = (long) player.Data["soft"];
+                    // The menu's match settings, which the results read after the menu is gone.
+                    var matchSettings = new GameObject("MatchSettings").AddComponent<MatchSettingsManagerBehaviour>();
+                    Assert.True(scene.Until(() => matchSettings.LastValue != null));
+                    // The ad button as the scene file holds it: hidden, with its own button.
+                    var adButton = new GameObject("AdButton", typeof(RectTransform));
+                    adButton.SetActive(false);
+                    adButton.AddComponent<SingleAdButtonBehaviour>().Set("adButton", adButton.AddComponent<Button>());
+                    var results = Field<ResultsLayoutBehaviour>(scene.Ui, "resultsLayout").Set("adButton", adButton.GetComponent<SingleAdButtonBehaviour>());
+
+                    scene.Server.Raise(Codes.EndTrigger, new End(1, new HiveResults {Identity = 1, Place = 1, Soft = 40, Exp = 5}));
+                    Assert.True(scene.Until(() => adButton.activeSelf));
+                    Click(adButton.GetComponent<Button>());
+
+                    Assert.True(scene.Until(() => Field<Text>(results, "softText").text == "+80"));
+                    Assert.Equal(soft + 40, (long) player.Data["soft"]);
+                    Assert.False(adButton.activeSelf);
+                }
+            }
+            finally
+            {
+                Advertisement.SetReady(false);
+                server.App.StopAsync().GetAwaiter().GetResult();
+            }
+        }
+
+        private static System.Func<bool> Ended<T>(System.IObservable<T> source)
+        {
+            var ended = false;
+            source.Subscribe(_ => { }, () => ended = true);
+            return () => ended;
         }
 
         [Fact]
