@@ -78,6 +78,57 @@ namespace ObvaRix.Mars.Settings.Meta
         }
 
         /// <summary>
+        /// Starts unlocking a locked box.
+        /// </summary>
+        public IObservable<BoxTapDef> TapBoxAsync(BoxDef box)
+        {
+            return Executor.Execute<BoxTapDef>(new GetBoxTapRequest(box.Id))
+                .Do(reply => metaData.UpdateValue(reply));
+        }
+
+        /// <summary>
+        /// Opens an unlocked box; its loot reaches the reveal through MetaData.BoxOpened.
+        /// </summary>
+        public IObservable<OpenBoxDef> OpenBoxAsync(BoxDef box)
+        {
+            return Executor.Execute<OpenBoxDef>(new GetOpenBoxRequest(box.Id))
+                .Do(reply => metaData.UpdateValue(reply, box.Type));
+        }
+
+        public IObservable<SkipCostDef> GetSkipCostAsync(BoxDef box)
+        {
+            return Executor.Execute<SkipCostDef>(new GetCostForSkipTime(box.Id));
+        }
+
+        /// <summary>
+        /// The request declares OpenBoxDef, but its reply is only the player, read as the type
+        /// that MetaData takes.
+        /// </summary>
+        public IObservable<BoxSkipTimeByHardDef> SkipBoxByHardAsync(BoxDef box)
+        {
+            return Executor.Execute<BoxSkipTimeByHardDef>(new GetBoxSkipTimeByHard(box.Id))
+                .Do(reply => metaData.UpdateValue(reply, box.Type));
+        }
+
+        /// <summary>
+        /// Takes the ad's time off a box's timer; read as SkipBoxByHardAsync reads its reply.
+        /// </summary>
+        public IObservable<BoxSkipTimeViaAd> SkipBoxViaAdAsync(BoxDef box)
+        {
+            return Executor.Execute<BoxSkipTimeViaAd>(new GeBoxSkipTimeViaAdRequest(box.Id))
+                .Do(reply => metaData.UpdateValue(reply, box.Type));
+        }
+
+        /// <summary>
+        /// Spends the victory points on the box announced as next.
+        /// </summary>
+        public IObservable<BoxSpawnDef> SpawnBoxAsync()
+        {
+            return Executor.Execute<BoxSpawnDef>(new GetBoxSpawnRequest())
+                .Do(reply => metaData.UpdateValue(reply));
+        }
+
+        /// <summary>
         /// Saves a finished match on the server and counts the save.
         /// </summary>
         public void MatchSave()
