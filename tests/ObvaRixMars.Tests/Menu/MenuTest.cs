@@ -11,6 +11,8 @@ using ObvaRix.Mars.Navigation;
 using ObvaRix.Mars.Navigation.UINavigation;
 using ObvaRix.Mars.Player;
 using ObvaRix.Mars.Scenes.Menu;
+using ObvaRix.Mars.Scenes.Menu.BoxOpenening;
+using ObvaRix.Mars.Scenes.Menu.Boxes;
 using ObvaRix.Mars.Scenes.Menu.Navigation;
 using ObvaRix.Mars.Scenes.Menu.Popups;
 using ObvaRix.Mars.Scenes.Menu.Shop;
@@ -74,6 +76,7 @@ namespace ObvaRix.Mars.Tests.Menu
             Item<NeedMoreCurrencyPopupBehaviour>(root, ("isPopup", true));
             Item<BuyBoxPopupBehaviour>(root, ("isPopup", true));
             Item<BuyStarterPackBehaviour>(root, ("isPopup", true));
+            Item<SkipPopupBehaviour>(root, ("isPopup", true));
             var shop = Item<UiNavogationItemBehaviour>(root, ("navigationItem", NavigationItems.Shop));
             var strip = Create<SetAnchorInShopLayout>();
             strip.gameObject.AddComponent<HorizontalLayoutGroup>();
@@ -114,6 +117,22 @@ namespace ObvaRix.Mars.Tests.Menu
             messages.gameObject.SetActive(false);
             return Build<MainMenuBehaviour>(("cardInfoItem", cardItem), ("slotsPanelItem", Item<UiNavogationItemBehaviour>(screen)),
                 ("infoItemBehaviour", cardInfo), ("slotsColection", slots), ("messagesBehaviour", messages));
+        }
+
+        /// <summary>
+        /// The screen that reveals an opened box's loot card by card, shown on each box opened.
+        /// </summary>
+        protected static BoxOpenedBehaviour Reveal(RootMenuNavigationBehaviour navigation)
+        {
+            var box = Item<BoxOpenedBehaviour>(navigation, x =>
+            {
+                Build<LootCardBehaviour>(x.transform);
+                Build<BoxModelSelectingBehaviour>(x.transform);
+            }, ("cardRewardPrefab", Prefab<CardRewardBehaviour>()));
+            Field<GameObject>(box, "tapToOpenTextObject").AddComponent<Animator>();
+            Field<GameObject>(box, "tapToShowNextCardTextObject").AddComponent<Animator>();
+            Build<InitiatorOpeningBoxBehaviour>();
+            return box;
         }
 
         /// <summary>

@@ -8,7 +8,6 @@ using Xunit;
 using ObvaRix.Mars.Models.Shop;
 using ObvaRix.Mars.Navigation.UINavigation;
 using ObvaRix.Mars.Scenes.Menu;
-using ObvaRix.Mars.Scenes.Menu.BoxOpenening;
 using ObvaRix.Mars.Scenes.Menu.Customization;
 using ObvaRix.Mars.Scenes.Menu.LevelUp;
 using ObvaRix.Mars.Scenes.Menu.Navigation;
@@ -78,14 +77,7 @@ namespace ObvaRix.Mars.Tests.Menu
         public void AChestIsBoughtAndOpenedCardByCardAndAnAdGivesOneMore()
         {
             SetBalance("hard", 100);
-            var box = Item<BoxOpenedBehaviour>(navigation, x =>
-            {
-                Build<LootCardBehaviour>(x.transform);
-                Build<BoxModelSelectingBehaviour>(x.transform);
-            }, ("cardRewardPrefab", Prefab<CardRewardBehaviour>()));
-            Field<GameObject>(box, "tapToOpenTextObject").AddComponent<Animator>();
-            Field<GameObject>(box, "tapToShowNextCardTextObject").AddComponent<Animator>();
-            Build<InitiatorOpeningBoxBehaviour>();
+            var box = Reveal(navigation);
 
             Click(Tile("chest_1"));
             Click(Field<Button>(navigation.BuyBoxPopupBehaviour, "goToShopButton"));
