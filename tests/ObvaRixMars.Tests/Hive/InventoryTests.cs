@@ -5,6 +5,7 @@ using Xunit;
 using ObvaRix.Mars.Behaviours.Views.Inventory;
 using ObvaRix.Mars.Engine.Models.Packets;
 using ObvaRix.Mars.Engine.Models.Packets.Items;
+using ObvaRix.Mars.Tests.Client;
 using static ObvaRix.Mars.Tests.Client.SceneFiles;
 
 namespace ObvaRix.Mars.Tests.HiveWire
@@ -13,8 +14,7 @@ namespace ObvaRix.Mars.Tests.HiveWire
     /// Taps on the inventory screen's cells and doll reach the realtime server as the sends that
     /// the hive's UI makes of them.
     /// </summary>
-    [Collection("PlayerLoop")]
-    public class InventoryTests
+    public class InventoryTests : ClientTest
     {
         [Fact]
         public void DroppingTheMedkitFromItsCellSendsTheDrop()

@@ -25,6 +25,7 @@ using ObvaRix.Mars.Settings.Player;
 using ObvaRix.Mars.Storage;
 using Object = UnityEngine.Object;
 using Stage = ObvaRix.Mars.Engine.Models.Packets.Triggers.Stage;
+using ObvaRix.Mars.Tests.Client;
 using static ObvaRix.Mars.Tests.Client.SceneFiles;
 
 namespace ObvaRix.Mars.Tests.HiveWire
@@ -33,8 +34,7 @@ namespace ObvaRix.Mars.Tests.HiveWire
     /// Each packet kind the realtime server raises to the hive's room is decoded by the wire and
     /// handed to its render or UI handler.
     /// </summary>
-    [Collection("PlayerLoop")]
-    public class ReceiveTests
+    public class ReceiveTests : ClientTest
     {
         [Fact]
         public void FrameIsRenderedThenItsBufferedPacketsAreHandled()

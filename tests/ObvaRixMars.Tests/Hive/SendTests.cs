@@ -12,6 +12,7 @@ using ObvaRix.Mars.Engine.Models.Packets;
 using ObvaRix.Mars.Engine.Models.Packets.Items;
 using ObvaRix.Mars.Engine.Models.Packets.Projectiles;
 using ObvaRix.Mars.Scenes.Hive;
+using ObvaRix.Mars.Tests.Client;
 
 namespace ObvaRix.Mars.Tests.HiveWire
 {
@@ -19,8 +20,7 @@ namespace ObvaRix.Mars.Tests.HiveWire
     /// Each action the hive sends reaches the realtime server's side of the room as an Identity
     /// packet of the local player, whose payload decodes to the packet the send built.
     /// </summary>
-    [Collection("PlayerLoop")]
-    public class SendTests
+    public class SendTests : ClientTest
     {
         public static IEnumerable<object[]> Sends()
         {

@@ -7,6 +7,7 @@ using UnityEngine.UI;
 using Xunit;
 using ObvaRix.Mars.Engine.Models.Packets;
 using Object = UnityEngine.Object;
+using ObvaRix.Mars.Tests.Client;
 using static ObvaRix.Mars.Tests.Client.SceneFiles;
 
 namespace ObvaRix.Mars.Tests.HiveWire
@@ -15,8 +16,7 @@ namespace ObvaRix.Mars.Tests.HiveWire
     /// The hive's connection to the realtime server: an interrupt starts the reconnect cycle,
     /// which rejoins the room or gives up after its count; leaving the scene leaves the room.
     /// </summary>
-    [Collection("PlayerLoop")]
-    public class WireTests
+    public class WireTests : ClientTest
     {
         [Fact]
         public void InterruptedHiveRejoinsItsRoom()
