@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.Transform, RectTransform and RectTransformUtility (Unity engine): the hierarchy
-// (parent, children, sibling order, root) and local/world position, rotation and scale; RectTransform's layout
-// values are only held.
+// (parent, children, sibling order, root) and local/world position, rotation and scale; RectTransform's anchored
+// position is its local position's x and y (anchors are not laid out), its other layout values are only held.
 using System.Collections;
 using System.Collections.Generic;
 
@@ -240,7 +240,6 @@ namespace UnityEngine
 
     public sealed class RectTransform : Transform
     {
-        [SerializeField] private Vector2 m_AnchoredPosition;
         [SerializeField] private Vector2 m_SizeDelta = new Vector2(100f, 100f);
         [SerializeField] private Vector2 m_AnchorMin = new Vector2(0.5f, 0.5f);
         [SerializeField] private Vector2 m_AnchorMax = new Vector2(0.5f, 0.5f);
@@ -248,8 +247,8 @@ namespace UnityEngine
 
         public Vector2 anchoredPosition
         {
-            get { return m_AnchoredPosition; }
-            set { m_AnchoredPosition = value; }
+            get { return localPosition; }
+            set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
         }
 
         public Vector2 sizeDelta

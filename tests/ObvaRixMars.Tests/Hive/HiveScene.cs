@@ -244,7 +244,8 @@ namespace ObvaRix.Mars.Tests.HiveWire
                 typeof(NoiseOutputBehaviour), typeof(ManikinCustomizationManagerBehaviour));
             actor.GetComponent<ActorWeaponBehaviour>().Set("bulletPrefab", Prefab("Bullet", typeof(SimpleBulletBehaviour)));
             actor.GetComponent<ActorThrowBehaviour>()
-                .Set("explosionPrefab", Prefab("explosionPrefab", typeof(AudioSource), typeof(NoiseOutputBehaviour)));
+                .Set("explosionPrefab", Prefab("explosionPrefab", typeof(AudioSource), typeof(NoiseOutputBehaviour)))
+                .Set("throwImageObject", Prefab("ThrowImage", typeof(SpriteRenderer)));
             actor.GetComponent<ActorUiBehaviour>()
                 .Set("damageCountTextObject", Prefab("DamageText", typeof(Text), typeof(Animator), typeof(DamageUiBehaviour)));
             return actor;
