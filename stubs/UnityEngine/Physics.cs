@@ -1,5 +1,6 @@
 // Stand-in for Unity's physics (Unity engine): Physics, colliders, CharacterController, Rigidbody, RaycastHit,
-// LayerMask. The world has no colliders: casts hit nothing, forces do nothing, a character controller moves freely.
+// LayerMask. The world has no colliders: casts hit nothing, forces do nothing. A character controller stands on flat
+// ground at the height where it was placed (scenes are not written, so they have no ground) and nothing else stops it.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -54,13 +55,20 @@ namespace UnityEngine
 
     public sealed class CharacterController : Collider
     {
+        private float? ground;
+
         public bool isGrounded { get; private set; }
 
-        /// <summary>Moves by `motion`; nothing is in the way.</summary>
+        /// <summary>Moves by `motion`, down to the ground: the height that it first moved from.</summary>
         public CollisionFlags Move(Vector3 motion)
         {
-            transform.position = transform.position + motion;
-            return CollisionFlags.None;
+            var position = transform.position;
+            ground = ground ?? position.y;
+            position += motion;
+            isGrounded = position.y <= ground.Value;
+            position.y = Mathf.Max(position.y, ground.Value);
+            transform.position = position;
+            return isGrounded ? CollisionFlags.Below : CollisionFlags.None;
         }
     }
 

@@ -43,9 +43,9 @@ namespace ObvaRix.Mars.Tests.HiveWire
 {
     /// <summary>
     /// The Hive scene as its file would hold it, for the fixture match with the local player as
-    /// actor 1: the scene object with its behaviours, the actor, ragdoll and drop box prefabs, the
-    /// main camera; every other serialized field gets a blank object of its type. Server is the
-    /// realtime server's side: a client in the hive's room.
+    /// actor 1: the scene object with its behaviours, the actor, ragdoll, drop box and noise arrow
+    /// prefabs, the main camera; every other serialized field gets a blank object of its type.
+    /// Server is the realtime server's side: a client in the hive's room.
     /// </summary>
     public sealed class HiveScene : IDisposable
     {
@@ -83,7 +83,7 @@ namespace ObvaRix.Mars.Tests.HiveWire
                     typeof(ManikinCustomizationManagerBehaviour)))
                 .Set("dropBoxPrefab", Prefab("DropBox", typeof(DropBoxBehaviour)))
                 .Set("zoneObject", Zone());
-            Ui = Root.AddComponent<HiveUiBehaviour>();
+            Ui = Root.AddComponent<HiveUiBehaviour>().Set("defaultNoisePrefab", Prefab("NoiseArrow", typeof(NoiseIndicatorBehaviour)));
             foreach (var type in new[]
                      {
                          typeof(MapBehaviour), typeof(StatusEffectsUiBehaviour), typeof(DamageIndicatorBehaviour),

@@ -9,6 +9,7 @@ using UnityPlayer;
 using Xunit;
 using ObvaRix.Mars.Behaviours;
 using ObvaRix.Mars.Behaviours.Actor;
+using ObvaRix.Mars.Behaviours.Noise;
 using ObvaRix.Mars.Behaviours.Views.Inventory;
 using ObvaRix.Mars.Engine.Analytics;
 using ObvaRix.Mars.Engine.Models;
@@ -95,6 +96,22 @@ namespace ObvaRix.Mars.Tests.HiveWire
                 scene.Server.Raise(Codes.ExplodeTrigger, new Explode(2, new Position(1f, 0f, 0f), new List<byte> {1}, 40, true));
 
                 Assert.True(scene.Until(() => DamageShown(scene) && HiveScene.Exists("explosionPrefab(Clone)")));
+            }
+        }
+
+        [Fact]
+        public void NoiseWithinTwelveUnitsShowsNoArrow()
+        {
+            using (var scene = new HiveScene().Joined())
+            {
+                scene.Spawn();
+                PlayerLoop.StepFor(System.TimeSpan.FromSeconds(2), PlayerLoop.DefaultDelta);
+                scene.Server.Raise(Codes.ExplodeTrigger, new Explode(2, new Position(9f, 0f, 0f), new List<byte>(), 0, true));
+                scene.Server.Raise(Codes.ExplodeTrigger, new Explode(2, new Position(20f, 0f, 0f), new List<byte>(), 0, true));
+
+                NoiseIndicatorBehaviour arrow = null;
+                Assert.True(scene.Until(() => null != (arrow = Object.FindObjectsOfType<NoiseIndicatorBehaviour>().FirstOrDefault())));
+                Assert.Equal(20f, Field<Transform>(arrow, "currentTarget").position.x);
             }
         }
 
