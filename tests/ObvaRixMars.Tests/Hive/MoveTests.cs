@@ -1,6 +1,8 @@
 using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using UnityPlayer;
 using Xunit;
 using ObvaRix.Mars.Behaviours.Actor;
 using ObvaRix.Mars.Behaviours.Views;
@@ -9,11 +11,13 @@ using ObvaRix.Mars.Engine.Models.Packets.Items;
 using ObvaRix.Mars.Models.World;
 using ObvaRix.Mars.Tests.Client;
 using ObvaRix.Mars.Util;
+using static ObvaRix.Mars.Tests.Client.SceneFiles;
 
 namespace ObvaRix.Mars.Tests.HiveWire
 {
     /// <summary>
-    /// The local actor's moves in the scene's world: the sticks sprint and aim a throw.
+    /// The local actor's moves in the scene's world: the sticks sprint and aim a throw, an enemy
+    /// within reach brings the melee button, a cover ahead crouches it.
     /// </summary>
     public class MoveTests : ClientTest
     {
@@ -44,6 +48,37 @@ namespace ObvaRix.Mars.Tests.HiveWire
                 var thrown = scene.Sent(Codes.Throw).GetBytesAs<Throw>();
                 Assert.Equal("i6", thrown.ItemId);
                 Assert.Equal(5f, thrown.Position.z, 3);
+            }
+        }
+
+        [Fact]
+        public void EnemyWithinReachShowsTheMeleeButtonWhoseTapSendsMelee()
+        {
+            using (var scene = new HiveScene().Joined())
+            {
+                scene.Spawn();
+                // The melee button hidden as the scene file holds it; the actors on the Default layer.
+                var button = Field<Button>(scene.Ui, "meleeButton");
+                button.gameObject.SetActive(false);
+                scene.Actor(1).GetComponent<ActorMeleeBehaviour>().Set("actorMask", (LayerMask) 1);
+                scene.Actor(1).transform.position = new Vector3(0f, 0f, 2f);
+
+                Assert.True(scene.Until(() => button.gameObject.activeSelf));
+                Click(button);
+                Assert.Equal(2, scene.Sent(Codes.Melee).GetBytesAs<Melee>().TargetIdentity);
+            }
+        }
+
+        [Fact]
+        public void StandingBehindACoverCrouches()
+        {
+            using (var scene = new HiveScene().Joined())
+            {
+                scene.Spawn();
+                scene.Actor(1).GetComponent<ActorCrouchBehaviour>().Set("coverLayerMask", (LayerMask) 1);
+                new GameObject("Cover", typeof(Collider)).transform.position = new Vector3(0f, 0f, 0.8f);
+
+                Assert.True(scene.Until(() => scene.Actor(1).GetComponent<ActorTransformBehaviour>().CrouchEnabled));
             }
         }
 
