@@ -115,14 +115,21 @@ namespace GameServer
                 return store.Reply(player);
             }));
 
-            // After a rewarded ad the match's experience and soft are given once more.
+            // After a rewarded ad the match's experience and soft are given again times the bonus of its mode's
+            // settings, coefficient - 1 (what the results screen shows); a match it doesn't know counts as classic.
             app.MapPost("/match/results/ad", (HttpContext context, Store store) => store.Run(context, (player, body) =>
             {
-                var reward = JsonNode.Parse(body)["reward"].AsObject();
-                Add(player.Data, "xp", L(reward["xp"]));
-                Add(player.Data, "soft", L(reward["soft"]));
+                var request = JsonNode.Parse(body);
+                var match = store.Matches.FirstOrDefault(x => x.Id == (string)request["matchId"]);
+                var bonus = (double)Settings(store, match?.Mode ?? "classic")["coefficient"] - 1;
+                var paid = new JsonObject();
+                foreach (var key in new[] { "xp", "soft" })
+                {
+                    paid[key] = (long)Math.Round(L(request["reward"][key]) * bonus);
+                    Add(player.Data, key, L(paid[key]));
+                }
                 player.Recount();
-                return store.Reply(player, ("additionalReward", new JsonObject { ["xp"] = L(reward["xp"]), ["soft"] = L(reward["soft"]) }));
+                return store.Reply(player, ("additionalReward", paid));
             }));
 
             MapArena(app);

@@ -170,7 +170,7 @@ namespace ObvaRix.Mars.Tests.HiveWire
         }
 
         [Fact]
-        public void AnAdWatchedOnTheResultsGivesTheMatchRewardAgain()
+        public void AnAdWatchedOnTheResultsPaysTheBonusItShows()
         {
             var server = GameServer.Server.Start("http://127.0.0.1:0");
             Advertisement.SetReady(true);
@@ -181,8 +181,12 @@ namespace ObvaRix.Mars.Tests.HiveWire
                     Servers.Instance.Setup(server.Address);
                     AuthorizationManager.Instance.CurrentAccount = null;
                     Assert.True(scene.Until(Ended(AuthorizationManager.Instance.Authorize())));
-                    var player = server.App.Services.GetRequiredService<GameServer.Store>().Players.Single();
+                    var store = server.App.Services.GetRequiredService<GameServer.Store>();
+                    var player = store.Players.Single();
                     var soft = (long) player.Data["soft"];
+                    // A bonus of the test's own, +50%: paying the whole reward again would be +100%.
+                    store.MatchData["classic"]["coefficient"] = 1.5;
+                    store.MatchData["duo"]["coefficient"] = 1.5;
                     // The menu's match settings, which the results read after the menu is gone.
                     var matchSettings = new GameObject("MatchSettings").AddComponent<MatchSettingsManagerBehaviour>();
                     Assert.True(scene.Until(() => matchSettings.LastValue != null));
@@ -196,8 +200,9 @@ namespace ObvaRix.Mars.Tests.HiveWire
                     Assert.True(scene.Until(() => adButton.activeSelf));
                     Click(adButton.GetComponent<Button>());
 
-                    Assert.True(scene.Until(() => Field<Text>(results, "softText").text == "+80"));
-                    Assert.Equal(soft + 40, (long) player.Data["soft"]);
+                    Assert.True(scene.Until(() => Field<Text>(results, "softText").text == "+60"));
+                    Assert.Equal(soft + 20, (long) player.Data["soft"]);
+                    Assert.Equal("+50%", Field<Text>(results, "adPercentText").text);
                     Assert.False(adButton.activeSelf);
                 }
             }
