@@ -9,6 +9,7 @@ using UnityPlayer;
 using Xunit;
 using ObvaRix.Mars.Behaviours;
 using ObvaRix.Mars.Behaviours.Actor;
+using ObvaRix.Mars.Behaviours.Noise;
 using ObvaRix.Mars.Behaviours.Views.Inventory;
 using ObvaRix.Mars.Engine.Analytics;
 using ObvaRix.Mars.Engine.Models;
@@ -25,6 +26,7 @@ using ObvaRix.Mars.Settings.Player;
 using ObvaRix.Mars.Storage;
 using Object = UnityEngine.Object;
 using Stage = ObvaRix.Mars.Engine.Models.Packets.Triggers.Stage;
+using ObvaRix.Mars.Tests.Client;
 using static ObvaRix.Mars.Tests.Client.SceneFiles;
 
 namespace ObvaRix.Mars.Tests.HiveWire
@@ -33,8 +35,7 @@ namespace ObvaRix.Mars.Tests.HiveWire
     /// Each packet kind the realtime server raises to the hive's room is decoded by the wire and
     /// handed to its render or UI handler.
     /// </summary>
-    [Collection("PlayerLoop")]
-    public class ReceiveTests
+    public class ReceiveTests : ClientTest
     {
         [Fact]
         public void FrameIsRenderedThenItsBufferedPacketsAreHandled()
@@ -99,6 +100,22 @@ namespace ObvaRix.Mars.Tests.HiveWire
         }
 
         [Fact]
+        public void NoiseWithinTwelveUnitsShowsNoArrow()
+        {
+            using (var scene = new HiveScene().Joined())
+            {
+                scene.Spawn();
+                PlayerLoop.StepFor(System.TimeSpan.FromSeconds(2), PlayerLoop.DefaultDelta);
+                scene.Server.Raise(Codes.ExplodeTrigger, new Explode(2, new Position(9f, 0f, 0f), new List<byte>(), 0, true));
+                scene.Server.Raise(Codes.ExplodeTrigger, new Explode(2, new Position(20f, 0f, 0f), new List<byte>(), 0, true));
+
+                NoiseIndicatorBehaviour arrow = null;
+                Assert.True(scene.Until(() => null != (arrow = Object.FindObjectsOfType<NoiseIndicatorBehaviour>().FirstOrDefault())));
+                Assert.Equal(20f, Field<Transform>(arrow, "currentTarget").position.x);
+            }
+        }
+
+        [Fact]
         public void ConsumeShowsTheLocalActorsProgress()
         {
             using (var scene = new HiveScene().Joined())
@@ -153,7 +170,7 @@ namespace ObvaRix.Mars.Tests.HiveWire
         }
 
         [Fact]
-        public void AnAdWatchedOnTheResultsGivesTheMatchRewardAgain()
+        public void AnAdWatchedOnTheResultsPaysTheBonusItShows()
         {
             var server = GameServer.Server.Start("http://127.0.0.1:0");
             Advertisement.SetReady(true);
@@ -164,8 +181,12 @@ namespace ObvaRix.Mars.Tests.HiveWire
                     Servers.Instance.Setup(server.Address);
                     AuthorizationManager.Instance.CurrentAccount = null;
                     Assert.True(scene.Until(Ended(AuthorizationManager.Instance.Authorize())));
-                    var player = server.App.Services.GetRequiredService<GameServer.Store>().Players.Single();
+                    var store = server.App.Services.GetRequiredService<GameServer.Store>();
+                    var player = store.Players.Single();
                     var soft = (long) player.Data["soft"];
+                    // A bonus of the test's own, +50%: paying the whole reward again would be +100%.
+                    store.MatchData["classic"]["coefficient"] = 1.5;
+                    store.MatchData["duo"]["coefficient"] = 1.5;
                     // The menu's match settings, which the results read after the menu is gone.
                     var matchSettings = new GameObject("MatchSettings").AddComponent<MatchSettingsManagerBehaviour>();
                     Assert.True(scene.Until(() => matchSettings.LastValue != null));
@@ -179,8 +200,9 @@ namespace ObvaRix.Mars.Tests.HiveWire
                     Assert.True(scene.Until(() => adButton.activeSelf));
                     Click(adButton.GetComponent<Button>());
 
-                    Assert.True(scene.Until(() => Field<Text>(results, "softText").text == "+80"));
-                    Assert.Equal(soft + 40, (long) player.Data["soft"]);
+                    Assert.True(scene.Until(() => Field<Text>(results, "softText").text == "+60"));
+                    Assert.Equal(soft + 20, (long) player.Data["soft"]);
+                    Assert.Equal("+50%", Field<Text>(results, "adPercentText").text);
                     Assert.False(adButton.activeSelf);
                 }
             }
