@@ -57,11 +57,9 @@ namespace ObvaRix.Mars.Engine.Core.Reducers
                 }
             }
             
-            // Uses action.ItemId, not the id chosen by auto-resolve, so an auto-picked weapon is
-            // only made active when it matches the requested id.
             if (null != actor && null != actor.Inventory && ActiveWeaponEquip(args))
             {
-                actor.ActiveWeapon = actor.Inventory.FirstOrDefault(i => i.Id == action.ItemId);
+                actor.ActiveWeapon = actor.Inventory.FirstOrDefault(i => i.Id == args.ItemId);
             }
 
             trigger.Next(args);

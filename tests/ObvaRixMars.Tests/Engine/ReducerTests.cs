@@ -98,6 +98,17 @@ namespace ObvaRix.Mars.Tests.Engine
         }
 
         [Fact]
+        public void AutoSelectOfTheMainSlotMakesThePickedWeaponActive()
+        {
+            Start();
+            Dispatch(new TakeAction(1, "i1"), new EquipAction(1, 0, "i1"));
+
+            Dispatch(new EquipAction(1, 1, null, true));
+
+            Assert.Equal("i1", Actor(1).ActiveWeapon?.Id);
+        }
+
+        [Fact]
         public void DropPutsItemsIntoOneNearbyBox()
         {
             Start();
@@ -244,6 +255,20 @@ namespace ObvaRix.Mars.Tests.Engine
         }
 
         [Fact]
+        public void ABufferWithAnEmptyClipFiresNoPellet()
+        {
+            Start();
+            var hits = Listen(Engine.GetTrigger<ProjectileTrigger>().Listener);
+            Dispatch(new TakeAction(1, "i1"));
+            Actor(1).ActiveWeapon.CurrentClipSize = 0;
+
+            Dispatch(Shot(1, 2, 3));
+
+            Assert.Empty(hits);
+            Assert.Equal(100, Actor(2).Health);
+        }
+
+        [Fact]
         public void ShotsFallOffBeyondTheEfficientDistanceAndMissBeyondRange()
         {
             Start();
@@ -281,6 +306,18 @@ namespace ObvaRix.Mars.Tests.Engine
 
             Assert.Equal(new[] { "j1" }, World.Items.Select(i => i.Id));
             Assert.Equal(2, World.Items[0].CurrentClipSize);
+        }
+
+        [Fact]
+        public void AnItemOfTheSecondWaveCanBeTaken()
+        {
+            Start();
+            var takes = Listen(Engine.GetTrigger<TakeTrigger>().Listener);
+
+            Dispatch(new WaveAction(Hive.SpawnWaves[1]), new TakeAction(1, "j1"));
+
+            Assert.Equal(TakeReducer.ResultApply, takes.Single().Result);
+            Assert.Empty(World.Items);
         }
     }
 }

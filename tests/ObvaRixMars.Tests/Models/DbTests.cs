@@ -23,7 +23,6 @@ namespace ObvaRix.Mars.Tests.Models
             Assert.Equal("1100", db.FindItemDef(db.SettingsDef.DefaultMlee).Id);
             Assert.Null(db.FindItemDef("__wx_assemble:broken"));
             Assert.Equal("2000", db.FindItemDef("i4").Id);
-            Assert.Null(db.FindItemDef("j1"));
             Assert.Null(db.FindItemDef("unknown"));
             Assert.Equal(30, db.FindItemDef(DynamicItems.Armor(30, new Position(0, 0, 0))).Armor);
         }

@@ -51,9 +51,7 @@ namespace ObvaRix.Mars.Engine.Models.World.Hive
                 AssembleIds assembleIds = AssembleIds.Parse(itemId);
                 return assembleIds == null ? null : itemDefs.FirstOrDefault(itemDef => itemDef.Id == assembleIds.OutputItemDefId);
             }
-            // First() throws InvalidOperationException when Hive.Items is empty. Only the items of
-            // its first entry are searched.
-            HiveItem item = Hive.Items.First().Value.FirstOrDefault(hiveItem => hiveItem.Id == itemId);
+            HiveItem item = Hive.Items.SelectMany(wave => wave.Value).FirstOrDefault(hiveItem => hiveItem.Id == itemId);
 
             // An unknown instance id leaves item null, so this yields null and nothing is cached.
             ItemDef itemDefOpt = itemDefs.FirstOrDefault(itemDef => item != null && itemDef.Id == item.ItemDefId);
