@@ -111,6 +111,19 @@ namespace ObvaRix.Mars.Tests.Menu
         }
 
         [Fact]
+        public void AnUnlockedBoxGetsBothRewardRemindersOnPause()
+        {
+            Build<NotificationsBehaviour>();
+            Player.AddBox("bronze");
+            Player.UnlockAt[(string) Player.Boxes[0]["id"]] = DateTime.UtcNow;
+            Await(MetaManager.Instance.InitDataAsync(AuthorizationManager.Instance.CurrentAccount));
+
+            PlayerLoop.Pause(true);
+
+            Assert.Equal(2, Manager.Instance.Scheduled.Values.Count(x => x.Text == "Get your reward!"));
+        }
+
+        [Fact]
         public void ALongPauseStartsTheGameAgain()
         {
             Build<RestartAppBehaviour>(("maxIdleSeconds", 0));

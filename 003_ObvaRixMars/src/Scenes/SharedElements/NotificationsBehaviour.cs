@@ -200,7 +200,7 @@ namespace ObvaRix.Mars.Scenes.SharedElements {
                 if (timeLeft > (SecondNotifyReward - FirstNotifyReward)) {
                     TimeSpan fdtm = timeLeft - (SecondNotifyReward - FirstNotifyReward);
                     int t2 = RichNumber.ToInt(fdtm.TotalSeconds);
-                    manager.ScheduleNotification(t2, title, message, RewardNotifySuffix + 102, null, null, 1, null);
+                    manager.ScheduleNotification(t2, title, message, RewardNotifySuffix + 2, null, null, 1, null);
                 }
             }
         }
