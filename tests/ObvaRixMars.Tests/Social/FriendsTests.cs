@@ -209,5 +209,26 @@ namespace ObvaRix.Mars.Tests.Social
             Assert.True(hive.Coop);
             Assert.Contains(hive.Actors, x => x.Id == friend.Id);
         }
+
+        [Fact]
+        public void OfTwoPartyInvitesAtOnceTheFirstIsRefusedAndTheQueuedOneAccepted()
+        {
+            StartMenu();
+            var friends = new[] { Friend(), Friend() };
+            BuildSearch();
+            var popup = Popup<GroupInvitePopupBehaviour>();
+            Build<GroupRequestsHandlerBehaviour>(("groupInvitePopup", popup));
+            var me = Me.Id;
+            foreach (var friend in friends)
+                As(friend, () => new GetPartyInvitesOfferRequest(me).Execute(false));
+
+            BuildFriendMonitor();
+            Assert.True(RunUntil(() => popup.gameObject.activeSelf));
+            Click(Field<Button[]>(popup, "refuseButtons")[0]);
+            Assert.True(RunUntil(() => popup.gameObject.activeSelf));
+            Click(Field<Button>(popup, "acceptButton"));
+
+            Assert.True(AssertTheHiveLoadsWithMe().Coop);
+        }
     }
 }

@@ -71,17 +71,18 @@ namespace ObvaRix.Mars.Scenes.Menu.Friends.FriendPopups
 
         private void CloseWithResult(PartyInvateResult result)
         {
-            if (invateStatusSubject != null)
-            {
-                invateStatusSubject.OnNext(result);
-                invateStatusSubject.OnCompleted();
-                invateStatusSubject.DisposeSafe();
-                invateStatusSubject = null;
-            }
-
+            var subject = invateStatusSubject;
+            invateStatusSubject = null;
             Close();
             // Cleared after Close so PartyReceived is still set during it.
             PartyReceived = null;
+
+            if (subject != null)
+            {
+                subject.OnNext(result);
+                subject.OnCompleted();
+                subject.DisposeSafe();
+            }
         }
 
         public override void Close()
