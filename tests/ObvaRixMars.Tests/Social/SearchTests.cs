@@ -57,7 +57,7 @@ namespace ObvaRix.Mars.Tests.Social
         }
 
         [Fact]
-        public void ACancelledSearchLeavesTheMatchWithoutAPopup()
+        public void ACancelButtonShownAfterTheSearchTimeLeavesTheMatchWithoutAPopup()
         {
             StartMenu();
             PrefsStorage.Instance.CountShowTakeMoreDrawingsToday = 3;
@@ -69,6 +69,7 @@ namespace ObvaRix.Mars.Tests.Social
             Assert.True(RunUntil(() => ServerStore.Matches.Any(x => x.Players.Contains(Me.Id))));
             Asking();
             var view = UnityEngine.Object.FindObjectsOfType<FindGameViewBehaviour>().Single();
+            Assert.False(Field<Button>(view, "cancelButton").gameObject.activeInHierarchy);
             Assert.True(RunUntil(() => Field<Button>(view, "cancelButton").gameObject.activeInHierarchy));
             Click(Field<Button>(view, "cancelButton"));
 

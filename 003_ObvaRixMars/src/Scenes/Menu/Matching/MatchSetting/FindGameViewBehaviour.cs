@@ -77,10 +77,7 @@ namespace ObvaRix.Mars.Scenes.Menu.Matching.MatchSetting
 
         private void Start()
         {
-            var searchMan = SearchMatchManager.Instance;
-            // Initial visibility ignores the wait delay and the Duo rule, which apply only after
-            // the first state change or timer tick.
-            cancelButton.gameObject.SetActive(searchMan.SearchingState == SearchMatchManager.SearchState.WaitMatch);
+            UpdateVisibleCancelButtonIfPossible();
 
             animator = this.GetComponent<Animator>();
             
