@@ -69,7 +69,6 @@ namespace ObvaRix.Mars.Tests.HiveWire
                 "\"formulas\": [ { \"id\": \"f2\", \"frame_id\": \"-1\", \"item_id\": \"2000\", \"assembles_after\": 1 },");
             SimpleStorage.Instance.Db = new Db(hive, settings.FromJson<SettingsDef>());
             SimpleStorage.Instance.LocalIdentity = 1;
-            Servers.Instance.Initialize();
             RoomName = new RoomId("v1", hive.Id).ToString();
             Server = new Server(RoomName, emptyRoomTtl);
 
@@ -198,15 +197,10 @@ namespace ObvaRix.Mars.Tests.HiveWire
             return Object.FindObjectsOfType<Transform>().Any(t => t.gameObject.activeInHierarchy && name == t.name);
         }
 
-        /// <summary>
-        /// The menu's data goes as well, so the client's tests start without it.
-        /// </summary>
         public void Dispose()
         {
             Server.Leave();
             PlayerLoop.Reset();
-            MenuConfig.SetValue(null, null);
-            typeof(MetaManager).GetField("instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
         }
 
         /// <summary>

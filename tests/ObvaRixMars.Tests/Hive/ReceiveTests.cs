@@ -3,7 +3,6 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.Advertisements;
 using UnityEngine.UI;
-using Microsoft.Extensions.DependencyInjection;
 using UniRx;
 using UnityPlayer;
 using Xunit;
@@ -172,16 +171,15 @@ namespace ObvaRix.Mars.Tests.HiveWire
         [Fact]
         public void AnAdWatchedOnTheResultsPaysTheBonusItShows()
         {
-            var server = GameServer.Server.Start("http://127.0.0.1:0");
+            StartOwnServer();
             Advertisement.SetReady(true);
             try
             {
                 using (var scene = new HiveScene().Joined())
                 {
-                    Servers.Instance.Setup(server.Address);
                     AuthorizationManager.Instance.CurrentAccount = null;
                     Assert.True(scene.Until(Ended(AuthorizationManager.Instance.Authorize())));
-                    var store = server.App.Services.GetRequiredService<GameServer.Store>();
+                    var store = ServerStore;
                     var player = store.Players.Single();
                     var soft = (long) player.Data["soft"];
                     // A bonus of the test's own, +50%: paying the whole reward again would be +100%.
@@ -209,7 +207,6 @@ namespace ObvaRix.Mars.Tests.HiveWire
             finally
             {
                 Advertisement.SetReady(false);
-                server.App.StopAsync().GetAwaiter().GetResult();
             }
         }
 
