@@ -41,7 +41,7 @@ namespace ObvaRix.Mars.Engine.Core.Reducers
                 EquipNext(current, actor, action.ItemIds.First());
             }
 
-            var boxes = current.World.Boxes ?? new List<DropBox>();
+            var boxes = current.World.Boxes ?? (current.World.Boxes = new List<DropBox>());
             var box = boxes.FirstOrDefault(b =>
             {
                 var left = actor.Orientation.Position;
@@ -52,10 +52,10 @@ namespace ObvaRix.Mars.Engine.Core.Reducers
             if (box != null)
             {
                 box.Items.AddRange(itemIds);
-                // Resources overwrite the box's totals rather than add to them, and the actor's
+                // Resources add to the box's totals, and the actor's
                 // own resources are not reduced here.
-                box.Resource1 = action.DropResources ? actor.Resource1 : 0;
-                box.Resource2 = action.DropResources ? actor.Resource2 : 0;
+                box.Resource1 += action.DropResources ? actor.Resource1 : 0;
+                box.Resource2 += action.DropResources ? actor.Resource2 : 0;
 
                 var itemIds_ = itemIds.Select(i => i.Id).ToList();
                 var dropTriggerArgs = new DropTrigger.DropTriggerArgs(action.Identity, itemIds_, box.Id);
