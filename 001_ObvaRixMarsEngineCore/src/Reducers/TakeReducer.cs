@@ -103,7 +103,7 @@ namespace ObvaRix.Mars.Engine.Core.Reducers
                     else
                     {
                         var box = current.World.FindBox(action.DropBoxId);
-                        box?.Items.RemoveAll(i => i.Id == action.ItemId);
+                        box?.Items.RemoveAll(i => i != null && i.Id == action.ItemId);
                     }
 
                     var doll = actor.Doll ?? new List<DollItem>();
@@ -174,9 +174,9 @@ namespace ObvaRix.Mars.Engine.Core.Reducers
                 // A duplicate Id still counts as applied, so the world copy is removed even though
                 // the inventory is not changed.
                 if (HasItem(actor, item)) return ResultApply;
-                // If Inventory is null the item is added to a throwaway list and lost, while
-                // ResultApply is still returned.
-                var inventory = actor.Inventory ?? new List<Item>();
+                // If Inventory is null a new list is attached to the actor before the item is
+                // added.
+                var inventory = actor.Inventory ?? (actor.Inventory = new List<Item>());
                 inventory.Add(item);
                 return ResultApply;
             }
