@@ -70,7 +70,7 @@ namespace ObvaRix.Mars.Engine.Models.Packets.Projectiles {
 		/// </summary>
 		public object Clone() {
 			// Each projectile is cloned too, so the copy shares no Projectile with the source.
-			var projectiles = new System.Collections.Generic.List<Projectile>(Projectiles).ConvertAll(p => (Projectile) p.Clone());
+			var projectiles = new System.Collections.Generic.List<Projectile>(Projectiles ?? new Projectile[0]).ConvertAll(p => (Projectile) p.Clone());
 			return new ProjectilesBuffer(projectiles.ToArray());
 		}
 	}
