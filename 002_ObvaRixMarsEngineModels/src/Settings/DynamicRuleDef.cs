@@ -99,10 +99,10 @@ namespace ObvaRix.Mars.Engine.Models.Settings
                 var dropValue = ruleDef.GenerateDropValue();
                 // The cast truncates toward zero. The count is points per drop value, capped by
                 // MaxItems: income 100 with factor 0.5 gives 50, and a drop value of 20 gives 2
-                // items, each worth 20. A drop value of 0 throws DivideByZeroException.
+                // items, each worth 20. A drop value of 0 gives no items.
                 var incomePoints = (int) (incomeValue * ruleDef.Factor);
 
-                var dynamicItemCount = Math.Min(incomePoints / dropValue, ruleDef.MaxItems);
+                var dynamicItemCount = dropValue > 0 ? Math.Min(incomePoints / dropValue, ruleDef.MaxItems) : 0;
 
                 for (var i = 0; i < dynamicItemCount; ++i)
                 {
@@ -118,7 +118,7 @@ namespace ObvaRix.Mars.Engine.Models.Settings
                 var dropValue = ruleDef.GenerateDropValue();
                 var incomePoints = (int)(incomeValue * ruleDef.Factor);
 
-                var dynamicItemCount = Math.Min(incomePoints / dropValue, ruleDef.MaxItems);
+                var dynamicItemCount = dropValue > 0 ? Math.Min(incomePoints / dropValue, ruleDef.MaxItems) : 0;
 
                 for (var i = 0; i < dynamicItemCount; ++i)
                 {
