@@ -9,6 +9,10 @@ namespace ObvaRix.Mars.Engine.Models.World {
         [UsedImplicitly]
         public Effect() { }
 
+        public bool Equals(Effect other) {
+            return Extensions.Equals(this, other);
+        }
+
         [ProtoMember(1)]
         [JsonProperty("id")]
         public int Id { get; set; }
