@@ -22,7 +22,10 @@ namespace ObvaRix.Mars.Engine.Models.World {
         }
 
         [UsedImplicitly]
-        private EventsBuffer() { }
+        private EventsBuffer() {
+            Codes = new List<byte>();
+            Packets = new List<byte[]>();
+        }
 
         public EventsBuffer(List<byte> codes, List<byte[]> packets) {
             Codes = codes;
