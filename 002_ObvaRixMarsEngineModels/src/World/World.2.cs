@@ -304,7 +304,7 @@ namespace ObvaRix.Mars.Engine.Models.World
         {
             var result = new List<byte>();
             var self = world.Actors.FirstOrDefault(a => a.Identity == identity);
-            if (self != null)
+            if (self != null && self.Orientation != null)
             {
                 var origin = self.Orientation.Position;
                 result = world.Actors
