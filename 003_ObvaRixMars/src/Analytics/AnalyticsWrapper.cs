@@ -121,9 +121,9 @@ namespace ObvaRix.Mars.Analytics
 		public static void LogChangeNickname(PlayerNickNameUpdatedDef nickNameUpdated, long currentHard, string oldNickName)
 		{
 			var spentHard = nickNameUpdated.PlayerMetaData.Hard;
-			// The difference between the hard currency passed in and the server's hard value after
-			// the rename.
-			var diff = currentHard - spentHard;
+			// The difference between the server's hard value after the rename and the hard
+			// currency passed in.
+			var diff = spentHard - currentHard;
 			var  data = new Dictionary<string, object>
 			{
 				{AnalyticDataNames.NicknameChangeCount.ToString(), nickNameUpdated.PlayerMetaData.NicknameChangeCount},
