@@ -78,6 +78,8 @@ namespace ObvaRix.Mars.Assets.Sources.Scenes.Hive
 
         private ActorBehaviours actorBehaviours;
 
+        private GameObject pendingRenderActor;
+
         [UsedImplicitly]
         private void Awake()
         {
@@ -465,6 +467,7 @@ namespace ObvaRix.Mars.Assets.Sources.Scenes.Hive
                 // Exceptions while creating an actor are logged and swallowed so one bad actor
                 // does not stop the rest of the frame; the actor is retried next frame because it
                 // was never added to the map.
+                pendingRenderActor = null;
                 if (LocalIdentity == actor.Identity)
                 {
                     RenderLocalActor(actor);
@@ -477,6 +480,15 @@ namespace ObvaRix.Mars.Assets.Sources.Scenes.Hive
             catch (Exception exception)
             {
                 WxLogger.Err(exception);
+                if (null != pendingRenderActor && !renderActors.ContainsKey(actor.Identity))
+                {
+                    Destroy(pendingRenderActor);
+                    pendingRenderActor = null;
+                    if (LocalIdentity == actor.Identity)
+                    {
+                        actorBehaviours = null;
+                    }
+                }
             }
         }
 
@@ -516,6 +528,7 @@ namespace ObvaRix.Mars.Assets.Sources.Scenes.Hive
             var selfPosition = engineActor.Orientation.Position.ToVector();
             var selfRotation = engineActor.Orientation.Rotation.ToQuaternion();
             var renderActor = Instantiate(renderActorPrefab, selfPosition, selfRotation);
+            pendingRenderActor = renderActor;
             renderActor.name = engineActor.ObjectName();
 
             var db = SimpleStorage.Instance.Db;
@@ -571,6 +584,7 @@ namespace ObvaRix.Mars.Assets.Sources.Scenes.Hive
             var enginePosition = engineActor.Orientation.Position.ToVector();
             var engineRotation = engineActor.Orientation.Rotation.ToQuaternion();
             var renderActor = Instantiate(renderActorPrefab, enginePosition, engineRotation);
+            pendingRenderActor = renderActor;
             renderActor.name = engineActor.ObjectName();
 
             // Initialize behaviours on actor.
