@@ -196,7 +196,6 @@ namespace ObvaRix.Mars.Behaviours.Actor
                 return isVisible;
             }
             
-            isVisible = true;
             foreach (var enemy in Actors)
             {
                 if (enemy.Value.GetComponent<ActorBehaviour>().Self || enemy.Value.GetComponent<ActorBehaviour>().Ally)
