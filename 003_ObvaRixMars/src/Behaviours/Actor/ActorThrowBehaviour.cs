@@ -196,11 +196,12 @@ namespace ObvaRix.Mars.Behaviours.Actor
                 throwSubject.OnNext(new ThrowResult(selfIdentity, new Position(target), currentItemId, delay));
             }
 
-            // Stops as soon as either x or z reaches the target, not only when both do.
-            while (!itemObject.transform.position.x.IsEqualsFloat(target.x) && !itemObject.transform.position.z.IsEqualsFloat(target.z))
+            // Flies until the whole journey is covered; Lerp clamps the last step onto the target.
+            var fracJourney = 0f;
+            while (fracJourney < 1f && journeyLength > 0f)
             {
                 float distCovered = (Time.time - startTime) * ThrowSpeed;
-                float fracJourney = distCovered / journeyLength;
+                fracJourney = distCovered / journeyLength;
                 itemObject.transform.position = Vector3.Lerp(origin, target, fracJourney);
 
                 Vector3 trajectory = itemObject.transform.position;
