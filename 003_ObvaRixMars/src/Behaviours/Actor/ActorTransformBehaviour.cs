@@ -371,8 +371,9 @@ namespace ObvaRix.Mars.Behaviours.Actor
             body.Move(velocity);
 
             var actDistance = Vector3.Distance(previousPosition, body.transform.position);
-            // Input that moves the body less than 0.1 counts toward being stuck.
-            if (velocity != Vector3.zero && actDistance < 0.1f)
+            // Input that moves the body less than a tenth of its intended distance counts toward
+            // being stuck.
+            if (velocity != Vector3.zero && actDistance < velocity.magnitude * 0.1f)
             {
                 timeToStuck += Time.deltaTime;
 
