@@ -135,9 +135,9 @@ namespace ObvaRix.Mars.Behaviours.Actor
 
         public void RenderAllyLayout(int health, int maxHealth, int armor, int maxArmor, string name)
         {
-            // Integer division: any value below the maximum gives 0, and a zero maximum throws.
-            var healthPercents = health / maxHealth;
-            var armorPercents = armor / maxArmor;
+            // Scales each value to its slider's range, rounding up so any remaining amount stays visible.
+            var healthPercents = Mathf.CeilToInt(health * healthSlider.maxValue / maxHealth);
+            var armorPercents = Mathf.CeilToInt(armor * armorSlider.maxValue / maxArmor);
             
             RenderAllyLayout(healthPercents, armorPercents, name);
         }
