@@ -119,7 +119,7 @@ namespace ObvaRix.Mars.Behaviours.Items
                 return null;
             }
 
-            // Null prefab slots are skipped here, whereas IconByDefId does not skip them.
+            // Null prefab slots are skipped here; IconByDefId skips them too without shifting indexes.
             var items = itemsPrefabs.Where(p => null != p);
             //direct search
             var foundItem = items.FirstOrDefault(
@@ -187,7 +187,7 @@ namespace ObvaRix.Mars.Behaviours.Items
             //direct search
             var foundIndex = System.Array.FindIndex(itemsPrefabs, p =>
             {
-                var identity = p.GetComponent<ItemIdentityBehaviour>();
+                var identity = null != p ? p.GetComponent<ItemIdentityBehaviour>() : null;
                 return null != identity && identity.DefinedIds.Contains(itemDefId);
             });
 
@@ -197,7 +197,7 @@ namespace ObvaRix.Mars.Behaviours.Items
                 var itemDef = currentSettingsDef.Items.First(i => i.Id == itemDefId);
                 foundIndex = System.Array.FindIndex(itemsPrefabs, p =>
                 {
-                    var identity = p.GetComponent<ItemIdentityBehaviour>();
+                    var identity = null != p ? p.GetComponent<ItemIdentityBehaviour>() : null;
                     return null != identity && identity.DefinedIds.Contains(itemDef.RootId);
                 });
             }
