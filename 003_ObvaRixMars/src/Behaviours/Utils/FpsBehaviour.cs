@@ -37,7 +37,7 @@ namespace ObvaRix.Mars.Behaviours.Utils {
             timeLeft -= Time.deltaTime;
             // Adds this frame's rate scaled by timeScale, so a paused game reads zero and slow
             // motion reads low.
-            accumulator += Time.timeScale / Time.deltaTime;
+            accumulator += Time.deltaTime > 0f ? Time.timeScale / Time.deltaTime : 0f;
             ++frames;
 
             if (timeLeft <= 0.0) {
