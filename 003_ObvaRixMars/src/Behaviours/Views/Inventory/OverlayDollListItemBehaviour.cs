@@ -97,19 +97,21 @@ namespace ObvaRix.Mars.Behaviours.Views.Inventory
 			var config = ItemsStorageBehaviour.Instance;
 
 			var itemDef = db.FindItemDef(item);
-			// Slots without a level badge skip the level, icon and count update entirely, yet
-			// still get shown as filled below.
+			// Slots without a level badge skip only the level update.
 			if (null != levelObject)
 			{
 				levelObject.SetActive(itemDef != null && 0 != itemDef.Level);
 				if (itemDef != null)
 				{
 					levelText.text = itemDef.Level.ToString();
-					iconImage.sprite = config.IconByDefId(itemDef.Id);
-					// Weapons show rounds left in the clip; every other kind shows how many of
-					// that item the actor's inventory holds.
-					noticeText.text = itemDef.Kind == "weapon" ? item.CurrentClipSize.ToString() : db.CurrentItemStackSize(itemDef, actor.Inventory).ToString();
 				}
+			}
+			if (itemDef != null)
+			{
+				iconImage.sprite = config.IconByDefId(itemDef.Id);
+				// Weapons show rounds left in the clip; every other kind shows how many of
+				// that item the actor's inventory holds.
+				noticeText.text = itemDef.Kind == "weapon" ? item.CurrentClipSize.ToString() : db.CurrentItemStackSize(itemDef, actor.Inventory).ToString();
 			}
 
 			GameObjects.Active(iconImage, noticeText);
