@@ -66,6 +66,11 @@ namespace ObvaRix.Mars.Behaviours.Views.ProgressVisualization
 
 		public void CompleteCurrentStep()
 		{
+			if (PartProgress.Item1 == null)
+			{
+				return;
+			}
+
 			PartProgress.Item1.Report(1f);
 			PartProgress = partsProgress.FirstOrDefault(x => x.Item1.Progress < 1f);
 		}
