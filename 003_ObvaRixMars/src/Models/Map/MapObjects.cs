@@ -76,7 +76,7 @@ namespace ObvaRix.Mars.Models.Map
                 var postfix = 0;
                 // Every child shares the parent's prefab and buffer size; only position, rotation
                 // and scale come from the child. An entry with no children adds nothing.
-                o.Children.ForEach(c =>
+                o.Children?.ForEach(c =>
                 {
                     var id = o.PrefabName + ":" + postfix;
                     var orientation = new Orientation(c.Position, c.Rotation, Orientation.Types.Object);
