@@ -180,15 +180,16 @@ namespace ObvaRix.Mars.Models.Meta.RequestModels
 		public int LevelAvailable => Token.PlayerAvailable;
 
 		/// <summary>
-		/// Adds the card steps of all levels before the current one to the copies held; for example
-		/// steps 2 and 4 below level 3 with 5 held give 11.
+		/// Adds the card steps spent on upgrades, those leading to levels 2 up to the current one, to
+		/// the copies held (step 1 is the first copy, still held); for example steps 2 and 4 leading
+		/// to levels 2 and 3, at level 3 with 5 held, give 11.
 		/// </summary>
 		public long AllCardCount
 		{
 			get
 			{
                 var patern = MetaSettings.Settings.RarityPatterns.GetRarityPatern(Token.Rarity);
-                long sum = patern.CardsSteps.TakeWhile(x => x.Key != Level).Sum(x => x.Value);
+                long sum = patern.CardsSteps.Where(x => x.Key > 1 && x.Key <= Level).Sum(x => x.Value);
                 sum += Count;
 				return sum;
 			}
