@@ -90,7 +90,7 @@ namespace ObvaRix.Mars.Navigation {
 
                     loading = ShowLoadingScene(progress).DoOnCompleted(() => { progress.SafeCompleteCurrentStep(); })
                         .Delay(TimeSpan.FromMilliseconds(100))
-                        .ContinueWith(UnloadSceneAsync(previousScene, progress)).Delay(TimeSpan.FromMilliseconds(100))
+                        .ContinueWith(_ => UnloadSceneAsync(previousScene, progress)).Delay(TimeSpan.FromMilliseconds(100))
                         .DoOnCompleted(RootBehaviour.ReInit);
                 }
                 else if (withLoading && !currentSceneIsLoading) {
@@ -101,7 +101,7 @@ namespace ObvaRix.Mars.Navigation {
                     loading =
                         (ShowLoadingScene(progress).DoOnCompleted(() => { progress.SafeCompleteCurrentStep(); }))
                         .Delay(TimeSpan.FromMilliseconds(100))
-                        .ContinueWith(UnloadSceneAsync(previousScene, progress));
+                        .ContinueWith(_ => UnloadSceneAsync(previousScene, progress));
 
                     // Hive skips the splash-in animation here; every other target animates the
                     // splash before loading.
@@ -111,7 +111,7 @@ namespace ObvaRix.Mars.Navigation {
                     }
 
                     loading = loading
-                        .ContinueWith(LoadSceneAsync(scene, progress));
+                        .ContinueWith(_ => LoadSceneAsync(scene, progress));
                 }
                 else if (!currentSceneIsLoading) {
                     // Without the loading scene the new scene loads first and the old one is
@@ -121,7 +121,7 @@ namespace ObvaRix.Mars.Navigation {
                     loading =
                         (LoadSceneAsync(scene, progress).DoOnCompleted(() => { progress.SafeCompleteCurrentStep(); }))
                         .Delay(TimeSpan.FromMilliseconds(100))
-                        .ContinueWith(UnloadSceneAsync(previousScene));
+                        .ContinueWith(_ => UnloadSceneAsync(previousScene));
                 }
                 else {
                     // Already in Root: nothing to unload, just make sure it is shown and load the
@@ -162,11 +162,11 @@ namespace ObvaRix.Mars.Navigation {
         public void LoadSceneSync(WxScene scene) {
             if (loadingDisposable == null) {
                 var previusScene = CurrentScene.name.GetNavigationScene();
-                SplashScreenBehaviour.Instance.AnimateSplashScreen(true)
+                loadingDisposable = SplashScreenBehaviour.Instance.AnimateSplashScreen(true)
                     .SelectMany(_ => ShowLoadingScene())
                     .ContinueWith(x => SplashScreenBehaviour.Instance.AnimateSplashScreen(false, x))
                     .Delay(TimeSpan.FromMilliseconds(100))
-                    .ContinueWith(UnloadSceneAsync(previusScene))
+                    .ContinueWith(_ => UnloadSceneAsync(previusScene))
                     .Delay(TimeSpan.FromMilliseconds(100))
                     .Subscribe(x => {
                             SceneManager.LoadScene(scene.GetNameScene(), LoadSceneMode.Additive);
@@ -177,7 +177,10 @@ namespace ObvaRix.Mars.Navigation {
                                 WxLogger.Info(a.ToString());
                             }, WxLogger.Err);
                         },
-                        WxLogger.Err, DisposeLoading);
+                        err => {
+                            WxLogger.Err(err);
+                            DisposeLoading();
+                        }, DisposeLoading);
             }
         }
 
