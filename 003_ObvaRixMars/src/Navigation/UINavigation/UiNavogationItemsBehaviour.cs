@@ -123,10 +123,12 @@ namespace ObvaRix.Mars.Navigation.UINavigation {
         }
 
         public override void SetActive(bool isActive) {
-            // Applies to every item on the stack, not just the top, so items hidden earlier become
-            // visible again when this is called with true.
+            // Hides every item on the stack; when shown, only the top is shown again, plus the item
+            // under a popup, since a popup opens over the item below it.
+            bool show = isActive;
             foreach (UiNavogationItemBehaviour _ in navigateStack) {
-                _.SetActive(isActive);
+                _.SetActive(show);
+                show = show && _.IsPopup;
             }
             base.SetActive(isActive);
         }
