@@ -78,9 +78,8 @@ namespace ObvaRix.Mars.Net.Http {
             var pathString = ExtractPath();
             var queryString = ExtractQuery();
             
-            // An extra "/" is put before a path that already starts with "/", so this URL gets a
-            // double slash, e.g. "host//auth/anonymous".
-            var requestString = urlString + "/" + pathString;
+            // ExtractPath always begins with "/", so no separator is added here.
+            var requestString = urlString + pathString;
             if(!string.IsNullOrEmpty(queryString)){
                 requestString += "?" + queryString;
             }
