@@ -64,7 +64,7 @@ namespace ObvaRix.Mars.Net.Http.Requests.Players.Leaderboard
                 // false.
                 if (country)
                 {
-                    variables.Add(CountryKey, country.ToString());
+                    variables.Add(CountryKey, country.ToString().ToLower());
                 }
                 return variables;
             }
