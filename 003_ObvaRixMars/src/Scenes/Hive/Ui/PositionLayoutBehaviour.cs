@@ -235,13 +235,13 @@ namespace ObvaRix.Mars.Scenes.Hive.Ui {
                     .SetActive(true);
             }
 
-            // World x and z are scaled up by 1.28 onto the map's x and y. Note that current
-            // receives the scaled values, while RenderPointer stores unscaled world values.
+            // World x and z are scaled up by 1.28 onto the map's x and y. Like RenderPointer,
+            // current keeps the unscaled world values.
             float x = defaultTarget.x * MapDelta,
                   y = defaultTarget.z * MapDelta;
             this.landingPointer
                 .localPosition = new Vector2(x, y);
-            this.current = new Position(x, 0, y);
+            this.current = new Position(defaultTarget.x, 0, defaultTarget.z);
             this.Initialized = true;
             this.timeToHelp = 0;
 
