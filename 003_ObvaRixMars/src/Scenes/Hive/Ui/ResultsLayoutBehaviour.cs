@@ -298,8 +298,8 @@ namespace ObvaRix.Mars.Scenes.Hive.Ui
                             MetaManager.Instance.MetaData.RatingPoints;
             StartCoroutine(DynamicRecounting.Recounting(ratingText, newRating, forEach: Strings.GetFormatedTextForDeltaRating));
 
-            // The current rank icon is taken from the rating delta, not from the total rating.
-            var rankLevel = RankBehaviour.GetRankLevel(newRating);     
+            // The current rank icon is taken from the total rating after this match's delta.
+            var rankLevel = RankBehaviour.GetRankLevel(MetaManager.Instance.MetaData.RatingPoints + newRating);     
             currentRankImage.sprite = itemStorage.GetRankIcon(rankLevel);
 
             PrefsStorage.Instance.LastAwerageFps = FpsBehaviour.AwerageFps;
