@@ -50,8 +50,9 @@ namespace ObvaRix.Mars.Scenes.Menu.BoxOpenening
     [UsedImplicitly]
     private void OnDisable()
     {
-      // Pending swaps are cancelled on disable, but the field is left non-null.
+      // Pending swaps are cancelled on disable, and the field is cleared.
       animateObserver.DisposeSafe();
+      animateObserver = null;
     }
 
     private void ChangeValueOnEndAnimation(LootItem value)
@@ -78,16 +79,16 @@ namespace ObvaRix.Mars.Scenes.Menu.BoxOpenening
         counText.text = $"x{value.Count}";
         animator.SetBool(AnimateShowInfoTrigerName, value: false);
       }
-      // Disposes any pending timer; the field itself is set to null only by the timer callback in
-      // UpdatedItem.
+      // Disposes any pending timer and clears the field.
       animateObserver.DisposeSafe();
+      animateObserver = null;
       animator.SetTrigger(AnimateShowTrigerName);
     }
 
     private void UpdatedVisibleViewsForType(LootItemType type)
     {
-      // Card-only views are shown only for the Card loot type.
-      bool active = type == LootItemType.Card;
+      // Card-only views are shown only for the token loot type.
+      bool active = type == LootItemType.Tocken;
       GameObject[] array = viewsForCard;
       foreach (GameObject gameObject in array)
       {
