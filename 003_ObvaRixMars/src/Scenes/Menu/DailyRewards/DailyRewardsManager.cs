@@ -135,14 +135,16 @@ namespace ObvaRix.Mars.Scenes.Menu.DailyRewards
                 }, (Exception ex) =>
                 {
                     WxLogger.Err(ex);
+                    workingDisposible.DisposeSafe();
+                    workingDisposible = null;
                     if (null != dailyPopupBehaviour && dailyPopupBehaviour.IsOpen)
                     {
                         dailyPopupBehaviour.Close();
                     }
                 }, () =>
                 {
-                    // Refreshing only on completion means that after an error the handle stays set
-                    // and later claims are blocked.
+                    // Refreshing happens only on completion; after an error the handle is cleared
+                    // without a refresh.
                     workingDisposible.DisposeSafe();
                     workingDisposible = null;
                     UpdateDailyRewards();
