@@ -157,8 +157,7 @@ namespace ObvaRix.Mars.Scenes.Menu.Leaderboard.Scroll
         public void ScrollToPinnedItem()
         {
             // Total height is n rows plus n-1 gaps, e.g. 10 rows of 100 with spacing 10 give 1090.
-            // CountItems is uint, so with zero items (CountItems - 1) wraps to a huge value.
-            var fullHeightContent = CountItems * heightOfItem + (CountItems - 1) * spacing;
+            var fullHeightContent = CountItems * heightOfItem + Mathf.Max(0, (int) CountItems - 1) * spacing;
             if (content.sizeDelta.y > ViewPortHeight)
             {
                 var indexOf = Items.IndexOf(x => x != null && x.PlayerId.Equals(PinnedItem.PlayerId));
@@ -179,7 +178,7 @@ namespace ObvaRix.Mars.Scenes.Menu.Leaderboard.Scroll
             previusFirstIndex = -1;
             previusLastIndex = -1;
             InvalidateAllRecyclingViews(recyclingViews);
-            var fullHeightContent = CountItems * heightOfItem + (CountItems - 1) * spacing;
+            var fullHeightContent = CountItems * heightOfItem + Mathf.Max(0, (int) CountItems - 1) * spacing;
             // Pulls the scroll position back when the list shrank below the current offset.
             if (fullHeightContent < content.anchoredPosition.y - ViewPortHeight)
             {
