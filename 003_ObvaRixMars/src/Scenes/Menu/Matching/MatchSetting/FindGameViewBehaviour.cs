@@ -182,7 +182,7 @@ namespace ObvaRix.Mars.Scenes.Menu.Matching.MatchSetting
             {
                 cancelButton.interactable = false;
                 SoundsManagerBehaviour.PlaySoundNotDuplicate(WxScene.Menu, Sound.ButtonClick, false);
-                searchMan.CancelSearchGame().Subscribe(_ => cancelButton.interactable = true, ex => ex.Err(),
+                searchMan.CancelSearchGame().Subscribe(_ => cancelButton.interactable = true, ex => { ex.Err(); cancelButton.interactable = true; },
                     () => cancelButton.interactable = true);
             }            
         }
