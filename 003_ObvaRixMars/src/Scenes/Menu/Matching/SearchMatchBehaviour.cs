@@ -233,10 +233,10 @@ namespace ObvaRix.Mars.Scenes.Menu.Matching
         private void ShowProcessingViewWithMessage(GameObject processingView, MatchMode mMode)
         {
             var timerLabel = processingView != null ? processingView.GetComponent<FindGameViewBehaviour>() : null;
-            if(timerLabel != null && MatchSettingsManagerBehaviour.Instance != null)
+            if(timerLabel != null && MatchSettingsManagerBehaviour.Instance != null && MatchSettingsManagerBehaviour.Instance.LastValue != null)
             {
-                // Assumes LastValue is already set; before the first settings poll completes this
-                // dereferences null.
+                // Runs only once LastValue is set; before the first settings poll completes the
+                // timer label is not started.
                 var set = MatchSettingsManagerBehaviour.Instance.LastValue.GetSettings(mMode);
                 // With long.MaxValue as the total, the countdown never realistically ends, and the
                 // label shows elapsed time as allTime minus timeLeft.
