@@ -49,12 +49,12 @@ namespace ObvaRix.Mars.Scenes.Menu.Profile {
                     var relativeXp = experience - minXp;
 
                     // Clamps progress to at most 1; for example minXp 100, next 200, experience
-                    // 250 gives 150/150. With a zero range and experience equal to minXp this
-                    // divides 0 by 0.
+                    // 250 gives 150/150. A zero range that remains after the clamp counts as a
+                    // full bar.
                     if (maxXp < relativeXp) {
                         maxXp = relativeXp;
                     }
-                    var progress = (float)relativeXp / maxXp;
+                    var progress = maxXp == 0 ? 1f : (float)relativeXp / maxXp;
 
                     if (coroutine != null) {
                         StopCoroutine(coroutine);
