@@ -37,6 +37,7 @@ namespace ObvaRix.Mars.Scenes.Menu.Quests {
         // Completion clears the field, which opens the way for a claim.
         this.workingDisposable = Executor.Execute<QuestsDataDef>(new GetQuestsRequest()).Subscribe(this.UpdateQuests, ex => {
           WxLogger.Err(ex);
+          this.ClearDisposible();
         }, this.ClearDisposible).AddTo(this);
       }
 
@@ -58,6 +59,7 @@ namespace ObvaRix.Mars.Scenes.Menu.Quests {
             AnalyticsWrapper.LogGetRewardFromQuest(x);
           }, ex => {
             WxLogger.Err(ex);
+            this.Init();
           }, this.Init).AddTo(this);
         }
       }
