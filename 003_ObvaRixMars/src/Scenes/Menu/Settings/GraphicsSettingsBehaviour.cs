@@ -83,9 +83,10 @@ namespace ObvaRix.Mars.Scenes.Menu.Settings
             resetButton.OnClickAsObservable().Subscribe(_ =>
             {
                 var quality = DefaultSettingsBehaviour.GetDefaultQuality();
-                // Reset sets the quality value but does not change the toggles, so the tint
-                // follows the toggle that is still on.
+                // Reset sets the quality value and then re-syncs the toggles, so the tint
+                // follows the restored preset.
                 SetQuality(quality);
+                Initialize();
             });
 
             if (settingsButtons != null)
