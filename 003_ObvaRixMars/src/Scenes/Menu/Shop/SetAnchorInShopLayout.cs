@@ -116,8 +116,15 @@ namespace ObvaRix.Mars.Scenes.Menu.Shop
         {
             if (nextType != ProductType.None)
             {
-                // If no section holds nextType, this yields null and the next line throws.
-                var nextTypeActTransform = ChildList.FirstOrDefault(x => x.Item1.Contains(nextType));
+                // If no section holds nextType, the pending scroll is dropped.
+                var childList = ChildList;
+                var nextIndex = childList.FindIndex(x => x.Item1.Contains(nextType));
+                if (nextIndex < 0)
+                {
+                    nextType = ProductType.None;
+                    return;
+                }
+                var nextTypeActTransform = childList[nextIndex];
                 var maxWidth = rectTransform.rect.width - viewPort.rect.width - horizontalLayoutGroup.spacing / 2;
                 var toPosition = -nextTypeActTransform.Item2.anchoredPosition.x + horizontalLayoutGroup.spacing;
 
@@ -150,8 +157,11 @@ namespace ObvaRix.Mars.Scenes.Menu.Shop
             var maxPercentVisibleElement = childList.OrderByDescending(x => GetPercentVisible(x.Item2.anchoredPosition.x, x.Item2.rect.width)).FirstOrDefault();
             var index = childList.IndexOf(maxPercentVisibleElement);
             // Index is -1 when there are no active sections, and an extra section without a
-            // matching active button overruns the array.
-            ActiveSupShopButtons[index].Selected();
+            // matching active button has no button; nothing is selected then.
+            var activeButtons = ActiveSupShopButtons;
+            if (index < 0 || index >= activeButtons.Length)
+                return;
+            activeButtons[index].Selected();
         }
 
         public void SetAnchor(ProductType type)
