@@ -55,7 +55,7 @@ namespace ObvaRix.Mars.Scenes.Menu.Slots
         {
             // While a slot is waiting for a card, tapping a card that is not in use selects it
             // straight away; otherwise the selection is reset and the card's info panel opens.
-            if (MainMenuBehaviour.Instance.HaveSelectedSlot && !Blueprint.IsUsing)
+            if (MainMenuBehaviour.Instance.HaveSelectedSlot && Blueprint != null && !Blueprint.IsUsing)
             {
                 SelectClick();
             }
