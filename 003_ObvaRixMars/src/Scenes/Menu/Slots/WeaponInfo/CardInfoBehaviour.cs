@@ -135,7 +135,7 @@ namespace ObvaRix.Mars.Scenes.Menu.Slots.WeaponInfo
             if (currentInfoBlueprint.CountSoftForNextLevel <= Data.Soft)
             {
                 // Disabled until the request completes to stop repeat upgrade requests; it is
-                // re-enabled only on completion, not on error.
+                // re-enabled on completion or on error.
                 this.upgradeButton.enabled = false;
                 Manager
                     .UpdateCardAsync(this.currentInfoBlueprint)
@@ -145,6 +145,7 @@ namespace ObvaRix.Mars.Scenes.Menu.Slots.WeaponInfo
                         SoundsManagerBehaviour.PlaySound(WxScene.Menu, Sound.UpgradeDraft);
                     }, ex =>
                     {
+                        this.upgradeButton.enabled = true;
                         WxLogger.Err(ex);
                     });
                     
