@@ -47,9 +47,13 @@ namespace ObvaRix.Mars.Scenes.Menu {
 				timerText.text = formatingTime(recountTime);
 			} else {
 				// Emits before ResetTimer, which would otherwise dispose the subject first.
-				timerEnd.OnNext(Unit.Default);
-				timerEnd.OnCompleted();
-				ResetTimer();
+				var end = timerEnd;
+				end.OnNext(Unit.Default);
+				// A handler may have started or reset the timer; then the new state is left alone.
+				if (end == timerEnd) {
+					end.OnCompleted();
+					ResetTimer();
+				}
 			}
 		}
 
