@@ -102,6 +102,8 @@ namespace ObvaRix.Mars.Scenes.SharedElements.Popups {
             // With no buttons the WithOutButtons flag is added, keeping any flags already set.
             if (buttons.Length == 0) {
                 CurrentPopupType |= PopupType.WithOutButtons;
+            } else {
+                CurrentPopupType &= ~PopupType.WithOutButtons;
             }
         }
 
