@@ -61,11 +61,16 @@ namespace ObvaRix.Mars.Scenes.SharedElements.RxSharedUIPresenter
 
             public override void OnError(Exception error)
             {
-                // The view is hidden here and again in OnCompleted, so HideProcessing is called
-                // twice on the error path.
+                // The view is hidden once here and the error is passed on as the only terminal.
                 HideProcessView();
-                observer.OnError(error);
-                OnCompleted();
+                try
+                {
+                    observer.OnError(error);
+                }
+                finally
+                {
+                    Dispose();
+                }
             }
 
             public override void OnCompleted()
