@@ -91,6 +91,9 @@ namespace ObvaRix.Mars.Util
       dequeuedObject.SetActive(true);
       dequeuedObject.transform.position = p;
       dequeuedObject.transform.rotation = r;
+
+      if (null != parent)
+        dequeuedObject.transform.SetParent(parent.transform, true);
       // Re-enqueued at the tail, so the least recently handed out object is reused next.
       objectPool.Enqueue(dequeuedObject);
 
