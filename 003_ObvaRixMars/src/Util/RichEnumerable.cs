@@ -39,8 +39,10 @@ namespace ObvaRix.Mars.Util
 
     public static IEnumerable<long> DeserializeAsLongEnumerable(this string str)
     {
-      // An empty string gives one empty item and long.Parse throws, so this is not the inverse of
-      // serializing an empty sequence.
+      // An empty string gives an empty sequence, the inverse of serializing an empty sequence.
+      if (str.Length == 0)
+        return Enumerable.Empty<long>();
+
       return str.Split(',').Select(long.Parse).AsEnumerable();
     }
 
