@@ -7,6 +7,8 @@ namespace ObvaRix.Mars.Util
 {
     public static class RichRandom
     {
+        private static readonly System.Random SysRandom = new System.Random();
+
         public static int NextRange(int minValue, int maxValue)
         {
             return UnityEngine.Random.Range(minValue, maxValue);
@@ -16,7 +18,7 @@ namespace ObvaRix.Mars.Util
         {
             // The range spans from float.MinValue to float.MaxValue, so results are almost never
             // small.
-            double value = (new System.Random().NextDouble() * ((double)float.MaxValue - float.MinValue)) + float.MinValue;
+            double value = (SysRandom.NextDouble() * ((double)float.MaxValue - float.MinValue)) + float.MinValue;
             return (float)value;
         }
 
@@ -28,19 +30,18 @@ namespace ObvaRix.Mars.Util
         public static T GetRandomItem<T>(this IEnumerable<T> source)
         {
             var src = source as T[] ?? source.ToArray();
-            // The float Range includes its upper bound; subtracting 0.5 keeps the truncated index
-            // below Count. An empty source throws.
-            int rand = (int)UnityEngine.Random.Range(0, src.Count() - 0.5f);
+            // The int Range excludes its upper bound, so the index stays below Count. An empty
+            // source throws.
+            int rand = UnityEngine.Random.Range(0, src.Count());
             return src[rand];
         }
 
         public static Vector3 RandomDirection(this Transform t)
         {
-            // Values 0..3: 0 and 1 both give backward, so it comes up twice as often and forward
-            // never does.
+            // Values 0..3: each maps to one of backward, forward, right and left.
             int dir = NextRange(0, 4);
 
-            if (dir <= 1)
+            if (dir < 1)
                 return t.forward * -1;
             if (dir > 1 && dir <= 2)
                 return t.right;
