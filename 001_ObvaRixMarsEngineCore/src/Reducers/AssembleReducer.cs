@@ -78,7 +78,7 @@ namespace ObvaRix.Mars.Engine.Core.Reducers
             {
                 if (formula != null)
                 {
-                    var inventory = actor.Inventory ?? new List<Item>();
+                    var inventory = actor.Inventory ?? (actor.Inventory = new List<Item>());
                     // Frame is matched by item definition, not item id; the first matching item is
                     // consumed. If none matches, the item is assembled with a null frame.
                     var frameItem = inventory.FirstOrDefault(item =>
