@@ -191,7 +191,7 @@ namespace GameServer
                 for (var level = 1; level <= L(item["level"]); level++)
                 {
                     power += store.Step(rarity, "power", level);
-                    if (level < L(item["level"]))
+                    if (level > 1)
                         collected += store.Step(rarity, "cards", level);
                 }
                 power += collected * L(store.Common[rarity + "_card_power"]);
