@@ -71,8 +71,14 @@ namespace ObvaRix.Mars.Scenes.SharedElements.RxSharedUIPresenter
             public override void OnError(Exception error)
             {
                 ClosePopupIfNeeded();
-                observer.OnError(error);
-                OnCompleted();
+                try
+                {
+                    observer.OnError(error);
+                }
+                finally
+                {
+                    Dispose();
+                }
             }
 
             public override void OnCompleted()
