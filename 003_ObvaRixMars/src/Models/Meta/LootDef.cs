@@ -53,7 +53,7 @@ namespace ObvaRix.Mars.Models.Meta
 				var metaCard = MetaManager.Instance.MetaData.Cards.FirstOrDefault(x => x.Token == tokens.Token);
 				var item = new LootItem 
 				{ 
-					LootType = LootItemType.Card, 
+					LootType = LootItemType.Tocken, 
 					Count = tokens.Count,
 					Blueprint = metaCard
 				};
