@@ -114,11 +114,13 @@ namespace ObvaRix.Mars.Tests.Engine
             Start();
             var drops = Listen(Engine.GetTrigger<DropTrigger>().Listener);
             Dispatch(new TakeAction(1, "i1"), new TakeAction(1, "i6"));
+            Actor(1).Resource1 = 3;
 
-            Dispatch(new DropAction(1, new List<string> { "i6" }, false), new DropAction(1, new List<string> { "i1" }, false));
+            Dispatch(new DropAction(1, new List<string> { "i6" }, true), new DropAction(1, new List<string> { "i1" }, false));
 
             var box = Assert.Single(World.Boxes);
             Assert.Equal(new[] { "i6", "i1" }, box.Items.Select(i => i.Id));
+            Assert.Equal(3, box.Resource1);
             Assert.Equal((2f, 2f), (box.Orientation.Position.x, box.Orientation.Position.z));
             Assert.Empty(Actor(1).Inventory);
             Assert.Equal(new[] { box.Id, box.Id }, drops.Select(d => d.DropBoxId));
