@@ -1,4 +1,5 @@
 using System.Linq;
+using UniRx;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -40,7 +41,10 @@ namespace ObvaRix.Mars.Tests.HiveWire
             {
                 scene.Spawn();
                 var grenade = WorldProvider.Instance.CurrentWorld.Items.First(i => i.Id == "i6").AsItem();
-                scene.Actor(1).GetComponent<ActorThrowBehaviour>().Initialize(grenade);
+                var throwing = scene.Actor(1).GetComponent<ActorThrowBehaviour>();
+                throwing.Initialize(grenade);
+                ActorThrowBehaviour.ExplodeResult exploded = null;
+                throwing.ExplodeListener.Subscribe(e => exploded = e);
                 Drag(scene.Ui.RotateJoystick, 0f, 25f);
                 scene.Until(() => scene.Actor(1).GetComponent<ActorTransformBehaviour>().AimEnabled);
                 scene.Ui.RotateJoystick.OnPointerUp(new PointerEventData(null));
@@ -48,6 +52,9 @@ namespace ObvaRix.Mars.Tests.HiveWire
                 var thrown = scene.Sent(Codes.Throw).GetBytesAs<Throw>();
                 Assert.Equal("i6", thrown.ItemId);
                 Assert.Equal(5f, thrown.Position.z, 3);
+                // Thrown along the z axis, the grenade still flies to the aimed spot before it explodes.
+                Assert.True(scene.Until(() => exploded != null));
+                Assert.Equal(5f, exploded.Position.z, 3);
             }
         }
 
