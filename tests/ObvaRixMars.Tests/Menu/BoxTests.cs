@@ -6,6 +6,7 @@ using UnityEngine.UI;
 using Xunit;
 using ObvaRix.Mars.Accounts;
 using ObvaRix.Mars.Scenes.Menu;
+using ObvaRix.Mars.Scenes.Menu.BoxOpenening;
 using ObvaRix.Mars.Scenes.Menu.Boxes;
 using ObvaRix.Mars.Scenes.Menu.Navigation;
 using ObvaRix.Mars.Settings.Meta;
@@ -88,6 +89,16 @@ namespace ObvaRix.Mars.Tests.Menu
             Assert.NotEqual(0, Field<Transform>(reveal, "contentLayout").childCount);
             Assert.Empty(Player.Boxes);
             Assert.False(Shows(slots[0], "boxLayout"));
+
+            // The soft comes first; the card after it shows as a card, with its rarity.
+            var card = reveal.GetComponentInChildren<LootCardBehaviour>(true);
+            for (var i = 0; i < 2; i++)
+            {
+                Click(Field<Button>(reveal, "showNextCardButton"));
+                Wait(1.2);
+            }
+            Assert.True(Field<GameObject[]>(card, "viewsForCard")[0].activeSelf);
+            Assert.NotEmpty(Field<Text>(card, "bottomText").text);
         }
 
         [Fact]

@@ -111,6 +111,7 @@ namespace ObvaRix.Mars.Tests.Menu
         {
             var details = Details("100101");
             var soft = MetaManager.Instance.MetaData.Soft;
+            Assert.Equal(3, menu.SlotInformation.AllCardCount);
 
             Click(Field<Button>(details, "upgradeButton"));
 
@@ -119,6 +120,19 @@ namespace ObvaRix.Mars.Tests.Menu
             Assert.Equal("2", Field<Text>(details, "levelText").text);
             Assert.Equal(2, menu.SlotInformation.Level);
             Assert.Equal(2, Shown().Single(x => x.Blueprint.Token.Type == menu.SlotInformation.Token.Type).Blueprint.Level);
+            // The copies spent on the upgrade still count towards all the cards collected.
+            Assert.Equal(3, menu.SlotInformation.AllCardCount);
+        }
+
+        [Fact]
+        public void AFailedUpgradeCanBeTriedAgain()
+        {
+            var details = Details("100101");
+            Player.Card("100101")["count"] = 0;
+
+            Click(Field<Button>(details, "upgradeButton"));
+
+            Assert.True(RunUntil(() => Field<Button>(details, "upgradeButton").enabled));
         }
 
         [Fact]

@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Advertisements;
@@ -59,6 +60,22 @@ namespace ObvaRix.Mars.Tests.Menu
             Click(Field<Button>(popup, "getRewardButton"));
             Assert.False(popup.IsOpen);
             Assert.Equal(1, Player.GiftIndex);
+        }
+
+        [Fact]
+        public void AFailedClaimOfTheDailyGiftCanBeClaimedAgain()
+        {
+            PrefsStorage.Instance.NextSession();
+            var (popup, _) = DailyRewards();
+            Assert.True(RunUntil(() => popup.IsOpen));
+            Player.NextGiftAt = DateTime.UtcNow.AddDays(1);
+            Click(Field<Button>(popup, "getRewardButton"));
+            Assert.True(RunUntil(() => !popup.IsOpen));
+
+            Player.NextGiftAt = DateTime.UtcNow;
+            DailyRewardsManager.Instance.GetRevardIfPosible();
+
+            Assert.True(RunUntil(() => MetaManager.Instance.MetaData.Soft == 600));
         }
 
         [Fact]
