@@ -110,10 +110,13 @@ namespace ObvaRix.Mars.Tests.HiveWire
                 Blank(behaviour, behaviour.transform, fromScene: false);
             }
 
-            // What the placeholders lack: the animated notices; the closed inventory is hidden, its
-            // doll inside it.
+            // What the placeholders lack: the animated notices, the images of the ready button and
+            // the map; the closed inventory is hidden, its doll inside it.
             Field<GameObject>(Ui.NotifyLayout, "rootLayout").AddComponent<Animator>();
             Field<Text>(Ui.PositionLayout, "noticeText").gameObject.AddComponent<Animator>();
+            Field<GameObject>(Ui.PositionLayout, "tutorial2Object").AddComponent<Animator>();
+            Field<Button>(Ui.PositionLayout, "readyButton").gameObject.AddComponent<Image>();
+            Field<GameObject>(Ui.PositionLayout, "mapTriggerObject").AddComponent<Image>();
             Field<InventoryDollBehaviour>(inventory, "dollBehaviour").transform.SetParent(inventory.InventoryLayout.transform);
             inventory.InventoryLayout.SetActive(false);
             Root.SetActive(true);

@@ -12,6 +12,7 @@ using ObvaRix.Mars.Engine.Models.Packets;
 using ObvaRix.Mars.Engine.Models.Packets.Items;
 using ObvaRix.Mars.Engine.Models.Packets.Projectiles;
 using ObvaRix.Mars.Scenes.Hive;
+using ObvaRix.Mars.Storage;
 using ObvaRix.Mars.Tests.Client;
 
 namespace ObvaRix.Mars.Tests.HiveWire
@@ -84,6 +85,22 @@ namespace ObvaRix.Mars.Tests.HiveWire
                 var standing = scene.Sent(Codes.Orientation, i => 2f == i.GetBytesAs<Orientation>().Position.x)
                     .GetBytesAs<Orientation>();
                 Assert.Equal(1f, standing.Position.z);
+            }
+        }
+
+        [Fact]
+        public void ReadyWithoutAPickOnTheMapLandsWhereTheActorStands()
+        {
+            using (var scene = new HiveScene().Joined())
+            {
+                scene.Spawn();
+                PrefsStorage.Instance.SelectTutorialComplete = true;
+                scene.Ui.PositionLayout.Initialize(new Position(10f, 0f, 20f));
+
+                SceneFiles.Click(SceneFiles.Field<UnityEngine.UI.Button>(scene.Ui.PositionLayout, "readyButton"));
+
+                var landing = scene.Sent(Codes.Position).GetBytesAs<Position>();
+                Assert.Equal((10f, 20f), (landing.x, landing.z));
             }
         }
 
