@@ -6,6 +6,7 @@ using Newtonsoft.Json;
 using ProtoBuf;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using Xunit;
 using ObvaRix.Mars.Engine.Models;
 using ObvaRix.Mars.Engine.Models.Packets;
@@ -14,6 +15,7 @@ using ObvaRix.Mars.Engine.Models.Packets.Projectiles;
 using ObvaRix.Mars.Scenes.Hive;
 using ObvaRix.Mars.Storage;
 using ObvaRix.Mars.Tests.Client;
+using static ObvaRix.Mars.Tests.Client.SceneFiles;
 
 namespace ObvaRix.Mars.Tests.HiveWire
 {
@@ -97,7 +99,7 @@ namespace ObvaRix.Mars.Tests.HiveWire
                 PrefsStorage.Instance.SelectTutorialComplete = true;
                 scene.Ui.PositionLayout.Initialize(new Position(10f, 0f, 20f));
 
-                SceneFiles.Click(SceneFiles.Field<UnityEngine.UI.Button>(scene.Ui.PositionLayout, "readyButton"));
+                Click(Field<Button>(scene.Ui.PositionLayout, "readyButton"));
 
                 var landing = scene.Sent(Codes.Position).GetBytesAs<Position>();
                 Assert.Equal((10f, 20f), (landing.x, landing.z));
