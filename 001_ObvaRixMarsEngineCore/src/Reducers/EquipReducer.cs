@@ -29,9 +29,8 @@ namespace ObvaRix.Mars.Engine.Core.Reducers
 
             else if (null != actor && null != actor.Inventory && actor.Inventory.Any(i => i.Id == action.ItemId))
             {
-                // A null doll is replaced by a detached list, so changes to it are not kept on the
-                // actor.
-                var doll = actor.Doll ?? new List<DollItem>();
+                // A null doll gets a new list on the actor, so the change is kept.
+                var doll = actor.Doll ?? (actor.Doll = new List<DollItem>());
                 var item = actor.Inventory.First(i => i.Id == action.ItemId);
 
                 // Doll 0 means unequip: the whole slot holding the item is cleared, and the active
@@ -73,7 +72,7 @@ namespace ObvaRix.Mars.Engine.Core.Reducers
             if (null == actor) return result;
 
             var inventory = actor.Inventory ?? new List<Item>();
-            var doll = actor.Doll ?? new List<DollItem>();
+            var doll = actor.Doll ?? (actor.Doll = new List<DollItem>());
             
             // Doll 1 cycles to the next usable weapon; with none left the slot is cleared and the
             // result reports doll 0 with the previous active weapon id.

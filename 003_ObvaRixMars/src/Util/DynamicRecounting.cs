@@ -45,9 +45,10 @@ namespace ObvaRix.Mars.Util
                 text.text = forEach(RichNumber.ToInt(nextValue));
                 if (isScaling)
                 {
-                    // Each tick needs an Animator on the Text when scaling is on.
-                    text.GetComponent<Animator>().SetTrigger("IsScale");
+                    // Each tick needs an Animator on the Text when scaling is on. A trigger the
+                    // animator has not yet taken is cleared before it is set for this step.
                     text.GetComponent<Animator>().ResetTrigger("IsScale");
+                    text.GetComponent<Animator>().SetTrigger("IsScale");
                 }
 
                 yield return new WaitForSeconds(SpeedRecount);

@@ -8,6 +8,7 @@ using ObvaRix.Mars.Models;
 using ObvaRix.Mars.Models.DailyRewards;
 using ObvaRix.Mars.Models.Meta;
 using ObvaRix.Mars.Models.Shop;
+using ObvaRix.Mars.Navigation.UINavigation;
 using ObvaRix.Mars.Net.Http;
 using ObvaRix.Mars.Net.Http.Requests.Match;
 using ObvaRix.Mars.Net.Http.Requests.Players;
@@ -17,12 +18,13 @@ using ObvaRix.Mars.Scenes.Menu.Matching;
 using ObvaRix.Mars.Settings;
 using ObvaRix.Mars.Settings.Meta;
 using ObvaRix.Mars.Storage;
+using static ObvaRix.Mars.Tests.Client.SceneFiles;
 
 namespace ObvaRix.Mars.Tests.Client
 {
     /// <summary>
     /// The client's own rules that every job rests on: requests, their execution, JSON, the player's
-    /// data and what is kept in the player's prefs.
+    /// data, what is kept in the player's prefs, and the screens' navigation.
     /// </summary>
     public class FoundationTests : ClientTest
     {
@@ -135,6 +137,23 @@ namespace ObvaRix.Mars.Tests.Client
 
             next.Account = null;
             Assert.Null(next.Account);
+        }
+
+        [Fact]
+        public void AnAlwaysVisibleScreenStaysShownUnderTheNextOneUntilItCloses()
+        {
+            var root = Activate(Create<UiNavogationItemsBehaviour>());
+            var screen = Create<AlwaysVisibleNavigationItemBehaviour>(("parent", root));
+            var next = Create<UiNavogationItemBehaviour>(("parent", root));
+            root.AddedChild(Activate(screen));
+            root.AddedChild(Activate(next));
+
+            screen.Open();
+            next.Open();
+            Assert.True(screen.gameObject.activeSelf);
+
+            screen.Close();
+            Assert.False(screen.gameObject.activeSelf);
         }
 
         [Fact]

@@ -94,6 +94,10 @@ namespace ObvaRix.Mars.Tests.Engine
             Dispatch(new EquipAction(1, 8, "i1"));
             Assert.Equal(8, Actor(1).Doll.Single().DollType);
             Assert.Equal("i1", Actor(1).ActiveWeapon.Id);
+
+            Actor(1).Doll = null;
+            Dispatch(new EquipAction(1, 1, "i1"));
+            Assert.Equal(1, Actor(1).Doll.Single().DollType);
             Assert.All(equips, e => Assert.True(e.Success));
         }
 
@@ -102,10 +106,12 @@ namespace ObvaRix.Mars.Tests.Engine
         {
             Start();
             Dispatch(new TakeAction(1, "i1"), new EquipAction(1, 0, "i1"));
+            Actor(1).Doll = null;
 
             Dispatch(new EquipAction(1, 1, null, true));
 
             Assert.Equal("i1", Actor(1).ActiveWeapon?.Id);
+            Assert.Equal("i1", Actor(1).Doll.Single(d => d.DollType == 1).Item.Id);
         }
 
         [Fact]

@@ -9,6 +9,11 @@ namespace ObvaRix.Mars.Navigation.UINavigation {
             gameObject.SetActive(IsOpen);
         }
 
+        public override void SetActive(bool isActive) {
+            base.SetActive(isActive);
+            gameObject.SetActive(IsOpen);
+        }
+
         public override void Open() {
             base.Open();
             gameObject.SetActive(true);
